@@ -1,0 +1,43 @@
+using System;
+using System.Text;
+using OBVITIX.Resources.Exceptions;
+
+namespace OBVITIX.ErrorHandler
+{
+    #region クラス
+
+    /// <summary>
+    /// キャスト例外のビルダ実装
+    /// </summary>
+    public class InvalidCastExceptionMessageBuilder : ErrorMessageBuilder
+    {
+        #region メソッド
+
+        /// <summary>
+        /// エラーメッセージ作成
+        /// </summary>
+        /// <returns>文字列</returns>
+        public override String BuildMessage()
+        {
+            String s = "";
+            StringBuilder sbuf = new StringBuilder();
+            InvalidCastException sqle = (InvalidCastException)mException;
+            sbuf.Append("INVALID CAST EXCEPTION ");
+            sbuf.Append(" " + sqle.Message + "\r\n");
+            s = sbuf.ToString();
+            return s;
+        }
+
+        /// <summary>
+        /// ログ用エラーメッセージ作成
+        /// </summary>
+        /// <returns>文字列</returns>
+        public override String BuildLogMessage()
+        {
+            return BuildMessage();
+        }
+        #endregion
+
+    }
+    #endregion
+}

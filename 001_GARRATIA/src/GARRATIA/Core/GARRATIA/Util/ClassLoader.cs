@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using OBVITIX.Log;
+using System.Reflection;
+
+namespace OBVITIX.Util
+{
+    public class ClassLoader
+    {
+        protected static Logger log = LoggerFactory.GetLogger("OBVITIX.debug", MethodBase.GetCurrentMethod().DeclaringType.FullName);
+
+        private static Dictionary<string, Type> typeCache;
+
+        public static Object CreateInstance(string className, string path)
+        {
+            if (typeCache == null) typeCache = new Dictionary<string, Type>();
+            if (typeCache.ContainsKey(className))
+            {
+                return Activator.CreateInstance(typeCache[className]);
+            }
+            Type t = GetImplementationType(className, path);
+            if (t == null) return null;
+            Object o = Activator.CreateInstance(t);
+            typeCache[className] = t;
+            return o;
+        }
+        private static Type GetImplementationType(string className, string path)
+        {
+            try
+            {
+                string[] vals = className.Split(",".ToCharArray());
+                Type t = null;
+                try
+                {
+                    t = Type.GetType(className);
+                }
+                catch { }
+                if (t != null)
+                {
+                    return t;
+                }
+                try
+                {
+                    if (vals.Length < 2)
+                    {
+                        t = Assembly.GetExecutingAssembly().GetType(vals[0]);
+                        if (t != null)
+                        {
+                            return t;
+                        }
+                        else return null;
+                    }
+                    else
+                    {
+                        t = AppDomain.CurrentDomain.Load(vals[1]).GetType(vals[0]);
+                    }
+                }
+                catch { }
+                if (t != null)
+                {
+                    return t;
+                }
+                if (path != "")
+                {
+                    Assembly a = Assembly.LoadFrom(path);
+                    t = a.GetType(vals[0]);
+                    if (t != null)
+                    {
+                        return t;
+                    }
+                }
+
+                return t;
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+            finally
+            {
+            }
+        }
+        public ClassLoader()
+        {
+        }
+    }
+}

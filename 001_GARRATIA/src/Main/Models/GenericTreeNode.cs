@@ -1,0 +1,13 @@
+using OBVITIX.DataAccessor.SchemaDao;
+
+namespace OBVITIX.Models
+{
+    public class GenericTreeNode<T> : TreeNode where T : new()
+    {
+        public T Data;
+
+        public GenericTreeNode() {
+            this.Data = default(T);
+        }
+    }
+}

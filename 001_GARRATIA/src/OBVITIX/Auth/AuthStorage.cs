@@ -1,0 +1,19 @@
+using System;
+
+using OBVITIX.Auth.Storage;
+using OBVITIX.Util;
+
+namespace OBVITIX.Auth
+{
+	public abstract class AuthStorage
+	{
+		protected internal AuthConfigSection config;
+
+		public abstract Identity GetIdentity();
+		public abstract bool IsAuthenticated();
+		public abstract void SaveIdentity(Identity principal);
+		public abstract void RemoveIdentity();
+		public abstract void Invalidate(String loginId);
+		public abstract void Init();
+	}
+}

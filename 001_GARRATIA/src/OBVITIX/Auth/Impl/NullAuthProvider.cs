@@ -1,0 +1,21 @@
+namespace OBVITIX.Auth
+{
+    public class NullAuthProvider : AuthProvider
+    {
+        protected override Identity LoadIdentity(string loginId)
+        {
+            Identity identity = new Identity(new NullUser());
+            return identity;
+        }
+
+        protected override bool VerifyCredential(string loginId, string credential)
+        {
+            if (loginId == "nulluser" && credential == "nulluser")
+            {
+                return true;
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,55 @@
+namespace OBVITIX.Auth {
+    using System;
+    using System.Text;
+
+	using OBVITIX.Util;
+
+	/// <summary>
+	/// パスワードのハッシュ値を作るユーティリティ
+	/// </summary>
+	public class PasswordHashSMD5 : AbstractPasswordHash {
+		public PasswordHashSMD5() { }
+
+		/// <summary>
+		/// 入力にランダムなsaltを付けてMD5ハッシュを求め、ハッシュとsaltを結合してエンコードした文字列を返却
+		/// </summary>
+		/// <param name="input"></param>
+		/// <returns></returns>
+		public override string CreateHash(string input) {
+
+			byte[] randsalt = Hash.GenerateRandom(saltLength);
+
+			byte[] source1 = ASCIIEncoding.ASCII.GetBytes(input);
+
+			// パスワード＋salt
+			byte[] Ssource = Util.ConcatByteArray(source1, randsalt);
+
+			// MD5ハッシュを求める
+			byte[] MD5Hash = Hash.MD5(Ssource);
+
+			// Hashしたパスワードにsaltを連結して、
+			// passに入れるパスワードを求める
+			return Encode(Util.ConcatByteArray(MD5Hash, randsalt));
+
+		}
+
+		// target：  pass上の値
+		public override bool ValidateHash(string input, string target) {
+
+			byte[] dectarget = Decode(target);
+
+			byte[] salt = ByteArrayUtil.Slice(dectarget, dectarget.Length - saltLength, saltLength);
+
+			byte[] m0 = ByteArrayUtil.FromString(input);
+
+			byte[] hash = Hash.MD5(Util.ConcatByteArray(m0, salt));
+
+			byte[] target_trimheader = ByteArrayUtil.Slice(dectarget, 0, dectarget.Length - saltLength);
+
+			bool rt = ByteArrayUtil.Equals(hash, target_trimheader);
+
+			return rt;
+		}
+
+	}
+}

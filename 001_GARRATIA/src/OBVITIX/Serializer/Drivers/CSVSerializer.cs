@@ -1,0 +1,9 @@
+namespace OBVITIX.Serializer.Drivers
+{
+    class CSVSerializeDriver
+    {
+        public CSVSerializeDriver()
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace OBVITIX.Serializer.Drivers
+{
+    class DSCNSerializeDriver
+    {
+    }
+}

@@ -1,0 +1,48 @@
+namespace OBVITIX.Serializer {
+    using System;
+
+	using OBVITIX.Util;
+
+	using System.IO;
+
+	using Newtonsoft.Json;
+	using Newtonsoft.Json.Converters;
+
+	public class JSONSerializer {
+
+		private System.Type mType;
+
+		private JSONConverter mConverter;
+
+		public JSONSerializer(Type t) {
+			mType = t;
+			mConverter = new JSONConverter(mType);
+		}
+
+		public string Serialize(object o) {
+
+			object jo = mConverter.CreateElementCore(o, mType);
+
+			Newtonsoft.Json.JsonSerializer gs = new Newtonsoft.Json.JsonSerializer();
+			StringWriter sw = new StringWriter();
+
+			gs.Serialize(new JsonWriter(sw), jo);
+
+			return sw.ToString();
+		}
+
+		public object Deserialize(string s) {
+
+			string repl = StringUtil.Trim(s);
+
+			Newtonsoft.Json.JsonSerializer gs = new Newtonsoft.Json.JsonSerializer();
+
+			Newtonsoft.Json.JavaScriptObject jo = 
+				gs.Deserialize(
+				new Newtonsoft.Json.JsonReader(new StringReader(repl))) as JavaScriptObject;
+			
+			return mConverter.ParseElementCore(jo, mType);
+		}
+
+	}
+}

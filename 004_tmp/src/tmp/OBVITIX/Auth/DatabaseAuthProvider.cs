@@ -1,0 +1,52 @@
+using OBVITIX.Acl;
+using OBVITIX.Auth;
+using OBVITIX.Models;
+using OBVITIX.Auth.Model.Entity;
+using OBVITIX.Auth.Model.Property;
+using OBVITIX.Auth.Model.Access;
+using OBVITIX.Logs;
+using OBVITIX.Database;
+using OBVITIX.Database.Query;
+using OBVITIX.Database.Config;
+using OBVITIX.Util;
+
+namespace OBVITIX.Auth
+{
+    public class DatabaseAuthProvider : AuthProvider
+    {
+
+        private Connection connection = null;
+
+        public override bool Authenticate(string loginId, string credential)
+        {
+            ConnectionConfigElement parser = ConnectionConfigFactory.GetConfig(config.Connection);
+            connection = ConnectionFactory.GetConnection(null, parser);
+            connection.Open();
+            try
+            {
+                return base.Authenticate(loginId, credential);
+            }
+            finally
+            {
+                connection.Close();
+            }
+        }
+
+        protected override Identity LoadIdentity(string loginId)
+        {
+            Identity identity = new Identity();
+            AuthUsersAccess access = new AuthUsersAccess(connection);
+            identity.User = access.Get(loginId);
+            AccessControl nd = AclFactory.GetInstance();
+            identity.Roles = nd.GetRolesByUser(identity.User.Id);
+            return identity;
+        }
+
+        protected override bool VerifyCredential(string loginId, string credential)
+        {
+            AuthUsersAccess access = new AuthUsersAccess(connection);
+            return access.VerifyCredential(loginId, Hash(credential));
+        }
+        
+    }
+}
