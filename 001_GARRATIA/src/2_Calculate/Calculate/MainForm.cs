@@ -55,6 +55,7 @@ namespace GarratiaWinForms
                 }
                 else
                 {
+                    GlobalClass.GlobalPath = FilePathField.Text;
                     bg.RunWorkerAsync();
                     return;
                 }
