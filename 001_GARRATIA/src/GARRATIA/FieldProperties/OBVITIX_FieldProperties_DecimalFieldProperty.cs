@@ -77,7 +77,7 @@ namespace OBVITIX.FieldProperties
 			mMinValue = decimal.MinValue;
 
 			FieldType = typeof(decimal);
-			setup("decimal", "", "", "", 20, 18, 0, false, 0);
+			setup("decimal", "", "", "", 20, 18, 0, false, 0, false);
 		}
 
 		/// <summary>

@@ -10,7 +10,9 @@ namespace OBVITIX.Log
         ERROR = 2,
         WARN = 3,
         INFO = 4,
+        Debug = DEBUG, // same level as DEBUG; declared first so ToString() gives "DEBUG"
         DEBUG = 5,
+        FINE = 6,
         ALL = 99
     }
 }

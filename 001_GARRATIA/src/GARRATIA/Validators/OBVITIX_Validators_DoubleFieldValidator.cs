@@ -1,6 +1,5 @@
 using System.Text;
 
-using OBVITIX.Properties;
 using OBVITIX.FieldProperties;
 
 namespace OBVITIX.Validators

@@ -1,6 +1,5 @@
 using System.Text;
 
-using OBVITIX.Properties;
 
 namespace OBVITIX.Validators
 {

@@ -349,7 +349,8 @@ namespace OBVITIX.Serializer
             for (int c = 0; c < element.Count; c++)
             {
                 object aElement = element[c];
-                Type compoType = aElement.GetType();
+                Type compoType = t.GetElementType();
+                if (compoType == typeof(object) && aElement != null) compoType = aElement.GetType();
 
                 object retValue = ParseElementCore(aElement, compoType);
                 arrayObject.SetValue(retValue, c);
@@ -370,7 +371,8 @@ namespace OBVITIX.Serializer
             for (int cnt = 0; cnt < element.Count; cnt++)
             {
                 object aElement = element[cnt];
-                Type compoType = aElement.GetType();
+                Type compoType = arg[0];
+                if (compoType == typeof(object) && aElement != null) compoType = aElement.GetType();
                 object retValue = ParseElementCore(aElement, compoType);
                 concreteType.InvokeMember("Add",
                     BindingFlags.InvokeMethod, null, returnList, new object[] { retValue });

@@ -78,7 +78,7 @@ namespace OBVITIX.Forms
                 return;
             }
             JsonSerializer serializer = new JsonSerializer();
-            JavaScriptObject js = serializer.Deserialize(new JsonReader(new StringReader(jsonString))) as JavaScriptObject;
+            JavaScriptObject js = serializer.Deserialize(new JsonTextReader(new StringReader(jsonString)), typeof(JavaScriptObject)) as JavaScriptObject;
             foreach (string k in js.Keys)
             {
                 this.parameters.Add(new KeyValuePair<string,object>(k, js[k]));

@@ -1,4 +1,3 @@
-using OBVITIX.DataAccessor.SchemaDao;
 
 namespace OBVITIX.Models
 {

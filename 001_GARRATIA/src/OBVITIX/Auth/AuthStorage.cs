@@ -1,6 +1,5 @@
 using System;
 
-using OBVITIX.Auth.Storage;
 using OBVITIX.Util;
 
 namespace OBVITIX.Auth

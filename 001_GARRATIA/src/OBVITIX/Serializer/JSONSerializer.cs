@@ -26,7 +26,7 @@ namespace OBVITIX.Serializer {
 			Newtonsoft.Json.JsonSerializer gs = new Newtonsoft.Json.JsonSerializer();
 			StringWriter sw = new StringWriter();
 
-			gs.Serialize(new JsonWriter(sw), jo);
+			gs.Serialize(new JsonTextWriter(sw), jo);
 
 			return sw.ToString();
 		}
@@ -39,7 +39,7 @@ namespace OBVITIX.Serializer {
 
 			Newtonsoft.Json.JavaScriptObject jo = 
 				gs.Deserialize(
-				new Newtonsoft.Json.JsonReader(new StringReader(repl))) as JavaScriptObject;
+				new Newtonsoft.Json.JsonTextReader(new StringReader(repl)), typeof(JavaScriptObject)) as JavaScriptObject;
 			
 			return mConverter.ParseElementCore(jo, mType);
 		}

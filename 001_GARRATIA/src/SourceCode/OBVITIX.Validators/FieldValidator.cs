@@ -1,7 +1,6 @@
 using OBVITIX.FieldProperties;
 using System;
 using System.Text;
-using OBVITIX.Core.VO;
 using OBVITIX.MessageResources;
 using OBVITIX.Util;
 

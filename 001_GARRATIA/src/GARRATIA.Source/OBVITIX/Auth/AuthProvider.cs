@@ -1,7 +1,6 @@
 using System;
 using OBVITIX.Util;
 using OBVITIX.ErrorHandler;
-using OBVITIX.Resources.Exceptions;
 
 namespace OBVITIX.Auth
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Configuration;
 using System.Xml.Schema;
-using OBVITIX.Db;
 using OBVITIX.IO;
-using OBVITIX.Resources.Exceptions;
 using OBVITIX.Util;
 
 namespace OBVITIX.Config

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using log4net;
-using OBVITIX.Resources.Exceptions;
 using OBVITIX.Util;
 
 namespace OBVITIX.IO

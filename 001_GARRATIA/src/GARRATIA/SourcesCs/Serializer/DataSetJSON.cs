@@ -21,7 +21,7 @@ namespace OBVITIX.Serializer
         public DataSet DeserializeDataSet(TextReader reader)
         {
             JsonSerializer serializer = new JsonSerializer();
-            JavaScriptObject jso = serializer.Deserialize(new JsonReader(reader)) as JavaScriptObject;
+            JavaScriptObject jso = serializer.Deserialize(new JsonTextReader(reader), typeof(JavaScriptObject)) as JavaScriptObject;
             return parseDataSet(jso);
         }
         private JavaScriptObject createDataSetElement(DataSet data)

@@ -1,5 +1,4 @@
 using System;
-using OBVITIX.Resources.Exceptions;
 
 namespace OBVITIX.ErrorHandler
 {

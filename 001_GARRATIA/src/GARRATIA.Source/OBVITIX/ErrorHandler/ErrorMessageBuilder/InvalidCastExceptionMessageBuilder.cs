@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using OBVITIX.Resources.Exceptions;
 
 namespace OBVITIX.ErrorHandler
 {

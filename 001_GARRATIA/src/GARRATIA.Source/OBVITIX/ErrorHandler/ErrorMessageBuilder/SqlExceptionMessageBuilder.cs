@@ -2,7 +2,6 @@ using System;
 using System.Data.SqlClient;
 using System.Text;
 using System.Xml;
-using OBVITIX.Resources.Exceptions;
 
 namespace OBVITIX.ErrorHandler
 {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using log4net;
-using OBVITIX.Resources.Exceptions;
 using OBVITIX.Util;
 
 namespace OBVITIX.Serializer.Drivers

@@ -1,0 +1,11 @@
+// Stands in for Newtonsoft.Json.JavaScriptArray of Json.NET 1.x, which no Json.NET served here (9.0.1 and later) has:
+// a JSON array as a list of values (string, long, double, bool, null, JavaScriptObject, JavaScriptArray).
+using System.Collections.Generic;
+
+namespace Newtonsoft.Json
+{
+    [JsonConverter(typeof(JavaScriptValueConverter))]
+    public class JavaScriptArray : List<object>
+    {
+    }
+}
