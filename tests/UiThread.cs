@@ -8,13 +8,30 @@ namespace Tests
     /// <summary>Runs WinForms code on one STA thread and pumps its messages; closes message boxes and records their text.</summary>
     public static class UiThread
     {
+        private static readonly System.Collections.Concurrent.BlockingCollection<Action> work = new System.Collections.Concurrent.BlockingCollection<Action>();
+        private static Thread thread;
+
+        /// <summary>Runs the action on the one UI thread of the test run (Mono's WinForms keeps to one thread).</summary>
         public static void Run(Action action)
         {
+            lock (work)
+            {
+                if (thread == null)
+                {
+                    thread = new Thread(() =>
+                    {
+                        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                        foreach (Action a in work.GetConsumingEnumerable()) a();
+                    });
+                    thread.IsBackground = true;
+                    thread.SetApartmentState(ApartmentState.STA);
+                    thread.Start();
+                }
+            }
             Exception error = null;
-            var thread = new Thread(() => { try { action(); } catch (Exception e) { error = e; } });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+            var done = new ManualResetEvent(false);
+            work.Add(() => { try { action(); } catch (Exception e) { error = e; } finally { done.Set(); } });
+            done.WaitOne();
             if (error != null) throw new Exception(error.Message, error);
         }
 

@@ -127,7 +127,7 @@ namespace OBVITIX.Auth
 
                         if (type != null && typeof(IUser).IsAssignableFrom(type))
                         {
-                            serializer = new XmlSerializer(type);
+                            serializer = new XmlSerializer(type, new XmlRootAttribute("User"));
                             this.user = serializer.Deserialize(reader) as IUser;
                         }
                         else
@@ -152,7 +152,7 @@ namespace OBVITIX.Auth
 
                             if (type != null && typeof(IAclRole).IsAssignableFrom(type))
                             {
-                                serializer = new XmlSerializer(type);
+                                serializer = new XmlSerializer(type, new XmlRootAttribute("Role"));
                                 this.roles.Add(serializer.Deserialize(reader) as IAclRole);
                             }
                             else

@@ -50,7 +50,7 @@ namespace OBVITIX.Config
             {
                 string str = "";
                 //コンフィグの値取得
-                str = config.AppSettings.Settings[key].Value;
+                str = config.AppSettings.Settings[key] != null ? config.AppSettings.Settings[key].Value : null;
 
                 if (str != null) return OBVITIX.Util.NumberUtil.IntValue(str);
 

@@ -80,7 +80,7 @@ namespace OBVITIX.ErrorHandler
             }
 
             //// ３回目の処理
-            typeName = "OBVITIX.ErrorHandler," + ex.GetType().Name + "MessageBuilder";
+            typeName = "OBVITIX.ErrorHandler." + ex.GetType().Name + "MessageBuilder";
             emb = ClassLoader.CreateInstance(typeName, "");
             if (emb != null)
             {

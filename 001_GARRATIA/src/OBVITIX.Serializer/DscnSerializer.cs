@@ -184,7 +184,7 @@ namespace OBVITIX.Serializer {
                 int count = nLength;
                 ReadNext();
                 for (int i = 0; i < count; i++) {
-                    Type itemType = GetType(getSerializedTypeName(sBuffer));
+                    Type itemType = sType != "" ? GetType(getSerializedTypeName(sBuffer)) : t.GetElementType();
                     object item = parseElement(sBuffer, itemType);
                     array.SetValue(item, i);
                 }

@@ -415,7 +415,7 @@ namespace OBVITIX.AspxCommon
 			{
 				string[] resourceParameter = new string[2];
 				resourceParameter[0] = aSubSystem;
-				resourceParameter[1] = aLanguage;
+				resourceParameter[1] = aLanguage != "" ? aLanguage : System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
 				OBVITIX.MessageResources.MessageResource message
 						= OBVITIX.MessageResources.MessageResourceFactory.GetInstance(resourceParameter);
 

@@ -32,6 +32,8 @@ namespace OBVITIX.Auth
         public AbstractPasswordHash()
         {
             config = (AuthConfigSection)OBVITIX.Config.ConfigFactory.GetConfig().GetSection("authenticate");
+            encoding = config.Encode;
+            saltLength = config.SaltLength;
         }
 
         /// <summary>指定したアルゴリズムからパスワードハッシュ派生クラスのインスタンスを返す</summary>

@@ -63,7 +63,7 @@ namespace OBVITIX.Validators
 			ErrorMessage = "";
 			try
 			{
-				FloatFieldProperty p = (FloatFieldProperty)mProperty;
+				DoubleFieldProperty p = (DoubleFieldProperty)mProperty;
 				double P = double.Parse(aValue.ToString());
 				if (!OBVITIX.Util.TypeChecker.CheckNumeric(P, (double)p.MinValue, (double)p.MaxValue))
 				{

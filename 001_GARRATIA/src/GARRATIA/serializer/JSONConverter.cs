@@ -305,9 +305,9 @@ namespace OBVITIX.Serializer
             {
                 return GetType(element.ToString());
             }
-            else if (t.IsEnum)
+            else if (valueType.IsEnum)
             {
-                return Enum.Parse(t, element.ToString());
+                return Enum.Parse(valueType, element.ToString());
             }
             else if (t.IsPrimitive || t.IsValueType)
             {

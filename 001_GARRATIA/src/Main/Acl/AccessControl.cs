@@ -102,6 +102,7 @@ namespace OBVITIX.Acl
             foreach (IAclRole clientRole in roles)
             {
                 IAclRole role = this.FindRoleByName(clientRole.name);
+                found = false;
                 for (IAclResource res = resource; res != null; res = res.parent as IAclResource)
                 {
                     for (IAclRole r = role; r != null; r = r.parent as IAclRole)

@@ -14,6 +14,7 @@ namespace OBVITIX.Acl
         /// <summary>
         /// 型名
         /// </summary>
+        [System.Xml.Serialization.XmlAttribute]
         public string __TypeName
         {
             get { return this.GetType().FullName; }

@@ -19,7 +19,7 @@ namespace OBVITIX.Auth {
 
 			byte[] randsalt = Hash.GenerateRandom(saltLength);
 
-			byte[] source1 = ASCIIEncoding.ASCII.GetBytes(input);
+			byte[] source1 = ByteArrayUtil.FromString(input);
 
 			// パスワード＋salt
 			byte[] Ssource = Util.ConcatByteArray(source1, randsalt);

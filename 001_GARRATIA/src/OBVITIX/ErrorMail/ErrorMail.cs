@@ -75,7 +75,7 @@ namespace OBVITIX.ErrorMail
 				mailMessage.CC.Add(section.CC[i]);
 			for (int i = 0; i < section.Bcc.Count; i++)
 				mailMessage.Bcc.Add(section.Bcc[i]);
-			mailMessage.ReplyTo = section.ReplyTo;
+			if (section.ReplyTo != null) mailMessage.ReplyTo = section.ReplyTo; // Mono は null を受け付けない
 			mailMessage.Sender = section.Sender;
 
 			// 件名
@@ -90,7 +90,7 @@ namespace OBVITIX.ErrorMail
 			System.Text.Encoding encoding = System.Text.Encoding.GetEncoding("iso-2022-jp");
 			byte[] buf = encoding.GetBytes(body);
 			System.Net.Mail.AlternateView view = new System.Net.Mail.AlternateView(
-				new System.IO.MemoryStream(buf), "text/plain; charset=iso-2022-jp");
+				new System.IO.MemoryStream(buf), new System.Net.Mime.ContentType("text/plain; charset=iso-2022-jp"));
 			view.TransferEncoding = System.Net.Mime.TransferEncoding.SevenBit;
 			mailMessage.AlternateViews.Add(view);
 		}

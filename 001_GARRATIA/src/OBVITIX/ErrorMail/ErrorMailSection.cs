@@ -49,6 +49,8 @@ namespace OBVITIX.ErrorMail
 			System.Configuration.DefaultSection section =
 					(System.Configuration.DefaultSection)config.GetSection("errorMail");
 			if (section == null) return;
+			// Mono の GetRawXml() は null を返すため、定義ファイルのセクションを設定する
+			if (section.SectionInformation.GetRawXml() == null) section.SectionInformation.SetRawXml(System.Xml.Linq.XElement.Load(config.FilePath).Element("errorMail").ToString());
 			SetField(section);
 		}
 

@@ -39,7 +39,7 @@ namespace OBVITIX.IO {
 				break;
 			}
 
-			if (string.IsNullOrEmpty(lineBuffer)) {
+			if (string.IsNullOrEmpty(lineBuffer) || lineBuffer.StartsWith(";")) {
 				lineBuffer = null;
 				return false;
 			}

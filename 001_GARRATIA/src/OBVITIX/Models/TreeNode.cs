@@ -103,6 +103,7 @@ namespace OBVITIX.Models
         /// <summary>
         /// 子ノード
         /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
         public IEnumerable<ITreeNode> children
         {
             get
@@ -123,6 +124,7 @@ namespace OBVITIX.Models
         /// <summary>
         /// 親ノード
         /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
         public ITreeNode parent
         {
             get
@@ -208,15 +210,17 @@ namespace OBVITIX.Models
             while(itr.MoveNext())
             {
                 IEnumerator<ITreeNode> c = currentNode.children.GetEnumerator();
+                ret = null;
                 while(c.MoveNext())
                 {
                     if (c.Current.name == itr.Current) {
-                        ret = currentNode;
+                        ret = c.Current;
                     } else {
                         //do nothing
                     }
                 }
-                break;
+                if (ret == null) break;
+                currentNode = ret;
             }
             return ret;
         }

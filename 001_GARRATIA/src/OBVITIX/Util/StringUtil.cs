@@ -220,17 +220,17 @@ namespace OBVITIX.Util {
 		}
 
 		/// <summary>
-		/// バイト配列を UTF-8 として文字列にする
+		/// バイト配列を1バイト1文字（ISO-8859-1）の文字列にする（StringToBytesで元に戻る）
 		/// </summary>
 		public static string BytesToString(byte[] bytes) {
-			return ByteArrayUtil.ToString(bytes);
+			return ByteArrayUtil.ToString(bytes, Encoding.GetEncoding(28591));
 		}
 
 		/// <summary>
-		/// 文字列を UTF-8 のバイト配列にする
+		/// BytesToStringで作った文字列をバイト配列に戻す
 		/// </summary>
 		public static byte[] StringToBytes(string s) {
-			return ByteArrayUtil.FromString(s);
+			return ByteArrayUtil.FromString(s, Encoding.GetEncoding(28591));
 		}
 
 		/// <summary>

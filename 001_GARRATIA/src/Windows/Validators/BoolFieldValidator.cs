@@ -31,6 +31,7 @@ namespace OBVITIX.Validators
             {
                 if (aValue is bool) return true;
                 ErrorMessage = String.Format(mResource.GetString("ERR_INVALID_FORMAT"),mProperty.DisplayName);
+                return false;
             }
             catch 
             {

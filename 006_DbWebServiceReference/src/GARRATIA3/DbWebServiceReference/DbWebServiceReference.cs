@@ -11,7 +11,6 @@ using System.Xml.Serialization;
 using System.IO;
 using System.Xml;
 using OBVITIX.Util;
-using OBVITIX.Base;
 using System.Net;
 using OBVITIX.Auth;
 

@@ -143,7 +143,7 @@ namespace OBVITIX.Windows.Forms.Adapters
 			if(outputFormat != "")
 				return;
 
-			string intFormat = StringUtil.Repeat("#", intPartMaxLength);
+			string intFormat = StringUtil.Repeat("#", intPartMaxLength - 1) + "0";
 			string decimalFormat = StringUtil.Repeat("#", decimalPartMaxLength);
 			string format = intFormat + ((decimalPartMaxLength > 0)?("." + decimalFormat):(""));
 			outputFormat = format;
@@ -293,7 +293,7 @@ namespace OBVITIX.Windows.Forms.Adapters
 
 		private void validatingHandler(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			decimal? result = (decimal?)filter.FilterValue(theControl.Text);
+			decimal? result = filter.FilterValue(theControl.Text) as decimal?;
 			theControl.Text = formatValue(result);
 		}
 	}

@@ -5,6 +5,7 @@ namespace OBVITIX.Windows.Forms.Adapters
 {
 	using OBVITIX.Models;
 	using OBVITIX.Database;
+	using TreeNode = System.Windows.Forms.TreeNode;
 
 	public abstract class AbstractTreeViewAdapter
 	{

@@ -151,6 +151,7 @@ namespace OBVITIX.Windows.Forms
             this.treeView1.TabIndex = 6;
             this.treeView1.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.treeView1_BeforeExpand);
             this.treeView1.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView1_AfterSelect);
+            this.treeView1.ContextMenuStrip = this.contextMenuStrip1;
             // 
             // ExitToolStripMenuItem
             // 
@@ -218,6 +219,7 @@ namespace OBVITIX.Windows.Forms
             // 
             // NodeToolStripMenuItem
             // 
+            this.NodeToolStripMenuItem.DropDown = this.contextMenuStrip1;
             this.NodeToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.NewNodeToolStripMenuItem,
             this.EditNodeToolStripMenuItem3,

@@ -22,7 +22,7 @@ namespace OBVITIX.Validators
 
 			try
 			{
-				if (aValue is double)
+				if (aValue is float)
 				{
 					return true;
 				}

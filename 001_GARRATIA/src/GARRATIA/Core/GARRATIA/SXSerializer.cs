@@ -296,7 +296,7 @@ namespace OBVITIX.Serializer
             bool isNullableType = IsNullable(parseType);
             if (isNullableType) parseType = parseType.GetGenericArguments()[0];
 
-            if (element == null) return null;
+            if (element == null || (isNullableType && !element.HasAttribute("value"))) return null;
             string value = element.GetAttribute("value");
             if (parseType == typeof(DateTime))
             {
@@ -314,7 +314,7 @@ namespace OBVITIX.Serializer
             }
             if (parseType.IsEnum)
             {
-                int ret = (int)Convert.ChangeType(value, parseType);
+                object ret = Enum.Parse(parseType, value);
                 return ret;
             }
             else if (parseType.IsPrimitive || parseType.IsValueType)
@@ -375,7 +375,7 @@ namespace OBVITIX.Serializer
                 {
                     XmlElement child = (XmlElement)element.ChildNodes[i];
                     string typeName = child.GetAttribute("type");
-                    Type subType = GetType(typeName);
+                    Type subType = typeName != "" ? GetType(typeName) : t.GetElementType();
                     Object retObj = ParseElementCore(child, subType);
                     retArray.SetValue(retObj, i);
                 }

@@ -198,6 +198,15 @@ namespace OBVITIX.AspxCommon
             clientClassRegister.RegisterNameSpace(n); 
         }
 
+        /// <summary>
+        /// 登録されたクライアントクラスをスクリプトブロックとして出力します
+        /// </summary>
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            if (clientClassRegister != null) ClientScript.RegisterClientScriptBlock(typeof(AspxPage), "ClientClassRegister", clientClassRegister.BuildScriptBlock(), true);
+        }
+
 
 	}
 }

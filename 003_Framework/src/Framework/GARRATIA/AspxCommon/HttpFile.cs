@@ -88,7 +88,7 @@ namespace OBVITIX.AspxCommon
                 byte[] lBuffer = lBinaryReader.ReadBytes(postedFile.ContentLength);
                 lBinaryReader.Close();
 
-                return WriteBinary(aDestinationFileDir + "\\" + lFileName, lBuffer, FileMode.Create);
+                return WriteBinary(Path.Combine(aDestinationFileDir, lFileName), lBuffer, FileMode.Create);
         }
         /// <summary>
         /// ファイルダウンロード処理
@@ -199,7 +199,7 @@ namespace OBVITIX.AspxCommon
             try
             {   
                 string currentDir = HttpContext.Current.Server.MapPath("~/");
-                reader = new StreamReader(currentDir + "\\mime.types");
+                reader = new StreamReader(Path.Combine(currentDir, "mime.types"));
                 while (!reader.EndOfStream)
                 {
                     string line = reader.ReadLine();

@@ -4,9 +4,7 @@ using OBVITIX.Models;
 using OBVITIX.Auth.Model.Entity;
 using OBVITIX.Auth.Model.Property;
 using OBVITIX.Auth.Model.Access;
-using OBVITIX.Logs;
 using OBVITIX.Database;
-using OBVITIX.Database.Query;
 using OBVITIX.Database.Config;
 using OBVITIX.Util;
 
@@ -44,8 +42,8 @@ namespace OBVITIX.Auth
 
         protected override bool VerifyCredential(string loginId, string credential)
         {
-            AuthUsersAccess access = new AuthUsersAccess(connection);
-            return access.VerifyCredential(loginId, Hash(credential));
+            AuthUsersEntity user = new TableAccess<AuthUsersEntity, AuthUsersProperty>(connection).Get(new AuthUsersEntity { LoginId = loginId });
+            return user != null && AbstractPasswordHash.GetInstance(config.HashMethod, config.Encode, config.SaltLength).ValidateHash(credential, user.Password);
         }
         
     }

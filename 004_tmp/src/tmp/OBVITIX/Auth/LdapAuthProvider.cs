@@ -5,7 +5,6 @@ using OBVITIX.Config;
 using OBVITIX.Models;
 using OBVITIX.Util;
 using OBVITIX.Acl;
-using OBVITIX.Logs;
 
 namespace OBVITIX.Auth
 {
@@ -65,7 +64,7 @@ namespace OBVITIX.Auth
                     ldapPrincipal,
                     ldapCredential,
                     AuthenticationTypes.None);
-                object obj = root.NativeObject; // need this so it dosent bind lazzy
+                root.RefreshCache(); // need this so it dosent bind lazzy
 
 
                 DirectorySearcher searcher = new DirectorySearcher();
@@ -127,7 +126,7 @@ namespace OBVITIX.Auth
                     credential,
                     AuthenticationTypes.None))
                 {
-                    object obj = userEntry.NativeObject; // forces the bind with the user's credential
+                    userEntry.RefreshCache(); // forces the bind with the user's credential
                 }
                 return true;
             }

@@ -1,9 +1,7 @@
 using System;
 using System.Security.Principal;
 
-using OBVITIX.Core.ErrorHandler;
 using OBVITIX.ErrorHandler;
-using OBVITIX.Core.Log;
 
 namespace OBVITIX.Web.ErrorHandler
 {
@@ -24,8 +22,7 @@ namespace OBVITIX.Web.ErrorHandler
         {
             ErrorMessageBuilder eMsgBuilder = ErrorMessageBuilderFactory.GetInstance(ex);
             // ①ログ出力
-            eMsgBuilder.WriteLog(
-                        OBVITIX.Core.Log.LogHandler.LogLevel.ERROR);
+            eMsgBuilder.WriteLog();
         }
     }
 }

@@ -7,7 +7,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Text;
 
-using Convert = OBVITIX.Core.Util.Convert;
 using AttributeCollection = System.Web.UI.AttributeCollection;
 
 namespace OBVITIX.Web.Controls

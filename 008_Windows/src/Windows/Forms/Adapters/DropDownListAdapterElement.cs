@@ -33,7 +33,7 @@ namespace OBVITIX.Windows.Forms.Adapters
             else
             {
                 theValue = filter.FilterValue(theControl.SelectedValue);
-                text = theControl.SelectedText;
+                text = theControl.Text;
             }
         }
    

@@ -20,7 +20,7 @@ namespace OBVITIX.Auth
             byte[] saltBytes  = ByteArrayUtil.Slice(targetBytes, targetBytes.Length - saltLength, saltLength);
             byte[] inputBytes = ByteArrayUtil.FromString(input);
             byte[] retBytes = Hash.SHA1(Util.Util.ConcatByteArray(inputBytes, saltBytes));
-            byte[] t = ByteArrayUtil.Slice(targetBytes, 0, targetBytes.Length - config.SaltLength);
+            byte[] t = ByteArrayUtil.Slice(targetBytes, 0, targetBytes.Length - saltLength);
             bool cmp = ByteArrayUtil.Equals(retBytes, t);
             return cmp;
         }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 
-using OBVITIX.Conditions;
 using OBVITIX.FieldProperties;
 using OBVITIX.Log;
 using OBVITIX.Models;

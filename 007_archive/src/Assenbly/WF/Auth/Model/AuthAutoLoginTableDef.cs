@@ -9,10 +9,8 @@ using System;
 using System.Data.SqlTypes;
 using System.Security.Authentication;
 using OBVITIX.Auth;
-using OBVITIX.Model;
 using OBVITIX.Util;
 using OBVITIX.Web.Auth.Model;
-using Convert = OBVITIX.Core.Util.Convert;
 
 namespace OBVITIX.Web.Auth.Model
 {

@@ -10,9 +10,7 @@ using System.Data.SqlTypes;
 using System.Security.Authentication;
 using OBVITIX.Auth;
 using OBVITIX.Database;
-using OBVITIX.Model;
 using OBVITIX.Web.Auth.Model;
-using Convert = OBVITIX.Core.Util.Convert;
 
 namespace OBVITIX.Web.Auth.Model
 {

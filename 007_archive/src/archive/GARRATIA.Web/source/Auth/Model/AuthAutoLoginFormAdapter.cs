@@ -6,7 +6,6 @@
 // Create Date : 2012-05-29 22:25:51
 //
 // ------------------------------------------------------------------
-using OBVITIX.Web.Forms;
 using OBVITIX.Models;
 using System ;
 using OBVITIX.Util;

@@ -36,7 +36,7 @@ namespace OBVITIX.Web.Auth.Model {
 		/// 本コンストラクタは指定した<see cref="OBVITIX.Database.Connection"/>から自動生成し、プロパティ情報を格納します
 		/// </summary>
 		/// <param name="db"><see cref="OBVITIX.Database.Connection"/>を指定します</param>
-		public AuthAutoLoginTableAccess(Connection db) : base() {
+		public AuthAutoLoginTableAccess(Connection db) : base(db) {
 			connection = db ;
 			property = new AuthAutoLoginTableProperty() ;
 		}
@@ -48,7 +48,7 @@ namespace OBVITIX.Web.Auth.Model {
 		/// </summary>
 		/// <param name="db"><see cref="OBVITIX.Database.Connection"/>を指定します</param>
 		/// <param name="property"><see cref="AuthAutoLoginTableProperty"/>を指定します</param>
-		public AuthAutoLoginTableAccess(Connection db,AuthAutoLoginTableProperty property) : base() {
+		public AuthAutoLoginTableAccess(Connection db,AuthAutoLoginTableProperty property) : base(db ,property) {
 			connection = db ;
 			this.property = property ;
 		}

@@ -1,6 +1,5 @@
 using System;
 using OBVITIX.Util ;
-using OBVITIX.Validations ;
 using OBVITIX.Models;
 
 

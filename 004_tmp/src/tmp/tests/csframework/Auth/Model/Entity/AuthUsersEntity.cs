@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using OBVITIX.Util;
 using OBVITIX.Database.TableCommand;
 using OBVITIX.Models;
-using OBVITIX.Models.Binder;
 using OBVITIX.FieldProperties;
 using OBVITIX.Auth.Model.TableRow;
 

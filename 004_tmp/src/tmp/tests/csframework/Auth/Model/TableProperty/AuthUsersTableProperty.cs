@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using OBVITIX.Util;
-using OBVITIX.Utility.IDGenerator;
 using OBVITIX.Forms;
 using OBVITIX.Database;
 using OBVITIX.Database.TableCommand;
 using OBVITIX.Models;
-using OBVITIX.Models.Binder;
 using OBVITIX.FieldProperties;
 
 namespace OBVITIX.Auth.Model.TableProperty

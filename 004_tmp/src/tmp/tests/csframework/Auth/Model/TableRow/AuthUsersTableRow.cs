@@ -2,7 +2,6 @@ using System;
 using OBVITIX.Util;
 using OBVITIX.Database.TableCommand;
 using OBVITIX.Models;
-using OBVITIX.Models.Binder;
 using OBVITIX.FieldProperties;
 
 namespace OBVITIX.Auth.Model.TableRow

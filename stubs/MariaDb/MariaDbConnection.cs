@@ -1,0 +1,194 @@
+// Stand-in for SQL Server (OBVITIX.Database.Driver.SqlServerConnection), which does not run on these machines:
+// a Connection that runs the framework's commands on a local MariaDB in sql_mode MSSQL ([bracket] identifiers)
+// through MySqlConnector. config: url "host[,port]" (environment variables such as %OBVITIX_MARIADB_PORT% are
+// expanded, for a server started per run), database, user, password (encrypted when encryptUser),
+// option (added to the connection string). T-SQL that MariaDB lacks a plain equivalent for (TOP, declare/if/begin
+// batches) is not translated and fails here.
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Text;
+using System.Text.RegularExpressions;
+using MySqlConnector;
+using OBVITIX.Util;
+
+namespace OBVITIX.Database.Driver
+{
+    public class MariaDbConnection : Connection
+    {
+        protected MySqlConnection connection;
+        protected MySqlTransaction transaction;
+
+        public MariaDbConnection() : base()
+        {
+            connection = null;
+            transaction = null;
+        }
+
+        protected virtual string BuildConnectionString()
+        {
+            MySqlConnectionStringBuilder builder = new MySqlConnectionStringBuilder();
+            string[] server = Environment.ExpandEnvironmentVariables(config.Url ?? "").Split(',');
+            builder.Server = server[0].Trim();
+            if (server.Length > 1) builder.Port = uint.Parse(server[1].Trim());
+            if (!string.IsNullOrEmpty(config.Database)) builder.Database = config.Database;
+            Crypt crypt = new Crypt();
+            builder.UserID = config.EncryptUser ? crypt.DecryptString(config.User) : config.User;
+            builder.Password = config.EncryptUser ? crypt.DecryptString(config.Password) : config.Password;
+            builder.ConnectionTimeout = (uint)connectionTimeout;
+
+            string result = builder.ConnectionString;
+            if (!string.IsNullOrEmpty(config.Option)) result += ";" + config.Option;
+            return result;
+        }
+
+        protected override void OpenInternal(IsolationLevel isolation, bool beginTransaction)
+        {
+            try
+            {
+                connection = new MySqlConnection(BuildConnectionString());
+                connection.Open();
+                // SQL Server's dialect: [bracket] and "double quote" identifiers, errors on bad data
+                new MySqlCommand("SET SESSION sql_mode='MSSQL,STRICT_TRANS_TABLES'", connection).ExecuteNonQuery();
+            }
+            catch (MySqlException e)
+            {
+                if (connection != null) connection.Close();
+                connection = null;
+                throw BuildException(e);
+            }
+            if (beginTransaction) BeginTransaction(isolation);
+        }
+
+        protected override void CloseInternal(bool commitTransaction)
+        {
+            if (connection == null) return;
+            try
+            {
+                if (transaction != null)
+                {
+                    if (commitTransaction) CommitTransactionInternal();
+                    else RollbackTransactionInternal();
+                    transactionCount = 0;
+                }
+            }
+            finally
+            {
+                connection.Close();
+                connection = null;
+            }
+        }
+
+        protected override void BeginTransactionInternal(IsolationLevel isolation)
+        {
+            transaction = connection.BeginTransaction(isolation);
+        }
+
+        protected override void CommitTransactionInternal()
+        {
+            transaction.Commit();
+            transaction = null;
+        }
+
+        protected override void RollbackTransactionInternal()
+        {
+            transaction.Rollback();
+            transaction = null;
+        }
+
+        /// <summary>
+        /// T-SQL forms with a plain MariaDB equivalent: DELETE without FROM, GETDATE(), ISNULL(a, b).
+        /// </summary>
+        protected virtual string TranslateText(string text)
+        {
+            text = Regex.Replace(text, @"^(\s*DELETE)\s+(?!FROM\b)", "$1 FROM ", RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, @"\bGETDATE\s*\(\s*\)", "NOW()", RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, @"\bISNULL\s*\(", "IFNULL(", RegexOptions.IgnoreCase);
+            return text;
+        }
+
+        protected override DbCommand CreateDbCommand(Command command)
+        {
+            MySqlCommand dbCommand = new MySqlCommand(TranslateText(command.Text), connection, transaction);
+            dbCommand.CommandType = command.CommandType;
+            foreach (Parameter param in command.Parameters)
+            {
+                MySqlParameter p = new MySqlParameter();
+                p.ParameterName = param.ParameterName;
+                // AnsiString is the unset type (Parameter(name, value)): the value gives the type
+                if (param.ParameterType != DbType.AnsiString) p.DbType = param.ParameterType;
+                if (param.Length > 0) p.Size = param.Length;
+                if (param.ParameterType == DbType.Decimal)
+                {
+                    p.Precision = (byte)param.Precision;
+                    p.Scale = (byte)param.Scale;
+                }
+                p.Direction = param.ParameterDirection;
+                p.Value = FixValue(param.ParameterValue);
+                dbCommand.Parameters.Add(p);
+            }
+            return dbCommand;
+        }
+
+        protected override DbDataAdapter CreateDataAdapter()
+        {
+            return new MySqlDataAdapter();
+        }
+
+        /// <summary>
+        /// COUNT(*) and integer arithmetic give BIGINT in MariaDB, INT in SQL Server: callers cast to int.
+        /// </summary>
+        public override object ExecuteScalar(Command command, int timeout)
+        {
+            object result = base.ExecuteScalar(command, timeout);
+            if (result is long && (long)result >= int.MinValue && (long)result <= int.MaxValue)
+                return (int)(long)result;
+            return result;
+        }
+
+        public override DateTime SystemDate()
+        {
+            return (DateTime)ExecuteScalar(new Command("SELECT NOW()", CommandType.Text));
+        }
+
+        protected override ConnectionException BuildException(DbException ex, params Command[] commands)
+        {
+            MySqlException e = ex as MySqlException;
+            if (e == null) return new ConnectionException(ex.Message, ex.ErrorCode, commands);
+            return new ConnectionException(e.Message, e.Number, 0, config.Url, "", 0, commands);
+        }
+
+        #region dialect
+        public override bool supportsTop() { return false; }
+        public override bool supportsLimit() { return true; }
+        public override bool supportsOffset() { return true; }
+
+        public override string NamedParameterPrefix() { return "@"; }
+
+        public override string QuoteIdentifier(string identifier)
+        {
+            return quoteIdentifier ? "`" + identifier.Replace("`", "``") + "`" : identifier;
+        }
+
+        public override string EscapeWildCards(string value)
+        {
+            StringBuilder result = new StringBuilder(value);
+
+            result.Replace("\\", "\\\\");
+            result.Replace("%", "\\%");
+            result.Replace("_", "\\_");
+
+            return result.ToString();
+        }
+
+        public override string Quote(string value)
+        {
+            StringBuilder result = new StringBuilder(value);
+
+            result.Replace("\\", "\\\\");
+            result.Replace("'", "''");
+            return "'" + result.ToString() + "'";
+        }
+        #endregion
+    }
+}

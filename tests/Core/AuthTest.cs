@@ -1,0 +1,50 @@
+using System.IO;
+using System.Xml.Serialization;
+using OBVITIX.Acl;
+using OBVITIX.Auth;
+using Xunit;
+
+namespace Tests.Core
+{
+    public class AuthTest
+    {
+        [Fact]
+        public void NullProviderLogsInAndOut()
+        {
+            AuthProvider p = AuthProviderFactory.GetInstance();
+            Assert.IsType<NullAuthProvider>(p);
+            Assert.False(p.Authenticate("nulluser", "wrong"));
+            Assert.False(p.Authenticate("someone", "nulluser"));
+            Assert.False(p.IsAuthenticated());
+            Assert.Null(p.GetIdentity());
+            Assert.True(p.Authenticate("nulluser", "nulluser"));
+            try
+            {
+                Assert.True(AuthProviderFactory.GetInstance().IsAuthenticated());
+                Assert.Equal("nulluser", p.GetIdentity().Name);
+            }
+            finally
+            {
+                p.Logout();
+            }
+            Assert.False(p.IsAuthenticated());
+            Assert.Null(p.GetIdentity());
+            // the provider hashes with hashMethod/encode/saltLength of the section
+            Assert.True(AbstractPasswordHash.GetInstance("SSHA", "HEX", 4).ValidateHash("pw", p.Hash("pw")));
+        }
+
+        [Fact]
+        public void IdentityRoundTripsThroughXml()
+        {
+            Identity id = new Identity(new NullUser());
+            id.Roles.Add(new AclRole { id = 1, name = "admin" });
+            id.Roles.Add(new AclRole { id = 2, name = "staff" });
+            StringWriter w = new StringWriter();
+            new XmlSerializer(typeof(Identity)).Serialize(w, id);
+            Identity back = (Identity)new XmlSerializer(typeof(Identity)).Deserialize(new StringReader(w.ToString()));
+            Assert.IsType<NullUser>(back.User);
+            Assert.Equal("nulluser", back.Name);
+            Assert.Equal(new[] { "1:admin", "2:staff" }, back.Roles.ConvertAll(r => r.id + ":" + r.name));
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using OBVITIX.Auth;
+using Xunit;
+
+namespace Tests.Core
+{
+    public class HashTest
+    {
+        [Theory]
+        [InlineData("MD5", "BASE64")] [InlineData("MD5", "HEX")] [InlineData("MD5", "PLAIN")]
+        [InlineData("SHA", "BASE64")] [InlineData("SHA", "HEX")] [InlineData("SHA", "PLAIN")]
+        [InlineData("SMD5", "BASE64")] [InlineData("SMD5", "HEX")] [InlineData("SMD5", "PLAIN")]
+        [InlineData("SSHA", "BASE64")] [InlineData("SSHA", "HEX")] [InlineData("SSHA", "PLAIN")]
+        [InlineData("", "BASE64")] [InlineData("", "HEX")] [InlineData("", "PLAIN")]
+        public void HashAcceptsTheRightPasswordOnly(string method, string encoding)
+        {
+            // salt length 8 here, 4 in the authenticate section
+            AbstractPasswordHash h = AbstractPasswordHash.GetInstance(method, encoding, 8);
+            foreach (string pw in new[] { "secret123", "パスワード" })
+            {
+                string hash = h.CreateHash(pw);
+                Assert.NotEqual("", hash);
+                Assert.True(h.ValidateHash(pw, hash));
+                Assert.False(h.ValidateHash(pw + "x", hash));
+                if (method.Length == 4) Assert.NotEqual(hash, h.CreateHash(pw));
+            }
+        }
+
+        [Fact]
+        public void MethodOnlyTakesEncodingAndSaltFromConfig()
+        {
+            Assert.Equal("900150983cd24fb0d6963f7d28e17f72", AbstractPasswordHash.GetInstance("MD5").CreateHash("abc"));
+            Assert.Equal("qZk+NkcGgWq6PiVxeFDCbJzQ2J0=", AbstractPasswordHash.GetInstance("SHA", "BASE64", 0).CreateHash("abc"));
+            AbstractPasswordHash s = AbstractPasswordHash.GetInstance("SSHA");
+            string hash = s.CreateHash("abc");
+            Assert.Equal((20 + 4) * 2, hash.Length);
+            Assert.True(s.ValidateHash("abc", hash));
+            Assert.False(s.ValidateHash("abd", hash));
+        }
+    }
+}
