@@ -34,14 +34,6 @@ namespace OBVITIX.Config
 		{
 			return ((DataAccessConfigElement)element).Name;
 		}
-
-		/// <summary>
-		/// 名前で接続定義を取得します。無い場合はnullを返します。
-		/// </summary>
-		public new DataAccessConfigElement this[string name]
-		{
-			get { return (DataAccessConfigElement)BaseGet(name); }
-		}
 	}
 
 	/// <summary>
@@ -54,76 +46,6 @@ namespace OBVITIX.Config
 		{
 			get { return (string)this["name"]; }
 			set { this["name"] = value; }
-		}
-
-		[ConfigurationProperty("className", DefaultValue = "OBVITIX.Database.Driver.SqlServerConnection,OBVITIX.Database")]
-		public string ClassName
-		{
-			get { return (string)this["className"]; }
-			set { this["className"] = value; }
-		}
-
-		[ConfigurationProperty("url")]
-		public string Url
-		{
-			get { return (string)this["url"]; }
-			set { this["url"] = value; }
-		}
-
-		[ConfigurationProperty("database")]
-		public string Database
-		{
-			get { return (string)this["database"]; }
-			set { this["database"] = value; }
-		}
-
-		[ConfigurationProperty("user")]
-		public string User
-		{
-			get { return (string)this["user"]; }
-			set { this["user"] = value; }
-		}
-
-		[ConfigurationProperty("password")]
-		public string Password
-		{
-			get { return (string)this["password"]; }
-			set { this["password"] = value; }
-		}
-
-		[ConfigurationProperty("option")]
-		public string Option
-		{
-			get { return (string)this["option"]; }
-			set { this["option"] = value; }
-		}
-
-		[ConfigurationProperty("quoteStyle", DefaultValue = 0)]
-		public int QuoteStyle
-		{
-			get { return (int)this["quoteStyle"]; }
-			set { this["quoteStyle"] = value; }
-		}
-
-		[ConfigurationProperty("connectionTimeout", DefaultValue = 0)]
-		public int ConnectionTimeout
-		{
-			get { return (int)this["connectionTimeout"]; }
-			set { this["connectionTimeout"] = value; }
-		}
-
-		[ConfigurationProperty("commandTimeout", DefaultValue = 0)]
-		public int CommandTimeout
-		{
-			get { return (int)this["commandTimeout"]; }
-			set { this["commandTimeout"] = value; }
-		}
-
-		[ConfigurationProperty("encryptUser", DefaultValue = true)]
-		public bool EncryptUser
-		{
-			get { return (bool)this["encryptUser"]; }
-			set { this["encryptUser"] = value; }
 		}
 	}
 }
