@@ -14,6 +14,7 @@ namespace Tests.Support
     /// assemblies of the test output folder and all they reference from there (with *.dll.config and *.so), served by
     /// fastcgi-mono-server4 behind nginx on 127.0.0.1 (the port given, or a free one; fastcgi on a free one).
     /// Started once per site folder and run; both servers stop when the test process ends.
+    /// A layout action, if given, gets the site folder to add files before the servers start.
     /// </summary>
     public class WebServer
     {
@@ -27,20 +28,25 @@ namespace Tests.Support
 
         public static WebServer Start(string site, string virtualPath, int port, params string[] assemblies)
         {
+            return Start(site, virtualPath, port, null, assemblies);
+        }
+
+        public static WebServer Start(string site, string virtualPath, int port, Action<string> layout, params string[] assemblies)
+        {
             lock (started)
             {
                 WebServer server;
                 if (!started.TryGetValue(site, out server))
                 {
                     server = new WebServer();
-                    server.Launch(site, virtualPath.TrimEnd('/'), port, assemblies);
+                    server.Launch(site, virtualPath.TrimEnd('/'), port, layout, assemblies);
                     started[site] = server;
                 }
                 return server;
             }
         }
 
-        private void Launch(string site, string virtualPath, int port, string[] assemblies)
+        private void Launch(string site, string virtualPath, int port, Action<string> layout, string[] assemblies)
         {
             dir = Path.Combine(Path.GetTempPath(), "obvitix-web-" + Process.GetCurrentProcess().Id + "-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             string root = Path.Combine(dir, "root");
@@ -51,6 +57,7 @@ namespace Tests.Support
             string output = AppDomain.CurrentDomain.BaseDirectory;
             foreach (string name in assemblies) CopyAssembly(output, bin, name);
             foreach (string so in Directory.GetFiles(output, "*.so")) File.Copy(so, Path.Combine(bin, Path.GetFileName(so)), true);
+            if (layout != null) layout(SiteDir);
 
             int fastcgi = FreePort();
             Port = port != 0 ? port : FreePort();
