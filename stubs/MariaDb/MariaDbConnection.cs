@@ -1,5 +1,5 @@
 // Stand-in for SQL Server (OBVITIX.Database.Driver.SqlServerConnection), which does not run on these machines:
-// a Connection that runs the framework's commands on a local MariaDB in sql_mode MSSQL ([bracket] identifiers)
+// a SqlServerConnection (its transactions and commands kept) that runs the framework's commands on a local MariaDB in sql_mode MSSQL ([bracket] identifiers)
 // through MySqlConnector. config: url "host[,port]" (environment variables such as %OBVITIX_MARIADB_PORT% are
 // expanded, for a server started per run), database, user, password (encrypted when encryptUser),
 // option (added to the connection string). T-SQL that MariaDB lacks a plain equivalent for (TOP, declare/if/begin
@@ -14,18 +14,9 @@ using OBVITIX.Util;
 
 namespace OBVITIX.Database.Driver
 {
-    public class MariaDbConnection : Connection
+    public class MariaDbConnection : SqlServerConnection
     {
-        protected MySqlConnection connection;
-        protected MySqlTransaction transaction;
-
-        public MariaDbConnection() : base()
-        {
-            connection = null;
-            transaction = null;
-        }
-
-        protected virtual string BuildConnectionString()
+        protected override string BuildConnectionString()
         {
             MySqlConnectionStringBuilder builder = new MySqlConnectionStringBuilder();
             string[] server = Environment.ExpandEnvironmentVariables(config.Url ?? "").Split(',');
@@ -42,92 +33,38 @@ namespace OBVITIX.Database.Driver
             return result;
         }
 
+        protected override DbConnection CreateConnection(string connectionString)
+        {
+            return new MySqlConnection(connectionString);
+        }
+
         protected override void OpenInternal(IsolationLevel isolation, bool beginTransaction)
         {
+            base.OpenInternal(isolation, false);
+            // SQL Server's dialect: [bracket] and "double quote" identifiers, errors on bad data
             try
             {
-                connection = new MySqlConnection(BuildConnectionString());
-                connection.Open();
-                // SQL Server's dialect: [bracket] and "double quote" identifiers, errors on bad data
-                new MySqlCommand("SET SESSION sql_mode='MSSQL,STRICT_TRANS_TABLES'", connection).ExecuteNonQuery();
+                new MySqlCommand("SET SESSION sql_mode='MSSQL,STRICT_TRANS_TABLES'", (MySqlConnection)connection).ExecuteNonQuery();
             }
             catch (MySqlException e)
             {
-                if (connection != null) connection.Close();
+                connection.Close();
                 connection = null;
                 throw BuildException(e);
             }
             if (beginTransaction) BeginTransaction(isolation);
         }
 
-        protected override void CloseInternal(bool commitTransaction)
-        {
-            if (connection == null) return;
-            try
-            {
-                if (transaction != null)
-                {
-                    if (commitTransaction) CommitTransactionInternal();
-                    else RollbackTransactionInternal();
-                    transactionCount = 0;
-                }
-            }
-            finally
-            {
-                connection.Close();
-                connection = null;
-            }
-        }
-
-        protected override void BeginTransactionInternal(IsolationLevel isolation)
-        {
-            transaction = connection.BeginTransaction(isolation);
-        }
-
-        protected override void CommitTransactionInternal()
-        {
-            transaction.Commit();
-            transaction = null;
-        }
-
-        protected override void RollbackTransactionInternal()
-        {
-            transaction.Rollback();
-            transaction = null;
-        }
-
         /// <summary>
         /// T-SQL forms with a plain MariaDB equivalent: DELETE without FROM, GETDATE(), ISNULL(a, b).
         /// </summary>
-        protected virtual string TranslateText(string text)
+        protected override string CommandText(Command command)
         {
+            string text = command.Text;
             text = Regex.Replace(text, @"^(\s*DELETE)\s+(?!FROM\b)", "$1 FROM ", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, @"\bGETDATE\s*\(\s*\)", "NOW()", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, @"\bISNULL\s*\(", "IFNULL(", RegexOptions.IgnoreCase);
             return text;
-        }
-
-        protected override DbCommand CreateDbCommand(Command command)
-        {
-            MySqlCommand dbCommand = new MySqlCommand(TranslateText(command.Text), connection, transaction);
-            dbCommand.CommandType = command.CommandType;
-            foreach (Parameter param in command.Parameters)
-            {
-                MySqlParameter p = new MySqlParameter();
-                p.ParameterName = param.ParameterName;
-                // AnsiString is the unset type (Parameter(name, value)): the value gives the type
-                if (param.ParameterType != DbType.AnsiString) p.DbType = param.ParameterType;
-                if (param.Length > 0) p.Size = param.Length;
-                if (param.ParameterType == DbType.Decimal)
-                {
-                    p.Precision = (byte)param.Precision;
-                    p.Scale = (byte)param.Scale;
-                }
-                p.Direction = param.ParameterDirection;
-                p.Value = FixValue(param.ParameterValue);
-                dbCommand.Parameters.Add(p);
-            }
-            return dbCommand;
         }
 
         protected override DbDataAdapter CreateDataAdapter()

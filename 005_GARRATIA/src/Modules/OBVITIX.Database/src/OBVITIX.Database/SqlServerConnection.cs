@@ -12,8 +12,8 @@ namespace OBVITIX.Database.Driver
     /// </summary>
     public class SqlServerConnection : Connection
     {
-        protected SqlConnection connection;
-        protected SqlTransaction transaction;
+        protected DbConnection connection;
+        protected DbTransaction transaction;
 
         public SqlServerConnection() : base()
         {
@@ -43,15 +43,29 @@ namespace OBVITIX.Database.Driver
             return result;
         }
 
+        protected virtual DbConnection CreateConnection(string connectionString)
+        {
+            return new SqlConnection(connectionString);
+        }
+
+        /// <summary>
+        /// The text sent to the server; a subclass for another server's dialect may rewrite it.
+        /// </summary>
+        protected virtual string CommandText(Command command)
+        {
+            return command.Text;
+        }
+
         protected override void OpenInternal(IsolationLevel isolation, bool beginTransaction)
         {
             try
             {
-                connection = new SqlConnection(BuildConnectionString());
+                connection = CreateConnection(BuildConnectionString());
                 connection.Open();
             }
-            catch (SqlException e)
+            catch (DbException e)
             {
+                connection.Close();
                 connection = null;
                 throw BuildException(e);
             }
@@ -96,11 +110,13 @@ namespace OBVITIX.Database.Driver
 
         protected override DbCommand CreateDbCommand(Command command)
         {
-            SqlCommand dbCommand = new SqlCommand(command.Text, connection, transaction);
+            DbCommand dbCommand = connection.CreateCommand();
+            dbCommand.CommandText = CommandText(command);
+            dbCommand.Transaction = transaction;
             dbCommand.CommandType = command.CommandType;
             foreach (Parameter param in command.Parameters)
             {
-                SqlParameter p = new SqlParameter();
+                DbParameter p = dbCommand.CreateParameter();
                 p.ParameterName = param.ParameterName;
                 // AnsiString is the unset type (Parameter(name, value)): the value gives the type
                 if (param.ParameterType != DbType.AnsiString) p.DbType = param.ParameterType;
