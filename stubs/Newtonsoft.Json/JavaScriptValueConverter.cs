@@ -38,16 +38,16 @@ namespace Newtonsoft.Json
             {
                 case JsonToken.StartObject:
                     JavaScriptObject o = new JavaScriptObject();
-                    while (reader.Read() && reader.TokenType == JsonToken.PropertyName)
+                    while (Read(reader) && reader.TokenType == JsonToken.PropertyName)
                     {
                         string name = (string)reader.Value;
-                        reader.Read();
+                        Read(reader);
                         o[name] = ReadValue(reader);
                     }
                     return o;
                 case JsonToken.StartArray:
                     JavaScriptArray a = new JavaScriptArray();
-                    while (reader.Read() && reader.TokenType != JsonToken.EndArray)
+                    while (Read(reader) && reader.TokenType != JsonToken.EndArray)
                     {
                         a.Add(ReadValue(reader));
                     }
@@ -58,6 +58,13 @@ namespace Newtonsoft.Json
                 default:
                     return reader.Value;
             }
+        }
+
+        // the served reader throws on JSON that ends inside an object or array: so does this one
+        private static bool Read(JsonReader reader)
+        {
+            if (!reader.Read()) throw new JsonReaderException("Unexpected end when reading JSON. Path '" + reader.Path + "'.");
+            return true;
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

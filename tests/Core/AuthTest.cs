@@ -46,5 +46,16 @@ namespace Tests.Core
             Assert.Equal("nulluser", back.Name);
             Assert.Equal(new[] { "1:admin", "2:staff" }, back.Roles.ConvertAll(r => r.id + ":" + r.name));
         }
+
+        [Fact]
+        public void IdentityOfAUserRoundTripsThroughXml()
+        {
+            StringWriter w = new StringWriter();
+            new XmlSerializer(typeof(Identity)).Serialize(w, new Identity(new User { Id = "alice", Name = "Alice" }));
+            Identity back = (Identity)new XmlSerializer(typeof(Identity)).Deserialize(new StringReader(w.ToString()));
+            Assert.IsType<User>(back.User);
+            Assert.Equal("alice", back.Name);
+            Assert.Equal("Alice", back.User.Name);
+        }
     }
 }

@@ -46,6 +46,23 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void ModuleConfigInTheConfigFolderBesideTheAppDirectory()
+        {
+            // <app dir>/../config, the third place GetConfig(name) looks in
+            string dir = Path.Combine(Path.GetDirectoryName(typeof(ConfigFactory).Assembly.Location), "..", "config");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "up.config"), "<configuration><appSettings><add key=\"Title\" value=\"up one\" /></appSettings></configuration>");
+            try
+            {
+                Assert.Equal("up one", ConfigFactory.GetConfig("up.config").GetAppSettingString("Title"));
+            }
+            finally
+            {
+                File.Delete(Path.Combine(dir, "up.config"));
+            }
+        }
+
+        [Fact]
         public void PrivateProfileReadsIniFile()
         {
             PrivateProfile ini = new PrivateProfile("settings.ini");

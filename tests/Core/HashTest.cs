@@ -36,5 +36,14 @@ namespace Tests.Core
             Assert.True(s.ValidateHash("abc", hash));
             Assert.False(s.ValidateHash("abd", hash));
         }
+
+        [Fact]
+        public void NonAsciiPasswordMatchesTheHashOfSlappasswd()
+        {
+            // slappasswd -h '{MD5}' -s 'Müller-パス'
+            AbstractPasswordHash h = AbstractPasswordHash.GetInstance("MD5", "BASE64", 0);
+            Assert.True(h.ValidateHash("Müller-パス", "YU+XcPphhb6yzuOek0M2kA=="));
+            Assert.False(h.ValidateHash("Mäller-ワド", "YU+XcPphhb6yzuOek0M2kA=="));
+        }
     }
 }

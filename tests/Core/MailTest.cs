@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests.Core
 {
-    // C5: errorMail section and system.net/mailSettings of common.config (App.config's appSetting common.config)
+    // C5: errorMail section of App.config, then errorMail section and system.net/mailSettings of common.config (App.config's appSetting common.config)
     [Collection("Cfg")]
     public class MailTest
     {
@@ -38,9 +38,9 @@ namespace Tests.Core
                 ErrorMail.Send(ErrorMessage.FormatErrorMessage(ex));
                 SmtpSink.Mail mail = sink.Mails.Single();
                 Assert.Equal("batch@app.example", mail.From);
-                Assert.Equal(new[] { "ops1@app.example", "ops2@app.example", "lead@app.example" }, mail.To);
-                Assert.Equal("<" + Environment.MachineName + ">Nightly batch failed", Header(mail.Data, "Subject"));
-                Assert.Contains("ops2@app.example", Header(mail.Data, "To"));
+                Assert.Equal(new[] { "orders@app.example", "lead@app.example" }, mail.To);
+                Assert.Equal("<" + Environment.MachineName + ">Orders failed", Header(mail.Data, "Subject"));
+                Assert.Contains("orders@app.example", Header(mail.Data, "To"));
                 Assert.Contains("System.FormatException " + ex.Message, mail.Data);
                 Assert.Contains("Please look at the nightly batch.", mail.Data);
                 Assert.Contains("[StackTrace]", mail.Data);

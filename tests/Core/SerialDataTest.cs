@@ -83,5 +83,14 @@ namespace Tests.Core
             expected.Tables.Remove("users");
             AssertSame(expected, one);
         }
+
+        [Fact]
+        public void DataSXKeepsNullCellsWithDefaultSettings()
+        {
+            DataSXSerializer s = new DataSXSerializer();
+            StringWriter w = new StringWriter();
+            s.SerializeDataSet(w, Sample());
+            AssertSame(Sample(), s.DeserializeDataSet(new StringReader(w.ToString())));
+        }
     }
 }

@@ -69,6 +69,14 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void TruncatedJsonIsRefused()
+        {
+            JSONSerializer s = new JSONSerializer(typeof(SerialPerson));
+            Assert.Throws<JsonReaderException>(() => s.Deserialize("{\"Name\": \"a\", \"Age\": 1,"));
+            Assert.Throws<JsonReaderException>(() => s.Deserialize("{\"Tags\": [\"a\""));
+        }
+
+        [Fact]
         public void XmlRoundTrip()
         {
             SXSerializer s = new SXSerializer(typeof(SerialPerson));

@@ -104,6 +104,11 @@ namespace Tests.Windows
                 var rl = new RadioButtonListAdapterElement(radios);
                 rl.SetValue(3, true);
                 Assert.Equal(3, rl.GetValue(true));
+                // Mono refreshes every control when a modal dialog opens
+                checks.Refresh();
+                radios.Refresh();
+                Assert.Equal(new object[] { 1, 3 }, checks.getValues());
+                Assert.Equal(3, radios.getValue());
                 form.Close();
             });
         }

@@ -62,7 +62,7 @@ namespace OBVITIX.Config
             }
         }
 
-        private static Configuration OpenAppConfig()
+        internal static Configuration OpenAppConfig()
         {
             Configuration configuration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
 
@@ -120,7 +120,7 @@ namespace OBVITIX.Config
             {
                 return configTmp;
             }
-            configTmp = OpenConfigFile(Path.Combine(basePath, "..\\config"), name);
+            configTmp = OpenConfigFile(Path.Combine(basePath, "..", "config"), name);
             if (configTmp != null)
             {
                 return configTmp;

@@ -41,7 +41,7 @@ namespace OBVITIX.Util
         {
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
 
-            byte[] bytes = md5.ComputeHash(Encoding.ASCII.GetBytes(s));
+            byte[] bytes = md5.ComputeHash(Encoding.UTF8.GetBytes(s));
 
             return bytes;
         }
@@ -69,7 +69,7 @@ namespace OBVITIX.Util
         {
             SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
 
-            byte[] bytes = sha1.ComputeHash(Encoding.ASCII.GetBytes(s));
+            byte[] bytes = sha1.ComputeHash(Encoding.UTF8.GetBytes(s));
 
             StringBuilder sb = new StringBuilder();
 
@@ -90,7 +90,7 @@ namespace OBVITIX.Util
         {
             SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
 
-            byte[] bytes = sha1.ComputeHash(Encoding.ASCII.GetBytes(s));
+            byte[] bytes = sha1.ComputeHash(Encoding.UTF8.GetBytes(s));
 
             return bytes;
         }

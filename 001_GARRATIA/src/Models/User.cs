@@ -46,7 +46,7 @@ namespace OBVITIX.Auth
         {
             get
             {
-                return "OBVITIX.Auth.User,OBVITIX";
+                return "OBVITIX.Auth.User,OBVITIX.Common";
             }
             set { }
         }

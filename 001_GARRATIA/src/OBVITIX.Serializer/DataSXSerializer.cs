@@ -124,6 +124,7 @@ namespace OBVITIX.Serializer {
         }
 
         private XmlElement createRowColumnElement(object o, DataColumn column) {
+            if (o == DBNull.Value) return null;
             if (IgnoreEmptyValue) {
                 if (o == null) return null;
                 if (StringUtil.StringValue(o) == "") return null;

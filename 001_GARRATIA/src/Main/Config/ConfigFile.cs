@@ -30,7 +30,7 @@ namespace OBVITIX.Config
         }
         public System.Configuration.Configuration GetBaseConfig() 
         {
-            return null;
+            return this is ExtConfig ? ((ExtConfig)this).config : ConfigFactory.OpenAppConfig();
         }
     }
 }

@@ -8,7 +8,8 @@
 // </auto-generated>
 //------------------------------------------------------------------------------
 // The proxy half of the web reference DbWebService (Reference.cs holds the other half):
-// the client class, its delegates and event args, and the DbType enum, as wsdl.exe writes them.
+// the client class with its constructor and the synchronous methods DbWebServiceReference calls, and the DbType enum
+// that Reference.cs names, as wsdl.exe writes them.
 
 #pragma warning disable 1591
 
@@ -27,32 +28,6 @@ namespace OBVITIX.Database.DbWebServiceReference.DbWebService {
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Web.Services.WebServiceBindingAttribute(Name="DbWebServiceSoap", Namespace="http://tempuri.org/")]
     public partial class DbWebService : System.Web.Services.Protocols.SoapHttpClientProtocol {
-        
-        private System.Threading.SendOrPostCallback OpenOperationCompleted;
-        
-        private System.Threading.SendOrPostCallback CloseOperationCompleted;
-        
-        private System.Threading.SendOrPostCallback BeginTransactionOperationCompleted;
-        
-        private System.Threading.SendOrPostCallback CommitTransactionOperationCompleted;
-        
-        private System.Threading.SendOrPostCallback RollbackTransactionOperationCompleted;
-        
-        private System.Threading.SendOrPostCallback ExecuteQueryAsSerializedOperationCompleted;
-        
-        private System.Threading.SendOrPostCallback ExecuteQueryBatchOperationCompleted;
-        
-        private System.Threading.SendOrPostCallback ExecuteQueryBatchAsSerializedOperationCompleted;
-        
-        private System.Threading.SendOrPostCallback ExecuteUpdateOperationCompleted;
-        
-        private System.Threading.SendOrPostCallback ExecuteUpdateBatchOperationCompleted;
-        
-        private System.Threading.SendOrPostCallback SystemDateOperationCompleted;
-        
-        private System.Threading.SendOrPostCallback GetDbTypeOperationCompleted;
-        
-        private System.Threading.SendOrPostCallback GetCommandTypeOperationCompleted;
         
         private bool useDefaultCredentialsSetExplicitly;
         
@@ -93,45 +68,6 @@ namespace OBVITIX.Database.DbWebServiceReference.DbWebService {
         }
         
         /// <remarks/>
-        public event OpenCompletedEventHandler OpenCompleted;
-        
-        /// <remarks/>
-        public event CloseCompletedEventHandler CloseCompleted;
-        
-        /// <remarks/>
-        public event BeginTransactionCompletedEventHandler BeginTransactionCompleted;
-        
-        /// <remarks/>
-        public event CommitTransactionCompletedEventHandler CommitTransactionCompleted;
-        
-        /// <remarks/>
-        public event RollbackTransactionCompletedEventHandler RollbackTransactionCompleted;
-        
-        /// <remarks/>
-        public event ExecuteQueryAsSerializedCompletedEventHandler ExecuteQueryAsSerializedCompleted;
-        
-        /// <remarks/>
-        public event ExecuteQueryBatchCompletedEventHandler ExecuteQueryBatchCompleted;
-        
-        /// <remarks/>
-        public event ExecuteQueryBatchAsSerializedCompletedEventHandler ExecuteQueryBatchAsSerializedCompleted;
-        
-        /// <remarks/>
-        public event ExecuteUpdateCompletedEventHandler ExecuteUpdateCompleted;
-        
-        /// <remarks/>
-        public event ExecuteUpdateBatchCompletedEventHandler ExecuteUpdateBatchCompleted;
-        
-        /// <remarks/>
-        public event SystemDateCompletedEventHandler SystemDateCompleted;
-        
-        /// <remarks/>
-        public event GetDbTypeCompletedEventHandler GetDbTypeCompleted;
-        
-        /// <remarks/>
-        public event GetCommandTypeCompletedEventHandler GetCommandTypeCompleted;
-        
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/Open", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public string Open(int isolation, bool beginTransaction, string user) {
             object[] results = this.Invoke("Open", new object[] {
@@ -142,54 +78,10 @@ namespace OBVITIX.Database.DbWebServiceReference.DbWebService {
         }
         
         /// <remarks/>
-        public void OpenAsync(int isolation, bool beginTransaction, string user) {
-            this.OpenAsync(isolation, beginTransaction, user, null);
-        }
-        
-        /// <remarks/>
-        public void OpenAsync(int isolation, bool beginTransaction, string user, object userState) {
-            if ((this.OpenOperationCompleted == null)) {
-                this.OpenOperationCompleted = new System.Threading.SendOrPostCallback(this.OnOpenOperationCompleted);
-            }
-            this.InvokeAsync("Open", new object[] {
-                        isolation,
-                        beginTransaction,
-                        user}, this.OpenOperationCompleted, userState);
-        }
-        
-        private void OnOpenOperationCompleted(object arg) {
-            if ((this.OpenCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.OpenCompleted(this, new OpenCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
-        }
-        
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/Close", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void Close(bool commitTransaction) {
             this.Invoke("Close", new object[] {
                         commitTransaction});
-        }
-        
-        /// <remarks/>
-        public void CloseAsync(bool commitTransaction) {
-            this.CloseAsync(commitTransaction, null);
-        }
-        
-        /// <remarks/>
-        public void CloseAsync(bool commitTransaction, object userState) {
-            if ((this.CloseOperationCompleted == null)) {
-                this.CloseOperationCompleted = new System.Threading.SendOrPostCallback(this.OnCloseOperationCompleted);
-            }
-            this.InvokeAsync("Close", new object[] {
-                        commitTransaction}, this.CloseOperationCompleted, userState);
-        }
-        
-        private void OnCloseOperationCompleted(object arg) {
-            if ((this.CloseCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CloseCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
         }
         
         /// <remarks/>
@@ -201,28 +93,6 @@ namespace OBVITIX.Database.DbWebServiceReference.DbWebService {
         }
         
         /// <remarks/>
-        public void BeginTransactionAsync(string privateKey, int isolation) {
-            this.BeginTransactionAsync(privateKey, isolation, null);
-        }
-        
-        /// <remarks/>
-        public void BeginTransactionAsync(string privateKey, int isolation, object userState) {
-            if ((this.BeginTransactionOperationCompleted == null)) {
-                this.BeginTransactionOperationCompleted = new System.Threading.SendOrPostCallback(this.OnBeginTransactionOperationCompleted);
-            }
-            this.InvokeAsync("BeginTransaction", new object[] {
-                        privateKey,
-                        isolation}, this.BeginTransactionOperationCompleted, userState);
-        }
-        
-        private void OnBeginTransactionOperationCompleted(object arg) {
-            if ((this.BeginTransactionCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.BeginTransactionCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
-        }
-        
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/CommitTransaction", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void CommitTransaction(string privateKey) {
             this.Invoke("CommitTransaction", new object[] {
@@ -230,52 +100,10 @@ namespace OBVITIX.Database.DbWebServiceReference.DbWebService {
         }
         
         /// <remarks/>
-        public void CommitTransactionAsync(string privateKey) {
-            this.CommitTransactionAsync(privateKey, null);
-        }
-        
-        /// <remarks/>
-        public void CommitTransactionAsync(string privateKey, object userState) {
-            if ((this.CommitTransactionOperationCompleted == null)) {
-                this.CommitTransactionOperationCompleted = new System.Threading.SendOrPostCallback(this.OnCommitTransactionOperationCompleted);
-            }
-            this.InvokeAsync("CommitTransaction", new object[] {
-                        privateKey}, this.CommitTransactionOperationCompleted, userState);
-        }
-        
-        private void OnCommitTransactionOperationCompleted(object arg) {
-            if ((this.CommitTransactionCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.CommitTransactionCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
-        }
-        
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/RollbackTransaction", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void RollbackTransaction(string privateKey) {
             this.Invoke("RollbackTransaction", new object[] {
                         privateKey});
-        }
-        
-        /// <remarks/>
-        public void RollbackTransactionAsync(string privateKey) {
-            this.RollbackTransactionAsync(privateKey, null);
-        }
-        
-        /// <remarks/>
-        public void RollbackTransactionAsync(string privateKey, object userState) {
-            if ((this.RollbackTransactionOperationCompleted == null)) {
-                this.RollbackTransactionOperationCompleted = new System.Threading.SendOrPostCallback(this.OnRollbackTransactionOperationCompleted);
-            }
-            this.InvokeAsync("RollbackTransaction", new object[] {
-                        privateKey}, this.RollbackTransactionOperationCompleted, userState);
-        }
-        
-        private void OnRollbackTransactionOperationCompleted(object arg) {
-            if ((this.RollbackTransactionCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.RollbackTransactionCompleted(this, new System.ComponentModel.AsyncCompletedEventArgs(invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
         }
         
         /// <remarks/>
@@ -289,62 +117,6 @@ namespace OBVITIX.Database.DbWebServiceReference.DbWebService {
         }
         
         /// <remarks/>
-        public void ExecuteQueryAsSerializedAsync(string privateKey, string command, int timeout) {
-            this.ExecuteQueryAsSerializedAsync(privateKey, command, timeout, null);
-        }
-        
-        /// <remarks/>
-        public void ExecuteQueryAsSerializedAsync(string privateKey, string command, int timeout, object userState) {
-            if ((this.ExecuteQueryAsSerializedOperationCompleted == null)) {
-                this.ExecuteQueryAsSerializedOperationCompleted = new System.Threading.SendOrPostCallback(this.OnExecuteQueryAsSerializedOperationCompleted);
-            }
-            this.InvokeAsync("ExecuteQueryAsSerialized", new object[] {
-                        privateKey,
-                        command,
-                        timeout}, this.ExecuteQueryAsSerializedOperationCompleted, userState);
-        }
-        
-        private void OnExecuteQueryAsSerializedOperationCompleted(object arg) {
-            if ((this.ExecuteQueryAsSerializedCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ExecuteQueryAsSerializedCompleted(this, new ExecuteQueryAsSerializedCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
-        }
-        
-        /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/ExecuteQueryBatch", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public System.Data.DataSet ExecuteQueryBatch(string privateKey, string commands, int timeout) {
-            object[] results = this.Invoke("ExecuteQueryBatch", new object[] {
-                        privateKey,
-                        commands,
-                        timeout});
-            return ((System.Data.DataSet)(results[0]));
-        }
-        
-        /// <remarks/>
-        public void ExecuteQueryBatchAsync(string privateKey, string commands, int timeout) {
-            this.ExecuteQueryBatchAsync(privateKey, commands, timeout, null);
-        }
-        
-        /// <remarks/>
-        public void ExecuteQueryBatchAsync(string privateKey, string commands, int timeout, object userState) {
-            if ((this.ExecuteQueryBatchOperationCompleted == null)) {
-                this.ExecuteQueryBatchOperationCompleted = new System.Threading.SendOrPostCallback(this.OnExecuteQueryBatchOperationCompleted);
-            }
-            this.InvokeAsync("ExecuteQueryBatch", new object[] {
-                        privateKey,
-                        commands,
-                        timeout}, this.ExecuteQueryBatchOperationCompleted, userState);
-        }
-        
-        private void OnExecuteQueryBatchOperationCompleted(object arg) {
-            if ((this.ExecuteQueryBatchCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ExecuteQueryBatchCompleted(this, new ExecuteQueryBatchCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
-        }
-        
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/ExecuteQueryBatchAsSerialized", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public string ExecuteQueryBatchAsSerialized(string privateKey, string commands, int timeout) {
             object[] results = this.Invoke("ExecuteQueryBatchAsSerialized", new object[] {
@@ -352,29 +124,6 @@ namespace OBVITIX.Database.DbWebServiceReference.DbWebService {
                         commands,
                         timeout});
             return ((string)(results[0]));
-        }
-        
-        /// <remarks/>
-        public void ExecuteQueryBatchAsSerializedAsync(string privateKey, string commands, int timeout) {
-            this.ExecuteQueryBatchAsSerializedAsync(privateKey, commands, timeout, null);
-        }
-        
-        /// <remarks/>
-        public void ExecuteQueryBatchAsSerializedAsync(string privateKey, string commands, int timeout, object userState) {
-            if ((this.ExecuteQueryBatchAsSerializedOperationCompleted == null)) {
-                this.ExecuteQueryBatchAsSerializedOperationCompleted = new System.Threading.SendOrPostCallback(this.OnExecuteQueryBatchAsSerializedOperationCompleted);
-            }
-            this.InvokeAsync("ExecuteQueryBatchAsSerialized", new object[] {
-                        privateKey,
-                        commands,
-                        timeout}, this.ExecuteQueryBatchAsSerializedOperationCompleted, userState);
-        }
-        
-        private void OnExecuteQueryBatchAsSerializedOperationCompleted(object arg) {
-            if ((this.ExecuteQueryBatchAsSerializedCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ExecuteQueryBatchAsSerializedCompleted(this, new ExecuteQueryBatchAsSerializedCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
         }
         
         /// <remarks/>
@@ -388,29 +137,6 @@ namespace OBVITIX.Database.DbWebServiceReference.DbWebService {
         }
         
         /// <remarks/>
-        public void ExecuteUpdateAsync(string privateKey, string command, int timeout) {
-            this.ExecuteUpdateAsync(privateKey, command, timeout, null);
-        }
-        
-        /// <remarks/>
-        public void ExecuteUpdateAsync(string privateKey, string command, int timeout, object userState) {
-            if ((this.ExecuteUpdateOperationCompleted == null)) {
-                this.ExecuteUpdateOperationCompleted = new System.Threading.SendOrPostCallback(this.OnExecuteUpdateOperationCompleted);
-            }
-            this.InvokeAsync("ExecuteUpdate", new object[] {
-                        privateKey,
-                        command,
-                        timeout}, this.ExecuteUpdateOperationCompleted, userState);
-        }
-        
-        private void OnExecuteUpdateOperationCompleted(object arg) {
-            if ((this.ExecuteUpdateCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ExecuteUpdateCompleted(this, new ExecuteUpdateCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
-        }
-        
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/ExecuteUpdateBatch", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public int ExecuteUpdateBatch(string privateKey, string commands, int timeout) {
             object[] results = this.Invoke("ExecuteUpdateBatch", new object[] {
@@ -421,118 +147,11 @@ namespace OBVITIX.Database.DbWebServiceReference.DbWebService {
         }
         
         /// <remarks/>
-        public void ExecuteUpdateBatchAsync(string privateKey, string commands, int timeout) {
-            this.ExecuteUpdateBatchAsync(privateKey, commands, timeout, null);
-        }
-        
-        /// <remarks/>
-        public void ExecuteUpdateBatchAsync(string privateKey, string commands, int timeout, object userState) {
-            if ((this.ExecuteUpdateBatchOperationCompleted == null)) {
-                this.ExecuteUpdateBatchOperationCompleted = new System.Threading.SendOrPostCallback(this.OnExecuteUpdateBatchOperationCompleted);
-            }
-            this.InvokeAsync("ExecuteUpdateBatch", new object[] {
-                        privateKey,
-                        commands,
-                        timeout}, this.ExecuteUpdateBatchOperationCompleted, userState);
-        }
-        
-        private void OnExecuteUpdateBatchOperationCompleted(object arg) {
-            if ((this.ExecuteUpdateBatchCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ExecuteUpdateBatchCompleted(this, new ExecuteUpdateBatchCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
-        }
-        
-        /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SystemDate", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public System.DateTime SystemDate(string privateKey) {
             object[] results = this.Invoke("SystemDate", new object[] {
                         privateKey});
             return ((System.DateTime)(results[0]));
-        }
-        
-        /// <remarks/>
-        public void SystemDateAsync(string privateKey) {
-            this.SystemDateAsync(privateKey, null);
-        }
-        
-        /// <remarks/>
-        public void SystemDateAsync(string privateKey, object userState) {
-            if ((this.SystemDateOperationCompleted == null)) {
-                this.SystemDateOperationCompleted = new System.Threading.SendOrPostCallback(this.OnSystemDateOperationCompleted);
-            }
-            this.InvokeAsync("SystemDate", new object[] {
-                        privateKey}, this.SystemDateOperationCompleted, userState);
-        }
-        
-        private void OnSystemDateOperationCompleted(object arg) {
-            if ((this.SystemDateCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.SystemDateCompleted(this, new SystemDateCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
-        }
-        
-        /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDbType", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public DbType GetDbType(string name) {
-            object[] results = this.Invoke("GetDbType", new object[] {
-                        name});
-            return ((DbType)(results[0]));
-        }
-        
-        /// <remarks/>
-        public void GetDbTypeAsync(string name) {
-            this.GetDbTypeAsync(name, null);
-        }
-        
-        /// <remarks/>
-        public void GetDbTypeAsync(string name, object userState) {
-            if ((this.GetDbTypeOperationCompleted == null)) {
-                this.GetDbTypeOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetDbTypeOperationCompleted);
-            }
-            this.InvokeAsync("GetDbType", new object[] {
-                        name}, this.GetDbTypeOperationCompleted, userState);
-        }
-        
-        private void OnGetDbTypeOperationCompleted(object arg) {
-            if ((this.GetDbTypeCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetDbTypeCompleted(this, new GetDbTypeCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
-        }
-        
-        /// <remarks/>
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetCommandType", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public CommandType GetCommandType(string name) {
-            object[] results = this.Invoke("GetCommandType", new object[] {
-                        name});
-            return ((CommandType)(results[0]));
-        }
-        
-        /// <remarks/>
-        public void GetCommandTypeAsync(string name) {
-            this.GetCommandTypeAsync(name, null);
-        }
-        
-        /// <remarks/>
-        public void GetCommandTypeAsync(string name, object userState) {
-            if ((this.GetCommandTypeOperationCompleted == null)) {
-                this.GetCommandTypeOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetCommandTypeOperationCompleted);
-            }
-            this.InvokeAsync("GetCommandType", new object[] {
-                        name}, this.GetCommandTypeOperationCompleted, userState);
-        }
-        
-        private void OnGetCommandTypeOperationCompleted(object arg) {
-            if ((this.GetCommandTypeCompleted != null)) {
-                System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.GetCommandTypeCompleted(this, new GetCommandTypeCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
-            }
-        }
-        
-        /// <remarks/>
-        public new void CancelAsync(object userState) {
-            base.CancelAsync(userState);
         }
         
         private bool IsLocalFileSystemWebService(string url) {
@@ -636,191 +255,6 @@ namespace OBVITIX.Database.DbWebServiceReference.DbWebService {
         /// <remarks/>
         DateTimeOffset,
     }
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void OpenCompletedEventHandler(object sender, OpenCompletedEventArgs e);
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    public partial class OpenCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal OpenCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
-    }
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void CloseCompletedEventHandler(object sender, System.ComponentModel.AsyncCompletedEventArgs e);
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void BeginTransactionCompletedEventHandler(object sender, System.ComponentModel.AsyncCompletedEventArgs e);
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void CommitTransactionCompletedEventHandler(object sender, System.ComponentModel.AsyncCompletedEventArgs e);
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void RollbackTransactionCompletedEventHandler(object sender, System.ComponentModel.AsyncCompletedEventArgs e);
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void ExecuteQueryAsSerializedCompletedEventHandler(object sender, ExecuteQueryAsSerializedCompletedEventArgs e);
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    public partial class ExecuteQueryAsSerializedCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal ExecuteQueryAsSerializedCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
-    }
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void ExecuteQueryBatchCompletedEventHandler(object sender, ExecuteQueryBatchCompletedEventArgs e);
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void ExecuteQueryBatchAsSerializedCompletedEventHandler(object sender, ExecuteQueryBatchAsSerializedCompletedEventArgs e);
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    public partial class ExecuteQueryBatchAsSerializedCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal ExecuteQueryBatchAsSerializedCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public string Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((string)(this.results[0]));
-            }
-        }
-    }
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void ExecuteUpdateCompletedEventHandler(object sender, ExecuteUpdateCompletedEventArgs e);
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    public partial class ExecuteUpdateCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal ExecuteUpdateCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
-        }
-    }
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void ExecuteUpdateBatchCompletedEventHandler(object sender, ExecuteUpdateBatchCompletedEventArgs e);
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    public partial class ExecuteUpdateBatchCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal ExecuteUpdateBatchCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public int Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((int)(this.results[0]));
-            }
-        }
-    }
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void SystemDateCompletedEventHandler(object sender, SystemDateCompletedEventArgs e);
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    public partial class SystemDateCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
-        
-        private object[] results;
-        
-        internal SystemDateCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
-                base(exception, cancelled, userState) {
-            this.results = results;
-        }
-        
-        /// <remarks/>
-        public System.DateTime Result {
-            get {
-                this.RaiseExceptionIfNecessary();
-                return ((System.DateTime)(this.results[0]));
-            }
-        }
-    }
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void GetDbTypeCompletedEventHandler(object sender, GetDbTypeCompletedEventArgs e);
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    public delegate void GetCommandTypeCompletedEventHandler(object sender, GetCommandTypeCompletedEventArgs e);
-    
 }
 
 #pragma warning restore 1591

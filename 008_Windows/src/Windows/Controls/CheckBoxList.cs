@@ -53,7 +53,11 @@ namespace OBVITIX.Windows.Controls
 
         public override void Refresh()
         {
+            // Mono はモーダルダイアログを開くときに Refresh() を呼ぶため、作成済みの項目ではチェックされた値を保つ
+            bool built = container.Controls.Count > 0;
+            System.Collections.IEnumerable values = getValues();
             InitializeControls();
+            if (built) setValues(values);
         }
 
         public void setValues(System.Collections.IEnumerable values)

@@ -51,7 +51,11 @@ namespace OBVITIX.Windows.Controls
 
         public override void Refresh()
         {
+            // Mono はモーダルダイアログを開くときに Refresh() を呼ぶため、作成済みの項目ではチェックされた値を保つ
+            bool built = container.Controls.Count > 0;
+            Object value = getValue();
             InitializeControls();
+            if (built) setValue(value);
         }
 
         public void setValue(Object value)
