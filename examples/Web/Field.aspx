@@ -2,7 +2,7 @@
 <%@ Import Namespace="OBVITIX.AspxCommon" %>
 <%@ Import Namespace="OBVITIX.FieldProperties" %>
 <script runat="server">
-	// W1: 入力項目を FieldProperty から装飾し、チェック用スクリプトとクライアントクラスを出力する
+	// W1: 入力項目を FieldProperty から装飾し、チェック用スクリプトとクライアントクラスを出力する。リファラを確かめ、現在の URL を組み立て直す
 	FieldProperty nameField = FieldProperty.NewInstance("varchar", "customer", "name", "氏名", 20, 0, 0, false, "", false);
 	FieldProperty ageField = FieldProperty.NewInstance("int", "customer", "age", "年齢", 0, 0, 0, true, null, false);
 
@@ -15,6 +15,7 @@
 		ClientScript.RegisterClientScriptBlock(GetType(), "check",
 			UIHelper.BuildFieldCheckScript(nameField, txtName) + UIHelper.BuildFieldCheckScript(ageField, txtAge), true);
 		lblPage.Text = UIHelper.GetPageNumberDisplay(45, 21, 10);
+		lblReferer.Text = string.Format("RebuildCurrentUrl={0} isValidReferer={1}", RebuildCurrentUrl(), isValidReferer());
 	}
 </script>
 <!DOCTYPE html>
@@ -26,6 +27,7 @@
 	<asp:Button ID="btnSend" runat="server" Text="送信" />
 	<div id="message"></div>
 	<asp:Label ID="lblPage" runat="server" />
+	<asp:Label ID="lblReferer" runat="server" />
 </form>
 <script type="text/javascript">
 	// InitFieldObject が付けたイベントの受け口

@@ -1,5 +1,5 @@
 #!/bin/sh
-# Starts the example site: builds GARRATIA.Web and what it needs, lays the site out in $SITE, starts a MariaDB of its
+# Starts the example site: builds GARRATIA.Web and what it needs, lays the site out in $SITE (layout.sh), starts a MariaDB of its
 # own (the SQL Server stand-in of stubs/MariaDb, for auto/Login.aspx), fastcgi-mono-server4 and nginx on 127.0.0.1.
 # Needs: apt-get install mono-complete mono-fastcgi-server4 nginx-light mariadb-server
 # Usage: sh examples/Web/run.sh   then open http://127.0.0.1:${PORT:-8080}/Field.aspx (Ctrl-C stops it all)
@@ -12,14 +12,11 @@ DB_PORT=${DB_PORT:-13306}
 RUN=$SITE.run
 
 rm -rf "$SITE" "$RUN"
-mkdir -p "$SITE/bin" "$SITE/Scripts" "$RUN/data"
+mkdir -p "$SITE/bin" "$RUN/data"
 for p in 003_Framework/GARRATIA.Web.csproj Message.Resources/Message.Resources.csproj stubs/MariaDb/OBVITIX.Database.MariaDb.csproj; do
 	dotnet build "$ROOT/$p" -o "$SITE/bin" >"$RUN/build.log" || { cat "$RUN/build.log"; exit 1; }
 done
-cp -r "$ROOT/examples/Web/." "$SITE/"
-rm -f "$SITE/run.sh"
-cp "$ROOT/003_Framework/src/pages/pageBase.js" "$SITE/Scripts/"
-cp "$ROOT/003_Framework/src/Framework/GARRATIA/AspxCommon/mime.types" "$SITE/"
+sh "$ROOT/examples/Web/layout.sh" "$SITE"
 
 PIDS=
 trap 'kill $PIDS 2>/dev/null; wait' EXIT
@@ -47,6 +44,7 @@ http {
 		root $SITE;
 		location / {
 			include /etc/nginx/fastcgi_params;
+			fastcgi_param HTTP_HOST \$http_host;
 			fastcgi_param PATH_INFO "";
 			fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
 			fastcgi_pass 127.0.0.1:$FCGI_PORT;

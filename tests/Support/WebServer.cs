@@ -14,7 +14,7 @@ namespace Tests.Support
     /// assemblies of the test output folder and all they reference from there (with *.dll.config and *.so), served by
     /// fastcgi-mono-server4 behind nginx on 127.0.0.1 (the port given, or a free one; fastcgi on a free one).
     /// Started once per site folder and run; both servers stop when the test process ends.
-    /// A layout action, if given, gets the site folder to add files before the servers start.
+    /// A layout action, if given, lays the site out in the site folder instead of the plain copy.
     /// </summary>
     public class WebServer
     {
@@ -51,13 +51,12 @@ namespace Tests.Support
             dir = Path.Combine(Path.GetTempPath(), "obvitix-web-" + Process.GetCurrentProcess().Id + "-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             string root = Path.Combine(dir, "root");
             SiteDir = root + virtualPath;
-            CopyDir(site, SiteDir);
+            if (layout != null) layout(SiteDir); else CopyDir(site, SiteDir);
             string bin = Path.Combine(SiteDir, "bin");
             Directory.CreateDirectory(bin);
             string output = AppDomain.CurrentDomain.BaseDirectory;
             foreach (string name in assemblies) CopyAssembly(output, bin, name);
             foreach (string so in Directory.GetFiles(output, "*.so")) File.Copy(so, Path.Combine(bin, Path.GetFileName(so)), true);
-            if (layout != null) layout(SiteDir);
 
             int fastcgi = FreePort();
             Port = port != 0 ? port : FreePort();
@@ -67,7 +66,7 @@ namespace Tests.Support
                 + "http {\n  access_log off;\n  client_body_temp_path " + dir + "/body;\n  fastcgi_temp_path " + dir + "/fastcgi;\n"
                 + "  proxy_temp_path " + dir + "/proxy;\n  uwsgi_temp_path " + dir + "/uwsgi;\n  scgi_temp_path " + dir + "/scgi;\n"
                 + "  server {\n    listen 127.0.0.1:" + Port + ";\n    root " + root + ";\n    location / {\n"
-                + "      include /etc/nginx/fastcgi_params;\n      fastcgi_param PATH_INFO \"\";\n"
+                + "      include /etc/nginx/fastcgi_params;\n      fastcgi_param HTTP_HOST $http_host;\n      fastcgi_param PATH_INFO \"\";\n"
                 + "      fastcgi_param SCRIPT_FILENAME $document_root$fastcgi_script_name;\n      fastcgi_pass 127.0.0.1:" + fastcgi + ";\n    }\n  }\n}\n");
             // the shell stops both servers when this process is gone, however it ends
             string script = "exec >" + dir + "/server.log 2>&1 </dev/null\ncd " + SiteDir + "\n"

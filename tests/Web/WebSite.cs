@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -11,8 +12,8 @@ using Xunit;
 namespace Tests.Web
 {
     /// <summary>
-    /// The example site (examples/Web) once per test run on a <see cref="WebServer"/>, with the framework's pageBase.js
-    /// and mime.types, and the MariaDB of <see cref="MariaDb"/> for auto/.
+    /// The example site (examples/Web) once per test run on a <see cref="WebServer"/>, laid out by examples/Web/layout.sh as
+    /// run.sh lays it out, and the MariaDB of <see cref="MariaDb"/> for auto/.
     /// </summary>
     public static class WebSite
     {
@@ -27,10 +28,9 @@ namespace Tests.Web
             string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
             return WebServer.Start(Path.Combine(root, "examples", "Web"), "/", 0, dir =>
             {
-                File.Delete(Path.Combine(dir, "run.sh"));
-                Directory.CreateDirectory(Path.Combine(dir, "App_Data")); // for the trace log: its listener gives up for good if it fails once
-                File.Copy(Path.Combine(root, "003_Framework/src/pages/pageBase.js"), Path.Combine(dir, "Scripts", "pageBase.js"));
-                File.Copy(Path.Combine(root, "003_Framework/src/Framework/GARRATIA/AspxCommon/mime.types"), Path.Combine(dir, "mime.types"));
+                Process layout = Process.Start(new ProcessStartInfo("sh", "\"" + Path.Combine(root, "examples/Web/layout.sh") + "\" \"" + dir + "\"") { UseShellExecute = false });
+                layout.WaitForExit();
+                if (layout.ExitCode != 0) throw new Exception("examples/Web/layout.sh failed");
             }, "GARRATIA.Web", "Message.Resources", "OBVITIX.Database.MariaDb");
         }
 
@@ -49,6 +49,7 @@ namespace Tests.Web
     public class Browser
     {
         public CookieContainer Cookies = new CookieContainer();
+        public string Referer;
         public string Html = "";
         public HttpStatusCode Status;
         public string ContentType;
@@ -98,6 +99,7 @@ namespace Tests.Web
             req.CookieContainer = Cookies;
             req.Proxy = null;
             req.UserAgent = "Tests";
+            req.Referer = Referer;
             req.Timeout = 120000;
             req.AllowAutoRedirect = false;
             return req;

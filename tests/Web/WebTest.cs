@@ -15,14 +15,19 @@ namespace Tests.Web
         [Fact]
         public void W1_PageDecoratesInputsAndWritesClientClassAndCheckScript()
         {
-            var b = new Browser();
-            string html = b.Get("Field.aspx");
+            var b = new Browser { Referer = WebSite.Url("File.aspx") };
+            string html = b.Get("Field.aspx?q=1");
             Assert.Contains("maxlength=\"20\" name=\"txtName\" id=\"txtName\" title=\"（必須）20文字以内\" onfocus=\"txtName_onFocus(this)\" onblur=\"txtName_onBlur(this)\" onchange=\"txtName_onChange(this)\"", html);
             Assert.Contains("id=\"txtAge\" onfocus=\"txtAge_onFocus(this)\"", html);
             Assert.Contains("Example.Customer.prototype={\"__Type\":\"Example.Customer\",\"name\":\"\",\"age\":20};", html);
             Assert.Contains("if(!CheckString(obj.value,20)){", html);
             Assert.Contains("if(!CheckDecimal(obj.value,10,0)){", html);
             Assert.Equal("3\u00a0/\u00a05ページ", b.Text("lblPage"));
+            // the site's port (not 80) is kept in the rebuilt URL and does not fail a same-site referer; a foreign one is refused
+            Assert.Equal("RebuildCurrentUrl=" + WebSite.Url("Field.aspx?q=1") + " isValidReferer=True", b.Text("lblReferer"));
+            b.Referer = "http://example.org/Field.aspx";
+            b.Get("Field.aspx");
+            Assert.EndsWith("isValidReferer=False", b.Text("lblReferer"));
 
             // every function the emitted check scripts call is in the shipped pageBase.js
             string script = Regex.Match(html, "function txtName_check.*?(?=if\\(typeof)", RegexOptions.Singleline).Value;
@@ -67,6 +72,7 @@ namespace Tests.Web
             Assert.Equal(new[] { "/css/base.css", "/css/page.css", "/css/panel.css" },
                 Regex.Matches(html, "<link rel=\"Stylesheet\" type=\"text/css\" href=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value));
             Assert.Contains("<div id=\"popupPanel_BasePanel\" class=\"popuppanel\">", html);
+            Assert.Contains("<div id=\"popupPanel_HeaderPanel\" class=\"hd\">", html);
             Assert.Contains("<div id=\"popupPanel_closeButton\" class=\"closebutton\">", html);
             Assert.Contains("<div id=\"overlayPanel_BasePanel\" class=\"overlaypanel\">", html);
             Assert.Contains("var popupPanel = $create( Example.Panel , { controlId :\"popupPanel\",helpUrl: \"~/Field.aspx\"", html);
@@ -181,6 +187,8 @@ namespace Tests.Web
             Assert.Contains("<detail><exception><type>System.DivideByZeroException</type><message><![CDATA[Attempted to divide by zero.]]></message>", fault);
             string log = WebSite.ErrorLog();
             Assert.Contains("Exception:SoapException\nAttempted to divide by zero.", log.Replace("\r\n", "\n"));
+            new Browser().Get("none.aspx");
+            Assert.Contains("Exception:HttpException\nThe file '/none.aspx' does not exist.", WebSite.ErrorLog().Replace("\r\n", "\n"));
         }
     }
 }

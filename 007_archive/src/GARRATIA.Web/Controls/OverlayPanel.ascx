@@ -1,4 +1,4 @@
 <%@ Control Language="C#" Inherits="OBVITIX.Web.Controls.OverlayPanel" %>
+<%-- OverlayPanel の画面: サイトはこのファイルを写し、パネルの中身を BasePanel の中に書く --%>
 <asp:Panel ID="BasePanel" runat="server">
-	<div class="bd">OverlayPanel の本文</div>
 </asp:Panel>
