@@ -2,8 +2,8 @@
 // a SqlServerConnection (its transactions and commands kept) that runs the framework's commands on a local MariaDB in sql_mode MSSQL ([bracket] identifiers)
 // through MySqlConnector. config: url "host[,port]" (environment variables such as %OBVITIX_MARIADB_PORT% are
 // expanded, for a server started per run), database, user, password (encrypted when encryptUser),
-// option (added to the connection string). T-SQL that MariaDB lacks a plain equivalent for (TOP, declare/if/begin
-// batches) is not translated and fails here.
+// option (added to the connection string). T-SQL that MariaDB writes otherwise (TOP, declare/if/begin batches,
+// schema procedures) is rewritten by TSql.
 using System;
 using System.Data;
 using System.Data.Common;
@@ -27,6 +27,7 @@ namespace OBVITIX.Database.Driver
             builder.UserID = config.EncryptUser ? crypt.DecryptString(config.User) : config.User;
             builder.Password = config.EncryptUser ? crypt.DecryptString(config.Password) : config.Password;
             builder.ConnectionTimeout = (uint)connectionTimeout;
+            builder.AllowUserVariables = true; // the @variables of T-SQL batches (TSql)
 
             string result = builder.ConnectionString;
             if (!string.IsNullOrEmpty(config.Option)) result += ";" + config.Option;
@@ -56,7 +57,7 @@ namespace OBVITIX.Database.Driver
         }
 
         /// <summary>
-        /// T-SQL forms with a plain MariaDB equivalent: DELETE without FROM, GETDATE(), ISNULL(a, b).
+        /// T-SQL forms with a plain MariaDB equivalent: DELETE without FROM, GETDATE(), ISNULL(a, b); then TSql's.
         /// </summary>
         protected override string CommandText(Command command)
         {
@@ -64,7 +65,20 @@ namespace OBVITIX.Database.Driver
             text = Regex.Replace(text, @"^(\s*DELETE)\s+(?!FROM\b)", "$1 FROM ", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, @"\bGETDATE\s*\(\s*\)", "NOW()", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, @"\bISNULL\s*\(", "IFNULL(", RegexOptions.IgnoreCase);
-            return text;
+            return TSql.Rewrite(text);
+        }
+
+        /// <summary>SQL Server's schema procedures run as queries on information_schema.</summary>
+        protected override DbCommand CreateDbCommand(Command command)
+        {
+            DbCommand dbCommand = base.CreateDbCommand(command);
+            string query;
+            if (command.CommandType == CommandType.StoredProcedure && TSql.SystemProcedures.TryGetValue(command.Text.Trim(), out query))
+            {
+                dbCommand.CommandType = CommandType.Text;
+                dbCommand.CommandText = query;
+            }
+            return dbCommand;
         }
 
         protected override DbDataAdapter CreateDataAdapter()

@@ -44,5 +44,23 @@ namespace Tests.Acl
             Assert.Equal("clerk:front desk:2-5", staff.name + ":" + staff.description + ":" + staff.leftSide + "-" + staff.rightSide);
             Assert.Equal("clerk", roles.findOne(new AclRolesEntity { id = 3 }).parentName);
         }
+
+        [Fact]
+        public void SavesNewNodesAndDeletesSubtrees()
+        {
+            LoadTrees();
+            var roles = new AclRolesModel();
+            roles.save(new AclRolesEntity { name = "intern", parent = roles.findOne(new AclRolesEntity { id = 4 }) });
+            roles.delete(roles.findOne(new AclRolesEntity { id = 1 }));   // guest's subtree; auditor after it has a child
+            Assert.Equal(new[] { "auditor:", "intern:auditor", "visitor:" }, roles.findAll().ConvertAll(r => r.name + ":" + r.parentName));
+            using (var domain = new ConfigDomain("db.config"))
+                Assert.True(domain.Create<DbAclTest.InDomain>().Allowed("admin", OBVITIX.Acl.AclPrivilege.Read, "intern"));   // auditor's rule
+
+            var resources = new AclResourcesModel();
+            MariaDb.Execute("delete from acl_resources");
+            resources.save(new AclResourcesEntity { name = "site" });   // the first node of an empty table
+            resources.save(new AclResourcesEntity { name = "help", parent = resources.findOne(new AclResourcesEntity { id = 1 }) });
+            Assert.Equal(new[] { "site:", "help:site" }, resources.findAll().ConvertAll(r => r.name + ":" + r.parentName));
+        }
     }
 }

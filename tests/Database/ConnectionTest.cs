@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Linq;
 using OBVITIX.Database;
 using Tests.Support;
 using Xunit;
@@ -62,6 +63,10 @@ namespace Tests.Database
                 string json = db.ExecuteQueryAsSerialized(Select("d1b"));
                 Assert.Contains("Bob", json);
                 Assert.Contains("d1b", json);
+
+                DataRowCollection columns = db.GetColumnInfo("auth_users").Tables[0].Rows;
+                Assert.Equal(new object[] { "login_id", "name", "password", "description" }, columns.Cast<DataRow>().Select(r => r["COLUMN_NAME"]));
+                Assert.Equal("login_id", db.GetPrimaryKeys("auth_users").Tables[0].Rows[0]["COLUMN_NAME"]);
 
                 db.BeginTransaction();
                 db.ExecuteUpdate(Insert("d1d", "Dave", null));

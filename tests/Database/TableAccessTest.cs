@@ -37,6 +37,9 @@ namespace Tests.Database
                 Assert.Equal("Benny", got["name"]);
                 Assert.Null(dao.Get(a)["description"]);
 
+                var order = new List<TableCommandColumn> { new TableCommandColumn(p["login_id"], "auth_users.login_id") };
+                Assert.Equal(3, dao.Pagenate(like, order, 1, 5).Count);
+                Assert.Equal(new object[] { "d2t3" }, dao.Pagenate(like, order, 3, 2).ConvertAll(u => u["login_id"]));
                 Assert.Equal(1, dao.Delete(a));
                 Assert.False(dao.Exists(a));
                 List<User> list = dao.GetList(like, new List<TableCommandColumn> { new TableCommandColumn(p["login_id"], "auth_users.login_id DESC") });
@@ -63,7 +66,9 @@ namespace Tests.Database
             c.IsDeleted = true;
             Assert.Equal(2, source.save(new[] { a, b, c }));
 
-            List<User> found = source.find(new Criteria().where(f.columnValue(p["login_id"], "d2s%", "LIKE")).orderBy("auth_users.login_id", "DESC"));
+            Criteria criteria = new Criteria().where(f.complex().add(f.columnValue(p["login_id"], "d2s%", "LIKE"))).orderBy("auth_users.login_id", "DESC");
+            Assert.Equal(2, source.find(criteria).Count);
+            List<User> found = source.find(criteria);   // the same complex() condition built again
             Assert.Equal(new object[] { "d2s2", "d2s1" }, new[] { found[0]["login_id"], found[1]["login_id"] });
             Assert.Equal("Billy", found[0]["name"]);
             Assert.False(found[0].IsNew);

@@ -88,7 +88,7 @@ namespace Tests.Windows
         }
 
         [Fact]
-        public void F2_TreeEditFormShowsRolesAndEditsThroughItsContextMenu()
+        public void F2_TreeEditFormShowsRolesAndEditsAddsAndDeletesThroughItsContextMenu()
         {
             MariaDb.Start();
             MariaDb.Execute("DELETE FROM acl_roles");
@@ -96,7 +96,8 @@ namespace Tests.Windows
             UiThread.Run(() =>
             {
                 var form = new TreeViewEditForm();
-                form.Initialize(new RolesAdapter { NewName = "visitor" });
+                var adapter = new RolesAdapter { NewName = "visitor" };
+                form.Initialize(adapter);
                 form.Show();
                 TreeView tree = UiThread.Field<TreeView>(form, "treeView1");
                 TreeNode root = tree.Nodes[0];
@@ -108,6 +109,15 @@ namespace Tests.Windows
                 tree.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Name == "EditNodeToolStripMenuItem3").PerformClick();
                 Assert.Equal("visitor", MariaDb.Scalar("SELECT name FROM acl_roles WHERE id = 3"));
                 Assert.Equal("visitor", root.Nodes[1].Text);
+
+                adapter.NewName = "intern";
+                tree.SelectedNode = root.Nodes[0];
+                tree.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Name == "NewNodeToolStripMenuItem").PerformClick();
+                root.Nodes[0].Expand();
+                tree.SelectedNode = root.Nodes[0].Nodes[0];
+                tree.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Name == "DeleteNodeToolStripMenuItem").PerformClick();
+                Assert.Equal(new[] { "intern" }, root.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal(new[] { "admin:", "intern:admin", "visitor:" }, new AclRolesModel().findAll().ConvertAll(r => r.name + ":" + r.parentName));
                 form.Close();
             });
         }

@@ -46,6 +46,7 @@ namespace OBVITIX.Database.Conditions
 				buf.Append(this.modifier);
 				buf.Append(" ");
 			}
+			this.parameters = new List<Parameter>();
 			buf.Append("( ");
 
 			foreach (Expression expression in this.expressions)

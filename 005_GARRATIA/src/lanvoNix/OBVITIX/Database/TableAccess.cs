@@ -140,7 +140,7 @@ namespace OBVITIX.Database
 		{
 			int count = this.Count(condition);
 			if (offset > count) return new List<TTableRow> ();
-			if (offset + limit > count) limit = count - offset;
+			if (offset + limit > count) limit = count - offset + 1;
 
 			PagedSelectCommand command = this.BuildPagedSelectCommand(condition, order, offset, limit);
 

@@ -208,10 +208,10 @@ namespace OBVITIX.Database
                            "FROM [{0}] child\r\n" +
                            "LEFT OUTER JOIN [{0}] parent\r\n" +
                            "ON child.left_side >  parent.left_side and child.left_side < parent.right_side\r\n" +
-                           "AND parent.left_side = (SELECT MAX(left_side)\r\n" +
+                           "AND parent.deleted = 0 AND parent.left_side = (SELECT MAX(left_side)\r\n" +
                            "                          FROM [{0}]\r\n" +
                            "                         WHERE child.left_side > left_side\r\n" +
-                           "                           AND child.left_side < right_side)\r\n" +
+                           "                           AND child.left_side < right_side AND deleted = 0)\r\n" +
                            "where child.deleted = 0\r\n" +
                            "order by child.left_side";
             Command cmd = new Command(string.Format(text, this.property.EntityName),
@@ -226,10 +226,10 @@ namespace OBVITIX.Database
                           "FROM [{0}] child\r\n" +
                           "LEFT OUTER JOIN [{0}] parent\r\n" +
                           "ON child.left_side >  parent.left_side and child.left_side < parent.right_side\r\n" +
-                          "AND parent.left_side = (SELECT MAX(left_side)\r\n" +
+                          "AND parent.deleted = 0 AND parent.left_side = (SELECT MAX(left_side)\r\n" +
                           "                          FROM [{0}]\r\n" +
                           "                         WHERE child.left_side > left_side\r\n" +
-                          "                           AND child.left_side < right_side)\r\n" +
+                          "                           AND child.left_side < right_side AND deleted = 0)\r\n" +
                           "\r\n" +
                           "where child.id = @id\r\n" +
                           "and  child.deleted = 0\r\n" +
@@ -248,10 +248,10 @@ namespace OBVITIX.Database
                           "FROM [{0}] child\r\n" +
                           "LEFT OUTER JOIN [{0}] parent\r\n" +
                           "ON child.left_side >  parent.left_side and child.left_side < parent.right_side\r\n" +
-                          "AND parent.left_side = (SELECT MAX(left_side)\r\n" +
+                          "AND parent.deleted = 0 AND parent.left_side = (SELECT MAX(left_side)\r\n" +
                           "                          FROM [{0}]\r\n" +
                           "                         WHERE child.left_side > left_side\r\n" +
-                          "                           AND child.left_side < right_side)\r\n" +
+                          "                           AND child.left_side < right_side AND deleted = 0)\r\n" +
                           "\r\n" +
                           "where ((@id = 0 and parent.id is null ) or ( parent.id = @id and parent.deleted = 0) )\r\n" +
                           "and  child.deleted = 0\r\n" +
@@ -279,7 +279,7 @@ namespace OBVITIX.Database
                           "declare @r int;\r\n" +
                           "if not exists( select * from [{0}] where name = @parent_name  )\r\n" +
                           "begin\r\n" +
-                          "  select @r = max(right_side) + 1\r\n" +
+                          "  select @r = isnull(max(right_side),0) + 1\r\n" +
                           "  from [{0}]\r\n" +
                           "end\r\n" +
                           "else\r\n" +

@@ -55,6 +55,7 @@ namespace OBVITIX.Database.Expressions
 				buf.Append(this.modifier);
 				buf.Append(" ");
 			}
+			this.parameters = new List<Parameter>();
 			buf.Append("( ");
 			
 			foreach (Expression expression in this.expressions)
