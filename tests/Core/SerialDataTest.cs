@@ -70,10 +70,14 @@ namespace Tests.Core
         public void DataSXRoundTrip()
         {
             DataSXSerializer s = new DataSXSerializer();
-            s.IgnoreEmptyValue = true;
-            StringWriter w = new StringWriter();
-            s.SerializeDataSet(w, Sample());
-            AssertSame(Sample(), s.DeserializeDataSet(new StringReader(w.ToString())));
+            StringWriter w;
+            foreach (bool ignoreEmptyValue in new[] { false, true })   // the default keeps NULL cells as well
+            {
+                s.IgnoreEmptyValue = ignoreEmptyValue;
+                w = new StringWriter();
+                s.SerializeDataSet(w, Sample());
+                AssertSame(Sample(), s.DeserializeDataSet(new StringReader(w.ToString())));
+            }
 
             w = new StringWriter();
             s.SerializeDataTable(w, Sample().Tables["items"]);
@@ -82,15 +86,6 @@ namespace Tests.Core
             DataSet expected = Sample();
             expected.Tables.Remove("users");
             AssertSame(expected, one);
-        }
-
-        [Fact]
-        public void DataSXKeepsNullCellsWithDefaultSettings()
-        {
-            DataSXSerializer s = new DataSXSerializer();
-            StringWriter w = new StringWriter();
-            s.SerializeDataSet(w, Sample());
-            AssertSame(Sample(), s.DeserializeDataSet(new StringReader(w.ToString())));
         }
     }
 }
