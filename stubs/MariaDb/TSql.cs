@@ -78,7 +78,7 @@ namespace OBVITIX.Database.Driver
                 control = true;
                 pos += word.Length;
                 StringBuilder result = new StringBuilder();
-                foreach (string item in Split(ReadText(StatementEnd), ","))
+                foreach (string item in Split(ReadText(StatementEnd)))
                 {
                     Match m = Regex.Match(item, @"^\s*(@\w+)[^=]*(=(.*))?$", RegexOptions.Singleline);
                     result.Append("SET " + m.Groups[1].Value + " = " + (m.Groups[2].Success ? m.Groups[3].Value.Trim() : "NULL") + ";\n");
@@ -116,7 +116,7 @@ namespace OBVITIX.Database.Driver
             TSql list = new TSql(rest, 0);
             int from = list.Read(new[] { "from" });
             List<string> vars = new List<string>(), values = new List<string>();
-            foreach (string item in Split(rest.Substring(0, from), ","))
+            foreach (string item in Split(rest.Substring(0, from)))
             {
                 Match m = Regex.Match(item, @"^\s*(@\w+)\s*=(.*)$", RegexOptions.Singleline);
                 vars.Add(m.Groups[1].Value);
@@ -144,7 +144,7 @@ namespace OBVITIX.Database.Driver
                 }
                 if (c == '(') depth++;
                 else if (c == ')') depth--;
-                pos = Next(pos);
+                pos = Next(text, pos);
             }
             return pos;
         }
@@ -155,14 +155,14 @@ namespace OBVITIX.Database.Driver
             return text.Substring(start, Read(stops) - start).Trim();
         }
 
-        private static IEnumerable<string> Split(string list, string separator)
+        private static IEnumerable<string> Split(string list)
         {
             int depth = 0, start = 0;
             for (int i = 0; i < list.Length; i = Next(list, i))
             {
                 if (list[i] == '(') depth++;
                 else if (list[i] == ')') depth--;
-                else if (depth == 0 && list[i] == separator[0])
+                else if (depth == 0 && list[i] == ',')
                 {
                     yield return list.Substring(start, i - start);
                     start = i + 1;
@@ -188,13 +188,7 @@ namespace OBVITIX.Database.Driver
         {
             int end = pos;
             while (end < text.Length && (char.IsLetterOrDigit(text[end]) || text[end] == '_' || text[end] == '@' || text[end] == '#')) end++;
-            if (pos > 0 && end > pos && (char.IsLetterOrDigit(text[pos - 1]) || text[pos - 1] == '_')) return "";
             return text.Substring(pos, end - pos).ToLowerInvariant();
-        }
-
-        private int Next(int i)
-        {
-            return Next(text, i);
         }
 
         /// <summary>The index after the character at i, or after the whole string literal or [quoted name] that starts there.</summary>
