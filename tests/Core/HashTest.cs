@@ -1,4 +1,5 @@
 using OBVITIX.Auth;
+using OBVITIX.Util;
 using Xunit;
 
 namespace Tests.Core
@@ -44,6 +45,14 @@ namespace Tests.Core
             AbstractPasswordHash h = AbstractPasswordHash.GetInstance("MD5", "BASE64", 0);
             Assert.True(h.ValidateHash("Müller-パス", "YU+XcPphhb6yzuOek0M2kA=="));
             Assert.False(h.ValidateHash("Mäller-ワド", "YU+XcPphhb6yzuOek0M2kA=="));
+        }
+
+        [Fact]
+        public void MD5StringHashesTheUtf8Text()
+        {
+            // printf 'Müller-パス' | md5sum
+            Assert.Equal("614f9770fa6185beb2cee39e93433690", Hash.MD5String("Müller-パス"));
+            Assert.Equal("7a156d86e993ae006809d2b66e586ef7", Hash.MD5String("Mäller-ワド"));
         }
     }
 }

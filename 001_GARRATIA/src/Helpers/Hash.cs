@@ -20,7 +20,7 @@ namespace OBVITIX.Util
         {
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
 
-            byte[] bytes = md5.ComputeHash(Encoding.ASCII.GetBytes(s));
+            byte[] bytes = md5.ComputeHash(Encoding.UTF8.GetBytes(s));
 
             StringBuilder sb = new StringBuilder();
 
