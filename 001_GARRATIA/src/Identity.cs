@@ -135,8 +135,12 @@ namespace OBVITIX.Auth
                             reader.Skip();
                         }
                     }
+                    else
+                    {
+                        reader.Skip();
+                    }
                 }
-                else if (reader.Name == "Roles")
+                else if (reader.Name == "Roles" && !reader.IsEmptyElement)
                 {
                     // Rolesのスキーマまで移動する
                     // Roleのスキーマまで移動する
@@ -160,13 +164,19 @@ namespace OBVITIX.Auth
                                 reader.Skip();
                             }
                         }
+                        else
+                        {
+                            reader.Skip();
+                        }
                     }
+                    reader.ReadEndElement();
                 }
                 else
                 {
                     reader.Read();
                 }
             }
+            reader.ReadEndElement();
         }
 
         /// <summary>
@@ -180,11 +190,14 @@ namespace OBVITIX.Auth
             XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
             ns.Add("", "");
 
-            XmlSerializer userSerializer
-                = new XmlSerializer(this.user.GetType(), new XmlRootAttribute("User"));
+            if (this.user != null)
+            {
+                XmlSerializer userSerializer
+                    = new XmlSerializer(this.user.GetType(), new XmlRootAttribute("User"));
 
-            // 自身をシリアル化する
-            userSerializer.Serialize(writer, this.user, ns);
+                // 自身をシリアル化する
+                userSerializer.Serialize(writer, this.user, ns);
+            }
 
             writer.WriteStartElement("Roles");
 

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Threading.Tasks;
+using System.Xml;
 using System.Xml.Serialization;
 using OBVITIX.Acl;
 using OBVITIX.Auth;
@@ -56,6 +58,22 @@ namespace Tests.Core
             Assert.IsType<User>(back.User);
             Assert.Equal("alice", back.Name);
             Assert.Equal("Alice", back.User.Name);
+        }
+
+        [Fact]
+        public void IdentitiesInsideALargerDocumentReadBack()
+        {
+            Identity alice = new Identity(new User { Id = "alice", Name = "Alice" });
+            alice.Roles.Add(new AclRole { id = 1, name = "admin" });
+            XmlSerializer xs = new XmlSerializer(typeof(Identity[]));
+            StringWriter w = new StringWriter();
+            xs.Serialize(w, new[] { alice, new Identity(new NullUser()), new Identity() });
+            // read as written, indented, by a reader that keeps whitespace; and a User element without its type name
+            Task<Identity[]> read = Task.Run(() => (Identity[])xs.Deserialize(XmlReader.Create(new StringReader(w.ToString()))));
+            Task<Identity> bob = Task.Run(() => (Identity)new XmlSerializer(typeof(Identity)).Deserialize(new StringReader("<Identity><User><Id>bob</Id></User><Roles /></Identity>")));
+            Assert.True(read.Wait(5000) && bob.Wait(5000));
+            Assert.Equal(new[] { "alice:1", "nulluser:0", "-:0" }, System.Array.ConvertAll(read.Result, i => (i.User == null ? "-" : i.Name) + ":" + i.Roles.Count));
+            Assert.Null(bob.Result.User);
         }
     }
 }
