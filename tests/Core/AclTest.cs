@@ -39,6 +39,22 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void RuleForAnUnknownNameIsRefused()
+        {
+            AccessControl acl = AclFactory.GetInstance();
+            acl.AddResource("site", null);
+            acl.AddResource("reports", null);
+            acl.AddRole("guest", null);
+            acl.AddRole("auditor", null);
+            acl.AddRule("site", "guest", AclPrivilege.Read);
+            Assert.Null(acl.AddRule("stie", "guest", AclPrivilege.All));
+            Assert.Null(acl.AddRule("site", "gust", AclPrivilege.Delete));
+            Assert.True(acl.IsDenied("reports", AclPrivilege.Read, Roles("guest")));
+            Assert.True(acl.IsDenied("site", AclPrivilege.Delete, Roles("auditor")));
+            Assert.True(acl.IsAllowed("site", AclPrivilege.Read, Roles("guest")));
+        }
+
+        [Fact]
         public void RoleEnumeratorWalksRoles()
         {
             List<string> names = new List<string>();

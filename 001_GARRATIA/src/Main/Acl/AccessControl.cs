@@ -70,10 +70,10 @@ namespace OBVITIX.Acl
         public IAclRule AddRule(string resourceName, string roleName, AclPrivilege privilege)
         {
             IAclResource resource = this.FindResourceByName(resourceName);
-            if (resource == null)
+            if (resource == null || (resourceName != null && resource == this.resourceTree))
                 return null;
             IAclRole role = this.FindRoleByName(roleName);
-            if (role == null)
+            if (role == null || (roleName != null && role == this.roleTree))
                 return null;
             IAclRule rule = new AclRule();
             rule.resourceName = resource.name;
