@@ -90,6 +90,9 @@ namespace Tests.Core
             h.WriteLog();
             // to the "default" log: here none, so the Trace writer, into the daily listener file
             Assert.Contains("\tErrorsTest#ObsoleteHandlersChosenTheSameWay\tException:ArgumentException", LogTest.Daily());
+            // the section names a message builder, no handler: the default handler, still for the exception given
+            Exception uri = Catch(() => new Uri("::"));
+            Assert.Equal(uri.Message, ErrorHandlerFactory.GetInstance(uri).BuildMessage());
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using OBVITIX.Util;
 using OBVITIX.Auth;
 
@@ -20,7 +21,7 @@ namespace OBVITIX.ErrorHandler
 				return emb;
 
 			} catch (Exception org) {
-				return new DefaultErrorMessageBuilder() {mException = org};
+				return new DefaultErrorMessageBuilder() {mException = ex};
 			} finally {
 			}
 		}
@@ -31,14 +32,14 @@ namespace OBVITIX.ErrorHandler
 			return emb;
 		}
 
-		static Dictionary<string, string> typeCache;
+		static ConcurrentDictionary<string, string> typeCache = new ConcurrentDictionary<string, string>();
 		static object GetBuilder(Exception ex)
 		{
 
             object emb = null;
             if (typeCache == null)
             {
-                typeCache = new Dictionary<string, string>();
+                typeCache = new ConcurrentDictionary<string, string>();
             }
             string originalName = ex.GetType().FullName;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using OBVITIX.Config;
 using OBVITIX.Util;
 using OBVITIX.Auth;
@@ -15,7 +16,7 @@ namespace OBVITIX.ErrorHandler
     [Obsolete]
     public class ErrorHandlerFactory
     {
-        private static Dictionary<string, string> typeCache = null;
+        private static ConcurrentDictionary<string, string> typeCache = new ConcurrentDictionary<string, string>();
 
         /// <summary>ErrorHandlerクラスのインスタンスを生成して返します。</summary>
         /// <param name="ex">発生した例外オブジェクト。</param>
@@ -36,7 +37,7 @@ namespace OBVITIX.ErrorHandler
 			}
 			catch (System.Exception e)
 			{
-				return new DefaultErrorHandler() { mException = e };
+				return new DefaultErrorHandler() { mException = ex };
 			}
 			finally
 			{
@@ -59,7 +60,7 @@ namespace OBVITIX.ErrorHandler
 			object ins = null;
 
 			if (typeCache == null) {
-				typeCache = new Dictionary<string, string>();
+				typeCache = new ConcurrentDictionary<string, string>();
 			}
 
 			var className = ex.GetType().FullName;
