@@ -43,6 +43,16 @@ namespace Tests.Core
             Assert.Equal("none", ext.GetAppSettingString("Missing", "none"));
             Assert.Equal(5, ext.GetAppSettingInt("Missing", 5));
             Assert.Null(ext.GetSection("nosuch"));
+            Assert.Equal("Server=127.0.0.1;Database=orders", ext.GetConnectionString("orders"));
+            Assert.Equal("Server=127.0.0.1;Database=common", ext.GetConnectionString("common"));
+        }
+
+        [Fact]
+        public void ClassLoaderLooksInTheAssemblyAtThePathGiven()
+        {
+            string path = typeof(ConfigTest).Assembly.Location;
+            Assert.IsType<ConfigTest>(ClassLoader.CreateInstance("Tests.Core.ConfigTest", path));
+            Assert.Null(ClassLoader.CreateInstance("Tests.Core.NoSuchClass", path));
         }
 
         [Fact]

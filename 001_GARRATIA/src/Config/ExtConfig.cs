@@ -74,14 +74,14 @@ namespace OBVITIX.Config
         {
             string str = "";
             //コンフィグの値取得
-            str = config.ConnectionStrings.ConnectionStrings[name].ConnectionString;
+            str = config.ConnectionStrings.ConnectionStrings[name] != null ? config.ConnectionStrings.ConnectionStrings[name].ConnectionString : null;
 
             if (str != null) return str;
 
             //共通コンフィグの値取得
             if (commonConfig != null)
             {
-                str = commonConfig.ConnectionStrings.ConnectionStrings[name].ConnectionString;
+                str = commonConfig.ConnectionStrings.ConnectionStrings[name] != null ? commonConfig.ConnectionStrings.ConnectionStrings[name].ConnectionString : "";
 
                 if (str != "") return str;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using OBVITIX.Log;
 using System.Reflection;
 
@@ -9,11 +10,11 @@ namespace OBVITIX.Util
     {
         protected static Logger log = LoggerFactory.GetLogger("OBVITIX.debug", MethodBase.GetCurrentMethod().DeclaringType.FullName);
 
-        private static Dictionary<string, Type> typeCache;
+        private static ConcurrentDictionary<string, Type> typeCache = new ConcurrentDictionary<string, Type>();
 
         public static Object CreateInstance(string className, string path)
         {
-            if (typeCache == null) typeCache = new Dictionary<string, Type>();
+            if (typeCache == null) typeCache = new ConcurrentDictionary<string, Type>();
             if (typeCache.ContainsKey(className))
             {
                 return Activator.CreateInstance(typeCache[className]);
@@ -48,7 +49,7 @@ namespace OBVITIX.Util
                         {
                             return t;
                         }
-                        else return null;
+                        else if (path == "") return null;
                     }
                     else
                     {
