@@ -64,12 +64,14 @@ namespace Tests.Core
             {
                 capture.log(LogLevel.INFO, capUser, MethodBase.GetCurrentMethod(), "step 1");
                 capture.log(LogLevel.WARN, capUser, MethodBase.GetCurrentMethod(), "step 2");
+                capture.addItem(new LogCaptureItem(LogLevel.INFO, capUser.Id, "Batch", "Run", "step 3") { capturedTime = new DateTime(2024, 5, 1, 9, 30, 0) });
                 Assert.Empty(UserFiles(capUser.Id, "*"));
             }
             string captured = File.ReadAllText(UserFiles(capUser.Id, "cfg.*-INFO-LogTest-WritersOfTheLogSection.log").Single());
             Assert.Contains("step 1", captured);
             Assert.Contains("[WARN]", captured);
             Assert.Contains("step 2", captured);
+            Assert.Contains("2024/05/01 09:30:00.000\t[INFO]", captured);
         }
 
         [Fact]

@@ -213,7 +213,7 @@ namespace OBVITIX.Log
 
                     twriter = this.getWriter(dir, now, item.level, item.moduleName, item.methodName);
                 }
-                twriter.Write(now.ToString("yyyy/MM/dd HH:mm:ss.fff"));
+                twriter.Write(item.capturedTime.ToString("yyyy/MM/dd HH:mm:ss.fff"));
                 twriter.Write("\t");
                 twriter.WriteLine("[" + item.level.ToString() + "]");
                 twriter.Write("\t");
