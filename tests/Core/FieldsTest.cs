@@ -49,6 +49,10 @@ namespace Tests.Core
 
             var name = (StringFieldProperty)FieldProperty.NewInstance(t.Rows[0]);
             Assert.Equal(new object[] { "users", "name", 40, 20, true, "guest" }, new object[] { name.TableName, name.FieldName, name.Length, name.MaxLength, name.IsNullable, name.DefaultValue });
+            name.MinLength = 2;
+            var nameCopy = (StringFieldProperty)name.Clone();
+            nameCopy.setSize(30, 0, 0);
+            Assert.Equal(new[] { 60, 2 }, new[] { nameCopy.Length, nameCopy.MinLength });
             var price = (DecimalFieldProperty)FieldProperty.NewInstance(t.Rows[1]);
             Assert.Equal(new object[] { 999.99m, -999.99m, false, 0m }, new object[] { price.MaxValue, price.MinValue, price.IsNullable, price.DefaultValue });
             var born = (DateFieldProperty)FieldProperty.NewInstance(t.Rows[2]);
@@ -80,7 +84,7 @@ namespace Tests.Core
         [Fact]
         public void EntityPropertyListsFieldsPrimaryKeysAndUpdateFields()
         {
-            var props = new DefaultEntityProperty { EntityName = "users" };
+            var props = new DefaultEntityProperty { EntityName = "users", Catalog = "sales", ModifiedByField = "upd_user", ModifiedAtField = "upd_at", CreatedByField = "ins_user" };
             FieldProperty id = FieldProperty.create(typeof(int), "users", "id", "Id", 0, 0, 0, false, null, true);
             FieldProperty name = FieldProperty.create(typeof(string), "users", "name", "Name");
             name.DoUpdate = false;
@@ -90,6 +94,7 @@ namespace Tests.Core
             Assert.Equal(new[] { "id", "name" }, copy.Fields().Select(f => f.FieldName));
             Assert.Equal(new[] { "id" }, copy.PrimaryKeys().Select(f => f.FieldName));
             Assert.Equal(new[] { "id" }, copy.UpdateFields().Select(f => f.FieldName));
+            Assert.Equal(new[] { "sales", "upd_user", "upd_at", "ins_user" }, new[] { copy.Catalog, copy.ModifiedByField, copy.ModifiedAtField, copy.CreatedByField });
             Assert.NotSame(id, copy["id"]);
             copy.Alias = "u";
             Assert.Equal("u.name", copy["name"].FullName());
@@ -125,6 +130,11 @@ namespace Tests.Core
             Assert.Null(root.find(new[] { "a", "x" }));
             a.removeChild(b);
             Assert.False(a.hasChild);
+            // another branch holding a node of the same name as a
+            var a2 = new TreeNode { name = "a" };
+            root.appendChild(a2);
+            a2.appendChild(b);
+            Assert.False(a.isAncestorOf(b) || b.isDescendantOf(a));
         }
     }
 }

@@ -242,6 +242,10 @@ namespace OBVITIX.Models
       {
          Alias = original.Alias;
          CreatedAtField = original.CreatedAtField;
+         CreatedByField = original.CreatedByField;
+         ModifiedAtField = original.ModifiedAtField;
+         ModifiedByField = original.ModifiedByField;
+         Catalog = original.Catalog;
          EntityName = original.EntityName;
          entityType = original.entityType;
          foreach (FieldProperty f in original.fieldList)

@@ -270,7 +270,7 @@ namespace OBVITIX.Models
                  current != null;
                  current = current.parent)
             {
-                if (target.name == current.name)
+                if (target == current)
                 {
                     ret = true;
                     break;

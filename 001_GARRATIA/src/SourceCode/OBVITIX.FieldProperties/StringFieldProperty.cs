@@ -79,6 +79,8 @@ namespace OBVITIX.FieldProperties
 			if( p.GetType() == this.GetType() )
 			{
 				this.Format = (p as StringFieldProperty).Format;
+				this.minLength = (p as StringFieldProperty).minLength;
+				this.useWideChar = (p as StringFieldProperty).useWideChar;
 			}
 		}
 			
