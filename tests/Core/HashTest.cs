@@ -53,6 +53,10 @@ namespace Tests.Core
             // printf 'Müller-パス' | md5sum
             Assert.Equal("614f9770fa6185beb2cee39e93433690", Hash.MD5String("Müller-パス"));
             Assert.Equal("7a156d86e993ae006809d2b66e586ef7", Hash.MD5String("Mäller-ワド"));
+            // Util's hex digests (Crypt's keys) too; printf ... | sha1sum
+            Assert.Equal("614f9770fa6185beb2cee39e93433690", Util.MD5("Müller-パス"));
+            Assert.Equal("d2838a759133ded0a0601f2a13e6ea6cbbc66a3e", Util.SHA1("Müller-パス"));
+            Assert.Equal("6baf442300a49731d9cae8ec7ea805931aa9b59d", Util.SHA1("Mäller-ワド"));
         }
     }
 }

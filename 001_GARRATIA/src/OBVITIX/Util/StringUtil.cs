@@ -238,7 +238,7 @@ namespace OBVITIX.Util {
 		/// </summary>
 		public static string GenerateRandomKey() {
 			byte[] bytes = new byte[32];
-			new RNGCryptoServiceProvider().GetBytes(bytes);
+			using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider()) rng.GetBytes(bytes);
 			return ByteArrayUtil.ToHexString(bytes);
 		}
 	}

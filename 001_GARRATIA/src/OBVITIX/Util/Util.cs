@@ -15,7 +15,7 @@ namespace OBVITIX.Util {
 
 			MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
 
-			byte[] array = md5.ComputeHash(Encoding.ASCII.GetBytes(s));
+			byte[] array = md5.ComputeHash(Encoding.UTF8.GetBytes(s));
 
 			StringBuilder sb = new StringBuilder();
 
@@ -29,7 +29,7 @@ namespace OBVITIX.Util {
 
 			SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider();
 
-			byte[] array = sha1.ComputeHash(Encoding.ASCII.GetBytes(s));
+			byte[] array = sha1.ComputeHash(Encoding.UTF8.GetBytes(s));
 
 			StringBuilder sb = new StringBuilder();
 

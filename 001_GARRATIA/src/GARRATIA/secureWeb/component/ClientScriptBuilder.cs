@@ -34,7 +34,7 @@ namespace OBVITIX.Util
 
         public void AppendAlertBox(string msg)
         {
-            ScriptBuilder.Append("alert('" + msg + "');" + Environment.NewLine);
+            ScriptBuilder.Append("alert(" + JavaScriptUtil.Quote(msg) + ");" + Environment.NewLine);
         }
     }
 }
