@@ -2,7 +2,7 @@
 <%@ Import Namespace="System.IO" %>
 <%@ Import Namespace="OBVITIX.Web.Util" %>
 <script runat="server">
-	// W2: 送られたファイルを App_Data/uploads に保存し、?name= で内容の型を付けて返す
+	// W2: 送られたファイルを App_Data/uploads に保存し（?via=httpfile なら HttpFile が保存する）、?name= で内容の型を付けて返す
 	//     （型は Download が埋め込みリソース OBVITIX.Web.mime.types から、?via=httpfile なら HttpFile がサイトの mime.types から引く）
 	string UploadDir { get { return Server.MapPath("~/App_Data/uploads"); } }
 
@@ -29,6 +29,11 @@
 
 	protected void Upload_Click(object sender, EventArgs e)
 	{
+		if (Request.QueryString["via"] == "httpfile")
+		{
+			lblMessage.Text = "保存しました: " + new OBVITIX.AspxCommon.HttpFile().SaveUploadFile(UploadDir, fileUpload.UniqueID, Request) + " バイト";
+			return;
+		}
 		Upload upload = new Upload();
 		string name = upload.GetUploadFileName(fileUpload);
 		if (string.IsNullOrEmpty(name) || upload.Save(Path.Combine(UploadDir, name), fileUpload) == 0)

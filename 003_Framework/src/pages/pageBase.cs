@@ -890,30 +890,30 @@ namespace OBVITIX.AspxCommon
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			sb.Append("mailto:");
 			//Toアドレス
-			sb.Append("?to=" + System.Web.HttpUtility.UrlEncode(toAddr, encoding));
+			sb.Append("?to=" + System.Web.HttpUtility.UrlEncode(toAddr, encoding).Replace("+", "%20"));
 
 			//題名
 			if (subject != "")
 			{
-				sb.Append("&subject=" + System.Web.HttpUtility.UrlEncode(subject, encoding));
+				sb.Append("&subject=" + System.Web.HttpUtility.UrlEncode(subject, encoding).Replace("+", "%20"));
 			}
 
 			//本文
 			if (body != "")
 			{
-				sb.Append("&body=" + System.Web.HttpUtility.UrlEncode(body, encoding));
+				sb.Append("&body=" + System.Web.HttpUtility.UrlEncode(body, encoding).Replace("+", "%20"));
 			}
 
 			//ccアドレス
 			if (ccAddr != "")
 			{
-				sb.Append("&cc=" + System.Web.HttpUtility.UrlEncode(ccAddr, encoding));
+				sb.Append("&cc=" + System.Web.HttpUtility.UrlEncode(ccAddr, encoding).Replace("+", "%20"));
 			}
 
 			//bccアドレス
 			if (bccAddr != "")
 			{
-				sb.Append("&bcc=" + System.Web.HttpUtility.UrlEncode(bccAddr, encoding));
+				sb.Append("&bcc=" + System.Web.HttpUtility.UrlEncode(bccAddr, encoding).Replace("+", "%20"));
 			}
 
 			return sb.ToString();

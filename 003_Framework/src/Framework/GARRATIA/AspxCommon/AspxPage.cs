@@ -115,7 +115,7 @@ namespace OBVITIX.AspxCommon
         /// <returns>現在のページのオリジンと、リファラが一致するかどうか</returns>
 		public virtual bool isValidReferer() 
 		{
-			return RefererHost.EndsWith(getHost(CurrentDomain));
+			return RefererHost == getHost(CurrentDomain);
 		}
 
         /// <summary>

@@ -75,7 +75,7 @@ namespace OBVITIX.AspxCommon
 
 				string lFileName = "";
 
-				int lNameIndex = postedFile.FileName.LastIndexOf('\\');
+				int lNameIndex = postedFile.FileName.LastIndexOfAny(new char[] { '\\', '/', ':' });
 			
 				lFileName = postedFile.FileName.Substring(lNameIndex + 1);
 
