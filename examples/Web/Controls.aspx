@@ -3,9 +3,11 @@
 <%@ Register TagPrefix="ex" TagName="PopupPanel" Src="~/Controls/PopupPanel.ascx" %>
 <%@ Register TagPrefix="ex" TagName="OverlayPanel" Src="~/Controls/OverlayPanel.ascx" %>
 <script runat="server">
-	// W3: パネル、スタイルシートの参照、ポストバックで状態を保つチェックボックス・ラジオボタン
+	// W3: パネル、スタイルシートの参照、ポストバックで状態を保ちラベルに色を付けたチェックボックス・ラジオボタン
 	protected void Page_Load(object sender, EventArgs e)
 	{
+		chkAgree.LabelStyle["color"] = "green";
+		rdoRed.LabelStyle["color"] = "red";
 		lblState.Text = string.Format("agree={0} red={1} blue={2}", chkAgree.Checked, rdoRed.Checked, rdoBlue.Checked);
 	}
 </script>

@@ -50,6 +50,8 @@ namespace Tests.Web
     {
         public CookieContainer Cookies = new CookieContainer();
         public string Referer;
+        /// <summary>The Host header sent instead of the site's address (the request still goes to the site).</summary>
+        public string Host;
         public string Html = "";
         public HttpStatusCode Status;
         public string ContentType;
@@ -100,6 +102,7 @@ namespace Tests.Web
             req.Proxy = null;
             req.UserAgent = "Tests";
             req.Referer = Referer;
+            if (Host != null) req.Host = Host;
             req.Timeout = 120000;
             req.AllowAutoRedirect = false;
             return req;

@@ -28,6 +28,13 @@ namespace Tests.Web
             b.Referer = "http://example.org/Field.aspx";
             b.Get("Field.aspx");
             Assert.EndsWith("isValidReferer=False", b.Text("lblReferer"));
+            // the site reached as example.org: its own pages pass, another domain whose name ends with it does not
+            b.Host = "example.org";
+            b.Get("Field.aspx");
+            Assert.EndsWith("isValidReferer=True", b.Text("lblReferer"));
+            b.Referer = "http://myexample.org/links.html";
+            b.Get("Field.aspx");
+            Assert.EndsWith("isValidReferer=False", b.Text("lblReferer"));
 
             // every function the emitted check scripts call is in the shipped pageBase.js
             string script = Regex.Match(html, "function txtName_check.*?(?=if\\(typeof)", RegexOptions.Singleline).Value;
@@ -62,6 +69,20 @@ namespace Tests.Web
             Assert.Equal(new object[] { "application/octet-stream", other }, new object[] { b.ContentType, b.Body });
             b.Get("File.aspx?name=w2.none");
             Assert.Equal(HttpStatusCode.NotFound, b.Status);
+
+            // HttpFile saves a file sent with its folder (a folder upload) under its own name in the upload folder
+            b.Get("File.aspx");
+            b.Upload("File.aspx?via=httpfile", "fileUpload", "docs/w2h.csv", csv, "btnUpload=x");
+            Assert.Equal("保存しました: " + csv.Length + " バイト", b.Text("lblMessage"));
+            b.Get("File.aspx?name=w2h.csv");
+            Assert.Equal(csv, b.Body);
+        }
+
+        [Fact]
+        public void W1_MailtoUrlKeepsSpaces()
+        {
+            Assert.Equal("mailto:?to=a%40example.org%2c%20b%40example.org&subject=Hello%20world&body=See%20you%2b1",
+                OBVITIX.AspxCommon.UIHelper.BuildMailtoUrl("a@example.org, b@example.org", "Hello world", "See you+1", "", ""));
         }
 
         [Fact]
@@ -79,6 +100,8 @@ namespace Tests.Web
             Assert.Contains("config : {modal : true,", html);
             Assert.Contains("$get(\"overlayPanel_BasePanel\")", html);
             Assert.Equal("agree=False red=False blue=False", b.Text("lblState"));
+            Assert.Contains("<span id=\"chkAgree_Label\" class=\"CheckBoxEx_Label\" style=\"color:green;\"><label", html);
+            Assert.Contains("<span id=\"rdoRed_Label\" class=\"RadioButtonEx_Label\" style=\"color:red;\"><label", html);
 
             b.Post("Controls.aspx", "chkAgree=chkAgree", "color=blue", "btnSend=x");
             Assert.Equal("agree=True red=False blue=True", b.Text("lblState"));
@@ -112,6 +135,32 @@ namespace Tests.Web
             b.Post("Login.aspx", "btnLogout=x");
             b.Get("Login.aspx");
             Assert.Equal("未ログイン", b.Text("lblStatus"));
+
+            // the forms ticket lasts a minute: after it the login stays, the ticket's User does not
+            Login(b, "Login.aspx", "nulluser");
+            System.Threading.Thread.Sleep(61000);
+            b.Get("Login.aspx");
+            Assert.Equal("ログイン中: nulluser (User: )", b.Text("lblStatus"));
+        }
+
+        [Theory]
+        [InlineData("Login.aspx")]
+        [InlineData("auto/Login.aspx")]
+        public void W4_InvalidatedUserStaysLoggedOutUntilNextLogin(string page)
+        {
+            var b = new Browser();
+            Login(b, page, "nulluser");
+            var admin = new Browser();
+            admin.Get(page);
+            admin.Post(page, "txtLoginId=nulluser", "btnInvalidate=x");
+            Assert.Equal("無効にしました: nulluser", admin.Text("lblStatus"));
+            b.Get(page);
+            Assert.Equal("未ログイン", b.Text("lblStatus"));
+            b.Get(page);
+            Assert.Equal("未ログイン", b.Text("lblStatus"));
+            Login(b, page, "nulluser");
+            b.Get(page);
+            Assert.Equal("ログイン中: nulluser (User: nulluser)", b.Text("lblStatus"));
         }
 
         [Fact]

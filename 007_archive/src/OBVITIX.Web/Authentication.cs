@@ -68,8 +68,8 @@ namespace OBVITIX.Web.Auth
 			FormsAuthenticationTicket ticket = null;
 			ticket = FormsAuthentication.Decrypt( cookie.Value );
 
-			// チケットが空ならキャンセル
-			if( null == ticket )
+			// チケットが空か期限切れならキャンセル
+			if( null == ticket || ticket.Expired )
 			{
 				return;
 			}

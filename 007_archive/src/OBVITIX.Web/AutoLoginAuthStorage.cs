@@ -55,7 +55,7 @@ namespace OBVITIX.Web.Auth
 
         private Connection connection = null;
 
-        private object lockThis = new object();
+        private static object lockThis = new object();
 
         private static List<string> invalidUsers;
         #endregion
@@ -140,7 +140,10 @@ namespace OBVITIX.Web.Auth
             {
                 identity = (Identity)context.Session[this.config.sessionName];
                 if (this.IsInvalid(identity.Name))
+                {
+                    context.Session.Remove(this.config.sessionName);
                     return null;
+                }
                 return identity;
             }
 
@@ -433,7 +436,7 @@ namespace OBVITIX.Web.Auth
                 cmd.AddWhere(new ColumnValueCondition(prop.LoginId, loginId, "="));
                 this.connection.ExecuteUpdate(cmd.GetCommand());
 
-                lock (this.lockThis)
+                lock (lockThis)
                 {
                     if (invalidUsers == null)
                     {
@@ -459,17 +462,17 @@ namespace OBVITIX.Web.Auth
             if (invalidUsers == null)
                 return false;
 
-            int pos = invalidUsers.FindIndex(delegate(string s)
+            lock (lockThis)
             {
-                return (loginId == s);
-            });
-            if (pos < 0)
-            {
-                return false;
-            }
+                int pos = invalidUsers.FindIndex(delegate(string s)
+                {
+                    return (loginId == s);
+                });
+                if (pos < 0)
+                {
+                    return false;
+                }
 
-            lock (this.lockThis)
-            {
                 invalidUsers.RemoveAt(pos);
             }
             return true;

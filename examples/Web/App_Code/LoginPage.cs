@@ -31,6 +31,13 @@ namespace Example
 			lblStatus.Text = "ログアウトしました";
 		}
 
+		/// <summary>入力したログインIDの認証を破棄する（そのユーザの次の要求から未ログイン）</summary>
+		protected void Invalidate_Click(object sender, EventArgs e)
+		{
+			AuthProviderFactory.GetInstance().Invalidate(txtLoginId.Text);
+			lblStatus.Text = "無効にしました: " + txtLoginId.Text;
+		}
+
 		protected void Page_Load(object sender, EventArgs e)
 		{
 			if (!IsPostBack) ShowStatus();

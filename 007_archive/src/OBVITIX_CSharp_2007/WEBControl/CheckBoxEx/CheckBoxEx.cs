@@ -165,7 +165,7 @@ namespace OBVITIX.Web.Controls
                     }
                 }
                 buf1.Append(string.Format(htmlFormatRadio, ClientID, GroupName, Value, tChecked, addInnerAttributes.ToString()));
-                string htmlFormatLabel = @"<span id=""{0}"" class=""{1}"" style=""{2}""><label for=""{3}"" {4}>{5}</label></span> ";
+                string htmlFormatLabel = @"<span id=""{0}"" class=""{1}""{2}><label for=""{3}"" {4}>{5}</label></span> ";
                 string tLabelCssClasses = "CheckBoxEx_Label";
                 if (mLabelCssClass != string.Empty)
                     tLabelCssClasses += " " + mLabelCssClass;

@@ -146,7 +146,7 @@ namespace OBVITIX.Web.Controls
                     }
                 }
                 buf1.Append(string.Format(htmlFormatRadio, ClientID, tGroupName, Value, tChecked, addInnerAttributes.ToString()));
-                string htmlFormatLabel = @"<span id=""{0}"" class=""{1}"" style=""{2}""><label for=""{3}"" {4}>{5}</label></span> ";
+                string htmlFormatLabel = @"<span id=""{0}"" class=""{1}""{2}><label for=""{3}"" {4}>{5}</label></span> ";
                 string tLabelCssClasses = "RadioButtonEx_Label";
                 if (mLabelCssClass != string.Empty)
                     tLabelCssClasses += " " + mLabelCssClass;

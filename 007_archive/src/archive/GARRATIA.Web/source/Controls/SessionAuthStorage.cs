@@ -11,7 +11,7 @@ namespace OBVITIX.Web.Auth {
 		public SessionAuthStorage() : base() {
 		}
 
-		private object lockThis = new Object();
+		private static object lockThis = new Object();
 
 		#region 認証系メソッド
 
@@ -24,6 +24,7 @@ namespace OBVITIX.Web.Auth {
 				return null;
 			} else if (IsInvalid(id.Name)) {
 				// 認証強制終了
+				context.Session.Remove(name);
 				return null;
 			}
 			context.Session[name] = id;
@@ -38,6 +39,7 @@ namespace OBVITIX.Web.Auth {
 			if (id == null) {
 				return false;
 			} else if (IsInvalid(id.Name)) {
+				context.Session.Remove(name);
 				return false;
 			}
 			context.Session[name] = id;
@@ -73,14 +75,14 @@ namespace OBVITIX.Web.Auth {
 
 		private bool IsInvalid(string loginId) {
 			if (invalidUsers == null) return false ;
-			int pos = invalidUsers.FindIndex(s => loginId == s);
-			if (pos < 0) {
-				return false;
-			} else {
-				lock (lockThis) {
+			lock (lockThis) {
+				int pos = invalidUsers.FindIndex(s => loginId == s);
+				if (pos < 0) {
+					return false;
+				} else {
 					invalidUsers.RemoveAt(pos);
+					return true;
 				}
-				return true;
 			}
 		}
 
