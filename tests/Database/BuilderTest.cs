@@ -57,6 +57,23 @@ namespace Tests.Database
                     .whereAnd(f.strings("acl_roles.id > @min", new Parameter("@min", 300)));
                 Assert.Equal(new[] { 302 }, Ids(db, s.getCommand()));
 
+                // a condition on a column expression string binds its value
+                s = new SelectCommandBuilder(db).from(p).select(p.Fields()).where(new OBVITIX.Database.Expressions.ColumnValueCondition("acl_roles.name", "r304"));
+                Assert.Equal(new[] { 304 }, Ids(db, s.getCommand()));
+                s = new SelectCommandBuilder(db).from(p).select(p.Fields()).where(new OBVITIX.Database.Expressions.ColumnValueCondition("acl_roles.id", new[] { 303, 399 }, "IN"));
+                Assert.Equal(new[] { 303 }, Ids(db, s.getCommand()));
+
+                // a complex condition keeps every condition added to it
+                var both = new OBVITIX.Database.Conditions.ComplexCondition();
+                both.AddCondition(f.columnValue(p["id"], new[] { 301, 303 }, "IN"));
+                both.AddCondition(f.columnValue(p["name"], "r301", "<>"));
+                Assert.Equal(new[] { 303 }, Ids(db, new SelectCommandBuilder(db).from(p).select(p.Fields()).where(both).getCommand()));
+
+                // SQL Server's builder with an offset but no limit: every row, as on the LIMIT path
+                s = new SelectCommandBuilder(ConnectionFactory.GetConnectionByName("sqlserver")).from(p).select(p.Fields())
+                    .where(f.columnValue(p["id"], new[] { 303, 305 }, "IN")).orderBy(p["id"]).offset(1);
+                Assert.Equal(new[] { 303, 305 }, Ids(db, s.getCommand()));
+
                 Command delete = new DeleteCommandBuilder(db).from("acl_roles").where(f.columnValue(p["id"], new[] { 301, 302 }, "IN")).getCommand();
                 Assert.Equal(2, db.ExecuteUpdate(delete));
 
@@ -66,6 +83,20 @@ namespace Tests.Database
                 ts.AddWhere(new OBVITIX.Database.TableCommand.ColumnValueCondition(p["name"], "r304", "<>"));
                 ts.AddOrderBy(p["id"], "DESC");
                 Assert.Equal(new[] { 305, 303 }, Ids(db, ts.GetCommand()));
+
+                ts = new TableSelectCommand("acl_roles", "r");
+                ts.AddSelect(new TableCommandColumn("acl_roles__id", "r.id"));
+                ts.AddWhere(new OBVITIX.Database.TableCommand.StringCondition("r.id BETWEEN 304 AND 305"));
+                ts.OrderBy.Add(new TableCommandColumn("id", "r.id"));
+                Assert.Equal(new[] { 304, 305 }, Ids(db, ts.GetCommand()));
+
+                ts = new TableSelectCommand("acl_roles");
+                ts.AddSelect(p["id"]);
+                ts.AddWhere(new OBVITIX.Database.TableCommand.ColumnValueCondition(p["id"], new object[] { 303, 304, 305 }, "IN"));
+                ts.AddGroupBy(p["id"]);
+                ts.AddHaving(new OBVITIX.Database.TableCommand.StringCondition("COUNT(*) = @one", "@one", DbType.Int32, 1));
+                ts.AddOrderBy(p["id"]);
+                Assert.Equal(new[] { 303, 304, 305 }, Ids(db, ts.GetCommand()));
 
                 TableDeleteCommand td = new TableDeleteCommand("acl_roles");
                 td.AddWhere(new OBVITIX.Database.TableCommand.ColumnValueCondition(p["id"], new object[] { 303, 304 }, "BETWEEN"));

@@ -93,6 +93,10 @@ namespace Tests.Database
                 Assert.Equal(1054, e.ErrorNumber);
                 Assert.Same(bad, e.Commands[0]);
                 Assert.Throws<ConnectionException>(() => db.ExecuteUpdate(Insert(null, "NoId", null)));
+                // an error while the rows are read leaves the connection free for the next command
+                Command failsOnSecondRow = new Command("select x, (select 1 from (select 1 as a union all select 2) t where x = 2) as y from (select 1 as x union all select 2) s");
+                Assert.Throws<ConnectionException>(() => db.ExecuteQueryAsTableRows<User>(failsOnSecondRow));
+                Assert.Equal(1, (int)db.ExecuteScalar(new Command("select 1")));
             }
             finally { db.Close(); }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Data;
 using OBVITIX.Database;
 using OBVITIX.Database.TableCommand;
 using OBVITIX.Models;
@@ -40,6 +41,15 @@ namespace Tests.Database
                 var order = new List<TableCommandColumn> { new TableCommandColumn(p["login_id"], "auth_users.login_id") };
                 Assert.Equal(3, dao.Pagenate(like, order, 1, 5).Count);
                 Assert.Equal(new object[] { "d2t3" }, dao.Pagenate(like, order, 3, 2).ConvertAll(u => u["login_id"]));
+                Assert.Equal(2, dao.Pagenate(like, null, 1, 2).Count);
+                var byColumn = new List<TableCommandColumn> { new TableCommandColumn(p["login_id"]) };
+                Assert.Equal(new object[] { "d2t2", "d2t3" }, dao.Pagenate(like, byColumn, 2, 2).ConvertAll(u => u["login_id"]));
+                var ascending = new List<TableCommandColumn> { new TableCommandColumn(p["login_id"], "auth_users.login_id asc") };
+                Assert.Equal(new object[] { "d2t2", "d2t3" }, dao.Pagenate(like, ascending, 2, 2).ConvertAll(u => u["login_id"]));
+                PagedSelectCommand paged = dao.BuildPagedSelectCommand(like, null, 2, 2);
+                paged.AddOrderBy(p["login_id"]);
+                DataRowCollection rows = db.ExecuteQuery(paged.GetCommand()).Tables[0].Rows;
+                Assert.Equal(new object[] { "d2t2", "d2t3" }, new[] { rows[0]["auth_users__login_id"], rows[1]["auth_users__login_id"] });
                 Assert.Equal(1, dao.Delete(a));
                 Assert.False(dao.Exists(a));
                 List<User> list = dao.GetList(like, new List<TableCommandColumn> { new TableCommandColumn(p["login_id"], "auth_users.login_id DESC") });

@@ -287,7 +287,7 @@ namespace OBVITIX.Database.CommandBuilder {
 		public override void buildQuery() {
 			bool useRowNum = false;
 
-			if (criteria.offset >= 0)
+			if (criteria.offset >= 0 && criteria.limit > 0)
 			{
 				useRowNum = true;
 			}

@@ -154,7 +154,7 @@ namespace OBVITIX.Database.Expressions
 
         public ColumnValueCondition( string columnExperssion , object value )
         {
-            string paramName = columnExperssion;
+            string paramName = "@" + columnExperssion.Replace(".", "__");
             this.columnExpression = columnExperssion;
             this.relationalOperator = EQUAL;
             this.parameters = new List<Parameter>();
@@ -175,7 +175,7 @@ namespace OBVITIX.Database.Expressions
 
         public ColumnValueCondition( string columnExperssion , object value , string relationalOperator )
         {
-            string paramName = columnExperssion;
+            string paramName = "@" + columnExperssion.Replace(".", "__");
             this.columnExpression = columnExperssion;
             this.relationalOperator = relationalOperator.ToUpper();
             this.parameters = new List<Parameter>();

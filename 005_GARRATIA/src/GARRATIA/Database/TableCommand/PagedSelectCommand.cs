@@ -26,11 +26,13 @@ namespace OBVITIX.Database.TableCommand
 		{
 			/* 
 			 * In select command, the only parameters are in where
-			 * so only process the where part
+			 * and having, so only process those parts
 			 */
-			for (int i = 0 ; i < Where.Count ; i++)
+			List<TableCommandCondition> conditions = new List<TableCommandCondition>( Where );
+			conditions.AddRange( Having );
+			for (int i = 0 ; i < conditions.Count ; i++)
 			{
-				TableCommandCondition cond = Where[i];
+				TableCommandCondition cond = conditions[i];
 				List<Parameter> cols = cond.GetParameters();
 				for (int j = 0 ; j < cols.Count ; j++)
 				{
@@ -52,12 +54,14 @@ namespace OBVITIX.Database.TableCommand
 
 			string orderBy = BuildOrderBy();
 
-			builder.Append( "SELECT TOP " + p2.ToString() );
+			builder.Append( "SELECT " );
 
 			if (this.Modifier != "")
 			{
-				builder.Append( Modifier );
+				builder.Append( Modifier + " " );
 			}
+
+			builder.Append( "TOP " + p2.ToString() );
 
 			builder.Append( Environment.NewLine );
 
@@ -115,7 +119,7 @@ namespace OBVITIX.Database.TableCommand
 
 				inner.Append( BuildReverseOrderBy().Replace(".","__") );
 			}
-			string sql = string.Format("SELECT * FROM ( {0} ) as outer_table order by {1}",inner.ToString(),orderBy.Replace(".","__"));
+			string sql = string.Format("SELECT * FROM ( {0} ) as outer_table {1}",inner.ToString(),OrderBy.Count > 0 ? "order by " + orderBy.Replace(".","__") : "");
 
 			this.Command.Text = sql;
 		}
@@ -128,14 +132,14 @@ namespace OBVITIX.Database.TableCommand
 				if (i > 0) builder.Append( "," );
 				TableCommandColumn col = OrderBy[i];
 
-				string[] words = col.Expression.Split(' ');
+				string[] words = col.FullName().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 				if ( words.Length == 1 )
 				{
 					builder.Append(" "+words[0]+ " DESC " + Environment.NewLine);
 				}
 				else
 				{
-					builder.Append( " " + words[0] + (words[1] == "ASC" ? " DESC " : " ASC ") + Environment.NewLine );
+					builder.Append( " " + words[0] + (words[1].ToUpper() == "ASC" ? " DESC " : " ASC ") + Environment.NewLine );
 
 				}
 				

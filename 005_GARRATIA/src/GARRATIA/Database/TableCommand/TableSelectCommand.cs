@@ -38,7 +38,7 @@ namespace OBVITIX.Database.TableCommand
 
 		public TableSelectCommand( string tableName, string alias )
 		{
-			this.TableName = tableName;
+			this.TableName = tableName + " " + alias;
 			this.SelectColumns = new List<TableCommandColumn>();
 			this.Where = new List<TableCommandCondition>();
 			this.GroupBy = new List<TableCommandColumn>();
@@ -149,11 +149,13 @@ namespace OBVITIX.Database.TableCommand
 		{
 			/* 
 			 * In select command, the only parameters are in where
-			 * so only process the where part
+			 * and having, so only process those parts
 			 */
-			for (int i = 0 ; i < Where.Count ; i++)
+			List<TableCommandCondition> conditions = new List<TableCommandCondition>( Where );
+			conditions.AddRange( Having );
+			for (int i = 0 ; i < conditions.Count ; i++)
 			{
-				TableCommandCondition cond = Where[i];
+				TableCommandCondition cond = conditions[i];
 				List<Parameter> cols = cond.GetParameters();
 				for (int j = 0 ; j < cols.Count ; j++)
 				{

@@ -26,7 +26,8 @@ namespace OBVITIX.Database.Conditions
 
 		public void AddCondition(Expression cond)
 		{
-			this.expressions = new List<Expression>();
+			if (this.expressions.Count > 0)
+				this.expressions.Add(Operator.create(AND));
 			this.expressions.Add(cond);
 		}
 

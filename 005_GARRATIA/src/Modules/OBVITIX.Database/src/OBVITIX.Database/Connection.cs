@@ -502,15 +502,16 @@ namespace OBVITIX.Database
             
             try
             {
-                DbDataReader reader = ExecuteReader(command, timeout);
-                while (reader.Read())
+                using (DbDataReader reader = ExecuteReader(command, timeout))
                 {
-                    T RowEntity = new T();
-                    RowEntity.Map(reader);
-                    result.Add(RowEntity);
-                    
+                    while (reader.Read())
+                    {
+                        T RowEntity = new T();
+                        RowEntity.Map(reader);
+                        result.Add(RowEntity);
+                        
+                    }
                 }
-                reader.Close();
 
                 return result;
             }
