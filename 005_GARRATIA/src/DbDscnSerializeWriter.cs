@@ -55,11 +55,12 @@ namespace OBVITIX.Database {
 		public override void Close() {
 			mDatabase.CommitTransaction();
 			tran = false;
+			base.Close();
 		}
 
 		protected override void Dispose(bool disposing) {
 			if (tran) mDatabase.RollbackTransaction();
-			mDatabase.Close();
+			mDatabase.Dispose();
 			base.Dispose(disposing);
 		}
 
@@ -85,15 +86,15 @@ namespace OBVITIX.Database {
 			command = new Command("select * from ObjectSerialize where id=@id order by seq", CommandType.Text);
 			command.SetParameter(new Parameter("@id", DbType.String, mId));
 			mDataReader = mDatabase.ExecuteReader(command);
-			if(!mDataReader.HasRows) EOF=true;
+			EOF = !mDataReader.Read();
 		}
 
 		#region implemented abstract members of TextReader
 
 		public override string ReadLine() {
-			bool ok = mDataReader.Read();
-			if (!ok) return null;
+			if (EOF) return null;
 			string val = (string)mDataReader["objectValue"];
+			EOF = !mDataReader.Read();
 			return val;
 		}
 
@@ -103,10 +104,11 @@ namespace OBVITIX.Database {
 
 		public override void Close() {
 			mDataReader.Close();
+			base.Close();
 		}
 
 		protected override void Dispose (bool disposing) {
-			mDatabase.Close();
+			mDatabase.Dispose();
 			base.Dispose (disposing);
 		}
 		#endregion

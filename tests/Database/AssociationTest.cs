@@ -39,6 +39,25 @@ namespace Tests.Database
             Assert.Equal(401, users[0].roles[0]["acl_roles_id"]);
             Assert.Null(users[1].roles);
             Assert.Equal("editor", users[2].roles[0].role["name"]);
+
+            // mapToEntity: a to-one under a to-many, built by the association's own creator; a table with no entity type
+            Association made = new Association("role", Association.Multiplicity.TO_ONE, r, (row, alias) => { Role x = new Role(); x.Map(row, alias); return x; }, f.relation(ur["acl_roles_id"], r["id"]));
+            Association many = new Association("roles", Association.Multiplicity.TO_MANY, ur, f.relation(u["login_id"], ur["login_id"]));
+            many.add(made);
+            DefaultEntityProperty untyped = Tables.Roles();
+            untyped.entityType = null;
+            db.Open();
+            try
+            {
+                var select = new AssociationSelect<User>(db).from(u).associate(many)
+                    .setCriteria(new Criteria().where(f.columnValue(u["login_id"], "d4a")).orderBy("acl_roles.id"));
+                users = select.mapToEntity(select.query());
+                Assert.Equal(new object[] { "admin", "editor", "guest" }, users[0].roles.ConvertAll(x => x.role["name"]).ToArray());
+                var plain = new AssociationSelect<UserRole>(db).from(ur).associate(new Association("role", Association.Multiplicity.TO_ONE, untyped, f.relation(ur["acl_roles_id"], untyped["id"])))
+                    .setCriteria(new Criteria().where(f.columnValue(ur["login_id"], "d4c")));
+                Assert.Equal("d4c", plain.mapToEntity(plain.query())[0]["login_id"]);
+            }
+            finally { db.Close(); }
         }
 
         public class Box { public string Name; public int[] Sizes; }
@@ -63,6 +82,13 @@ namespace Tests.Database
             }
             Assert.Equal("box 1", back.Name);
             Assert.Equal(new[] { 3, 1, 5 }, back.Sizes);
+
+            // read line by line until Peek tells the end
+            var lines = new List<string>();
+            using (var reader = new DbDscnSerializeReader("d10-box"))
+                while (reader.Peek() >= 0 && lines.Count < 100) lines.Add(reader.ReadLine());
+            Assert.Equal(6, lines.Count);
+            Assert.DoesNotContain(null, lines);
         }
     }
 }

@@ -320,44 +320,50 @@ namespace OBVITIX.Database
 		private void mapAssociation(Entity entity, Association reference, DataRow row, int depth)
 		{
 			//assocation定義のentityが存在する場合は、こちらを優先する
+			Entity referenceEntity;
 			if (reference.createEntity != null)
 			{
-				reference.createEntity.Invoke(row, reference.baseTable.Alias);
+				referenceEntity = reference.createEntity.Invoke(row, reference.baseTable.Alias);
 			}
 			else
 			{
-				Entity referenceEntity = this.createAssociationObject(reference, row);
-				if (!referenceEntity.isEmpty())
+				referenceEntity = this.createAssociationObject(reference, row);
+			}
+			if (referenceEntity != null && !referenceEntity.isEmpty())
+			{
+				PropertyInfo referenceProperty = this.findReferenceFieldProperty(entity.GetType(), reference.name);
+				if (referenceProperty != null)
 				{
-					PropertyInfo referenceProperty = this.findReferenceFieldProperty(entity.GetType(), reference.name);
-					if (referenceProperty != null)
+					Type referenceListType = this.findReferenceFieldListType(entity.GetType(), reference.name);
+					if (referenceListType != null)
 					{
-						Type referenceListType = this.findReferenceFieldListType(entity.GetType(), reference.name);
-						if (referenceListType != null)
+						object referenceObject = referenceProperty.GetValue(entity, null);
+						if (referenceObject == null)
 						{
-							object referenceObject = referenceProperty.GetValue(entity, null);
-							if (referenceObject == null)
-							{
-								referenceObject = Activator.CreateInstance(referenceProperty.PropertyType);
-								referenceProperty.SetValue(entity, referenceObject, null);
-							}
-							referenceListType.InvokeMember("Add", BindingFlags.InvokeMethod, null, referenceObject, new object[] { referenceEntity });
+							referenceObject = Activator.CreateInstance(referenceProperty.PropertyType);
+							referenceProperty.SetValue(entity, referenceObject, null);
 						}
-						else
-						{
-							referenceProperty.SetValue(entity, referenceEntity, null);
-						}
+						referenceListType.InvokeMember("Add", BindingFlags.InvokeMethod, null, referenceObject, new object[] { referenceEntity });
 					}
-
-					depth++;
-					if (depth > this.associationDepth) return;
-
-					foreach(Association childAssociation in reference.associationsToMany)
+					else
 					{
-						this.mapAssociation(referenceEntity, childAssociation, row, depth);
+						referenceProperty.SetValue(entity, referenceEntity, null);
 					}
-
 				}
+
+				depth++;
+				if (depth > this.associationDepth) return;
+
+				foreach(Association childAssociation in reference.associationsToOne)
+				{
+					this.mapAssociation(referenceEntity, childAssociation, row, depth);
+				}
+
+				foreach(Association childAssociation in reference.associationsToMany)
+				{
+					this.mapAssociation(referenceEntity, childAssociation, row, depth);
+				}
+
 			}
 		}
 
