@@ -1,3 +1,4 @@
+using OBVITIX.Auth.Model.Access;
 using OBVITIX.Auth.Model.TableAccess;
 using OBVITIX.Auth.Model.TableProperty;
 using OBVITIX.Auth.Model.TableRow;
@@ -38,6 +39,7 @@ namespace Tests.Auth
                 Assert.False(dao.Exists(Row("atu2", null)));
                 Assert.True(dao.Exists(ann));
                 Assert.Null(dao.Get(Row("atu2", null)));
+                Assert.Null(new AuthUsersAccess(db).Get("atu2"));   // a login id with no row
                 Assert.Equal("atu1", dao.GetList(like, null)[0].LoginId);
                 Assert.Equal(1, dao.Count(like));
             }

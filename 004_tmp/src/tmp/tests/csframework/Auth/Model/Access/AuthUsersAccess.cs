@@ -32,7 +32,7 @@ namespace OBVITIX.Auth.Model.Access
             AuthUsersEntity key = new AuthUsersEntity();
             key.LoginId = loginId;
             AuthUsersEntity user = dao.Get(key);
-            user.Password = null; //not return the password
+            if (user != null) user.Password = null; //not return the password
             return user;
         }
 
