@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using OBVITIX.Acl;
 using OBVITIX.Acl.Models;
+using OBVITIX.Acl.Models.Base;
+using OBVITIX.Database;
 using Tests.Support;
 using Xunit;
 
@@ -75,6 +77,19 @@ namespace Tests.Acl
                 Assert.Equal(1L, MariaDb.Scalar("select count(*) from acl_rules where role_id = 6"));
                 Assert.Equal(0, acl.SaveRule(4, "nosuchrole", AclPrivilege.Read));
             }
+        }
+
+        [Fact]
+        public void RuleCopiesKeepNamesAndRowsGetTheirTimes()
+        {
+            TreeTest.LoadTrees();
+            AclRulesEntity rule = (AclRulesEntity)new AclRulesModel().GetRulesByResourceId(1)[0];
+            AclRulesEntity copy = (AclRulesEntity)rule.Clone();
+            Assert.Equal("site:guest", copy.resourceName + ":" + copy.roleName);
+
+            // the generated table property saves through DbModel with created_at / modified_at filled
+            Assert.Equal(1, new DbModel<AclRulesTableRow, AclRulesTableProperty>().save(new AclRulesTableRow { id = 7, resourceId = 4, roleId = 4, allowRead = 1, IsNew = true }));
+            Assert.Equal(1L, MariaDb.Scalar("select count(*) from acl_rules where id = 7 and created_at is not null and modified_at is not null"));
         }
     }
 }

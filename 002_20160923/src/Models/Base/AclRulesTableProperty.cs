@@ -63,8 +63,8 @@ namespace OBVITIX.Acl.Models.Base
 		public AclRulesTableProperty()
 		{
 		    EntityName = "acl_rules";
-		    ModifiedAtField = "UPDATE_DATE";
-		    CreatedAtField = "CREATE_DATE";
+		    ModifiedAtField = "modified_at";
+		    CreatedAtField = "created_at";
 		    
 			id = FieldProperty.NewInstance("int","acl_rules","id","[id]",4,10,0,false,0,true);
 			resourceId = FieldProperty.NewInstance("int","acl_rules","resource_id","[resource_id]",4,10,0,false,0,false);

@@ -31,6 +31,8 @@ namespace OBVITIX.Acl.Models
 		public virtual void CopyFrom(AclRulesEntity source)
 		{
 			base.CopyFrom(source);
+			resourceName = source.resourceName;
+			roleName = source.roleName;
 		}
 		
 		// IAclRule interface

@@ -21,8 +21,8 @@ namespace OBVITIX.Acl.Models.Base
 		public AclResourcesTableProperty()
 		{
 			EntityName		= "acl_resources";
-			ModifiedAtField	= "UPDATE_DATE";
-			CreatedAtField	= "CREATE_DATE";
+			ModifiedAtField	= "modified_at";
+			CreatedAtField	= "created_at";
 
 			// Init field info.
 

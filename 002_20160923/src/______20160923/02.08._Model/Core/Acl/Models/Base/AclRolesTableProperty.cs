@@ -20,8 +20,8 @@ namespace OBVITIX.Acl.Models.Base
 		public AclRolesTableProperty() : base()
 		{
 			EntityName = "acl_roles";
-			ModifiedAtField = "UPDATE_DATE";
-			CreatedAtField = "CREATE_DATE";
+			ModifiedAtField = "modified_at";
+			CreatedAtField = "created_at";
 
 			id = FieldProperty.NewInstance("int", "acl_roles", "id", "[id]", 4, 10, 0, false, 0, true);
 			name = FieldProperty.NewInstance("varchar", "acl_roles", "name", "[name]", 100, 100, 0, false, "", false);
