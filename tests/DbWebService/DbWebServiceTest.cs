@@ -1,6 +1,10 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using OBVITIX.Auth;
 using OBVITIX.Database;
 using OBVITIX.Database.Config;
 using Tests.Support;
@@ -96,6 +100,32 @@ namespace Tests.DbWebService
             {
                 connection.Close();
             }
+        }
+
+        /// <summary>A listener in the server's place keeps what Open sends for a connection made for a user.</summary>
+        [Fact]
+        public void OpenSendsTheConnectionsUser()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            Task<string> request = Task.Run(() =>
+            {
+                HttpListenerContext context = listener.GetContext();
+                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                context.Response.StatusCode = 500;
+                context.Response.Close();
+                return body;
+            });
+            var config = new ConnectionConfigElement { Name = "DbWebService", ClassName = ConnectionConfigFactory.GetConfig("DbWebService").ClassName, Url = url + "DbWebService.asmx" };
+            Connection connection = ConnectionFactory.GetConnection(new User { Id = "alice", Name = "Alice" }, config);
+            Assert.ThrowsAny<Exception>(() => connection.Open());
+            listener.Stop();
+            Assert.Contains("<user>alice</user>", request.Result);
         }
     }
 }

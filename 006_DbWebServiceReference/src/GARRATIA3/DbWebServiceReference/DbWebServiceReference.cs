@@ -30,7 +30,7 @@ namespace OBVITIX.Database.DbWebServiceReference
             logger.Log(LogLevel.Debug, MethodBase.GetCurrentMethod().Name, "start");
             try
             {
-                String user = "nulluser";
+                String user = currentUser != null ? currentUser.Id : "nulluser";
                 if (currentUser == null)
                 {
                     Identity ident = AuthProviderFactory.GetInstance().GetIdentity();
