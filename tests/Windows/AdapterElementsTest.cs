@@ -192,9 +192,12 @@ namespace Tests.Windows
                 var form = new Form();
                 var combo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, DisplayMember = "Name", ValueMember = "Id" };
                 var gc = new GcComboBox();
+                var sizes = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };   // plain values, no ValueMember
                 form.Controls.Add(combo);
                 form.Controls.Add(gc);
+                form.Controls.Add(sizes);
                 combo.DataSource = Items();
+                sizes.Items.AddRange(new object[] { "S", "M", "L" });
                 form.Show();
                 foreach (var id in new[] { 10, 20, 30 })
                     gc.Items.Add(new ListItem("n" + id, id));
@@ -202,6 +205,11 @@ namespace Tests.Windows
                 var dd = new DropDownListAdapterElement(combo, new DefaultFilter(), new DefaultValidator());
                 dd.SetValue(2, true);
                 Assert.Equal("green", combo.Text);
+                var plain = new DropDownListAdapterElement(sizes, new DefaultFilter(), new DefaultValidator());
+                plain.SetValue("M", true);
+                Assert.Equal("M", sizes.Text);
+                sizes.SelectedIndex = 2;
+                Assert.Equal("L", plain.GetValue(true));
                 var g = new GcDropDownListAdapterElement(gc, 0, 1);
                 g.SetValue(30, true);
                 Assert.Equal(2, gc.SelectedIndex);

@@ -32,7 +32,7 @@ namespace OBVITIX.Windows.Forms.Adapters
             }
             else
             {
-                theValue = filter.FilterValue(theControl.SelectedValue);
+                theValue = filter.FilterValue(theControl.ValueMember == "" ? theControl.SelectedItem : theControl.SelectedValue);
                 text = theControl.Text;
             }
         }
@@ -64,7 +64,7 @@ namespace OBVITIX.Windows.Forms.Adapters
                     type = ie.Current.GetType();
                     pi = type.GetProperty(theControl.ValueMember);
                 }
-                object val = pi.GetValue(ie.Current, null);
+                object val = pi == null ? ie.Current : pi.GetValue(ie.Current, null);
 
                 if (System.Collections.Comparer.Default.Compare(v, val) == 0)
                 {
