@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using OBVITIX.Serializer;
 using OBVITIX.Serializer.Drivers;
@@ -93,6 +95,59 @@ namespace Tests.Core
             s.Serialize(w, Sample());
             Assert.Contains("\tMemo=line1\\nline2\\t\\\"quoted\\\" \\\\ <tag\\>" + Environment.NewLine, w.ToString());
             AssertSame(Sample(), s.Deserialize(new StringReader(w.ToString())));
+        }
+
+        // nested, so that its full name holds a '+'; Last has no setter and the indexer takes a parameter
+        public class SerialNode
+        {
+            public string Name;
+            public string Note;
+            public SerialAddress Home;
+            public List<string> Tags;
+            public ArrayList Extra;
+            public SerialNode Next;
+            public SerialNode Last { get { return Next; } }
+            public string this[int i] { get { return Name; } }
+        }
+
+        private static SerialNode Node()
+        {
+            return new SerialNode { Name = "a", Tags = new List<string> { "x", null, "" }, Next = new SerialNode { Name = "b" } };
+        }
+
+        [Fact]
+        public void NullsNestedTypesAndReadOnlyMembersRoundTrip()
+        {
+            SXSerializer x = new SXSerializer(typeof(SerialNode));
+            StringWriter w = new StringWriter();
+            x.Serialize(w, Node());
+            Assert.Equal(JsonConvert.SerializeObject(Node()), JsonConvert.SerializeObject(x.Deserialize(new StringReader(w.ToString()))));
+            x.IgnoreEmptyValue = true;
+            w = new StringWriter();
+            x.Serialize(w, Node());
+            Assert.Equal(new[] { "x" }, ((SerialNode)x.Deserialize(new StringReader(w.ToString()))).Tags);
+
+            SerialNode node = Node();
+            node.Extra = new ArrayList { "y", null };
+            JSONSerializer j = new JSONSerializer(typeof(SerialNode));
+            Assert.Equal(JsonConvert.SerializeObject(node), JsonConvert.SerializeObject(j.Deserialize(j.Serialize(node))));
+
+            DscnSerializer d = new DscnSerializer(typeof(SerialNode));   // a null item writes no line
+            w = new StringWriter();
+            d.Serialize(w, Node());
+            SerialNode back = (SerialNode)d.Deserialize(new StringReader(w.ToString()));
+            Assert.Equal(new object[] { "a", "x", "", "b" }, new object[] { back.Name, back.Tags[0], back.Tags[1], back.Next.Name });
+            Assert.Equal(2, back.Tags.Count);
+        }
+
+        [Fact]
+        public void DscnSkipsAMemberOfATypeNoLongerThere()
+        {
+            string text = "SerialNode:Tests.Core.SerialTest+SerialNode\n\tName=a\n\tHome:Tests.Core.Gone\n\t\tCity=X\n\tNote=n\n";
+            Task<object> read = Task.Run(() => new DscnSerializer(typeof(SerialNode)).Deserialize(new StringReader(text)));
+            Assert.True(read.Wait(10000));
+            SerialNode back = (SerialNode)read.Result;
+            Assert.Equal(new object[] { "a", null, "n" }, new object[] { back.Name, back.Home, back.Note });
         }
 
         [Fact]

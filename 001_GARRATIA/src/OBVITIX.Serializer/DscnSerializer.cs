@@ -91,7 +91,7 @@ namespace OBVITIX.Serializer {
 
             PropertyInfo[] properties = type.GetProperties();
             foreach (PropertyInfo property in properties) {
-                if (property.GetCustomAttributes(typeof(XmlIgnoreAttribute), true).Length > 0) continue;
+                if (property.GetCustomAttributes(typeof(XmlIgnoreAttribute), true).Length > 0 || !property.CanRead || property.GetIndexParameters().Length > 0) continue;
                 object value = property.GetValue(o, null);
                 SerializeElement(value, property.PropertyType, property.Name, lv + 1);
             }
@@ -101,7 +101,10 @@ namespace OBVITIX.Serializer {
             if (o == null) return;
             ICollection collection = (ICollection)o;
             IEnumerator enumerator = collection.GetEnumerator();
-            mWriter.WriteLine(lvString(lv) + baseName + ":" + t.Name + ";" + collection.Count.ToString());
+            // null items write no line, so they are not counted
+            int count = 0;
+            foreach (object item in collection) if (item != null && item != DBNull.Value) count++;
+            mWriter.WriteLine(lvString(lv) + baseName + ":" + t.Name + ";" + count.ToString());
             int index = 0;
             while (enumerator.MoveNext()) {
                 if (enumerator.Current == null) {
@@ -185,6 +188,7 @@ namespace OBVITIX.Serializer {
                 ReadNext();
                 for (int i = 0; i < count; i++) {
                     Type itemType = sType != "" ? GetType(getSerializedTypeName(sBuffer)) : t.GetElementType();
+                    if (itemType == null) itemType = t.GetElementType();
                     object item = parseElement(sBuffer, itemType);
                     array.SetValue(item, i);
                 }
@@ -266,7 +270,10 @@ namespace OBVITIX.Serializer {
         private object parseObjectElement(string spec, Type t) {
             Type type = t;
             if (sType != "") type = GetType(sType);
-            if (type == null) return null;
+            if (type == null) {
+                skipElement(spec);
+                return null;
+            }
             if (IsNullable(type)) type = type.GetGenericArguments()[0];
 
             object obj = Activator.CreateInstance(type);
@@ -290,11 +297,18 @@ namespace OBVITIX.Serializer {
                         object value = parseElement(sBuffer, property.PropertyType);
                         property.SetValue(obj, value, null);
                     } else {
-                        ReadNext();
+                        skipElement(sBuffer);
                     }
                 }
             }
             return obj;
+        }
+
+        // reads past a line and the lines nested below it
+        private void skipElement(string spec) {
+            int level = getLevel(spec);
+            ReadNext();
+            while (getLevel(sBuffer) > level) ReadNext();
         }
 
         private void ReadNext() {

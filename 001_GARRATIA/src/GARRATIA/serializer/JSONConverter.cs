@@ -109,7 +109,7 @@ namespace OBVITIX.Serializer
 
             while (iCollect.MoveNext())
             {
-                Type eleType = iCollect.Current.GetType();
+                Type eleType = iCollect.Current == null ? typeof(object) : iCollect.Current.GetType();
                 object eleVal = CreateElementCore(iCollect.Current, eleType);
                 aElement.Add(eleVal);
             }
@@ -165,7 +165,7 @@ namespace OBVITIX.Serializer
             foreach (PropertyInfo propInfo in pInfo)
             {
                 attr = propInfo.GetCustomAttributes(typeof(JavaScriptSerializeIgnoreAttribute), true);
-                if (attr.Length > 0)
+                if (attr.Length > 0 || !propInfo.CanRead || propInfo.GetIndexParameters().Length > 0)
                 {
                     continue;
                 }
@@ -194,6 +194,8 @@ namespace OBVITIX.Serializer
             {
                 string asmType = element["__Type"].ToString();
                 cType = GetType(asmType);
+                // items of an object list come here typed as JavaScriptObject and may hold any type
+                if (!t.IsAssignableFrom(cType) && t != typeof(JavaScriptObject)) cType = t;
             }
             else
             {
@@ -232,7 +234,7 @@ namespace OBVITIX.Serializer
                 else
                 {
                     PropertyInfo propInfo = objTypeForParse.GetProperty(iCollect.Current.ToString());
-                    if (propInfo != null)
+                    if (propInfo != null && propInfo.CanWrite)
                     {
                         attr = propInfo.GetCustomAttributes(typeof(JavaScriptSerializeIgnoreAttribute), true);
                         if (attr.Length > 0)
@@ -387,7 +389,7 @@ namespace OBVITIX.Serializer
             for (int cnt = 0; cnt < element.Count; cnt++)
             {
                 object aElement = element[cnt];
-                Type compoType = aElement.GetType();
+                Type compoType = aElement == null ? typeof(object) : aElement.GetType();
                 object retValue = ParseElementCore(aElement, compoType);
                 returnList.Add(retValue);
             }

@@ -147,13 +147,13 @@ namespace OBVITIX.Serializer
             int i = 0;
             while (ie.MoveNext())
             {
-                Type subType = ie.Current.GetType();
+                Type subType = ie.Current == null ? typeof(object) : ie.Current.GetType();
                 XmlElement subElement = CreateElementCore(ie.Current, subType, i.ToString());
-                newNode.AppendChild(subElement);
+                if (subElement != null) newNode.AppendChild(subElement);
                 i++;
             }
             newNode.SetAttribute("type", t.Name);
-            newNode.SetAttribute("length", array.Count.ToString());
+            newNode.SetAttribute("length", newNode.ChildNodes.Count.ToString());
             return newNode;
         }
         //// This function creates XML element for normal objects
@@ -162,7 +162,8 @@ namespace OBVITIX.Serializer
             XmlElement newNode;
             if (t.Equals(mType))
             {
-                newNode = doc.CreateElement(baseName);
+                newNode = doc.CreateElement(RootName(t));
+                newNode.SetAttribute("name", baseName);
             }
             else
             {
@@ -206,9 +207,9 @@ namespace OBVITIX.Serializer
             {
                 // first check if the field has the XmlIgnore Attribute
                 object[] attrs = field.GetCustomAttributes(typeof(XmlIgnoreAttribute), true);
-                if (attrs.Length > 0)
+                if (attrs.Length > 0 || !field.CanRead || field.GetIndexParameters().Length > 0)
                 {
-                    // if so, skip it
+                    // if so, or if it has no getter or is an indexer, skip it
                     continue;
                 }
                 object fieldValue = field.GetValue(o, null);
@@ -229,6 +230,7 @@ namespace OBVITIX.Serializer
             {
                 string typeName = element.GetAttribute("type");
                 newType = GetType(typeName);
+                if (!t.IsAssignableFrom(newType)) newType = t;
             }
             else
             {
@@ -266,7 +268,7 @@ namespace OBVITIX.Serializer
                 else
                 {
                     PropertyInfo property = returnType.GetProperty(name);
-                    if (property != null)
+                    if (property != null && property.CanWrite)
                     {
                         // first check if the field has the XmlIgnore Attribute
                         object[] attrs = property.GetCustomAttributes(typeof(XmlIgnoreAttribute), true);
@@ -289,14 +291,15 @@ namespace OBVITIX.Serializer
             Type parseType = null;
             // if typeName is not null or empty string, set the return type to this type
             if (typeName != "") parseType = GetType(typeName);
-            // else, set the type to the param t
-            if (parseType == null) parseType = t;
+            // else, or if the field cannot hold that type, set the type to the param t
+            if (parseType == null || !t.IsAssignableFrom(parseType)) parseType = t;
 
             // check if generic nullable type, if so, get the underlying type
             bool isNullableType = IsNullable(parseType);
             if (isNullableType) parseType = parseType.GetGenericArguments()[0];
 
-            if (element == null || (isNullableType && !element.HasAttribute("value"))) return null;
+            // null was written with no value, no length and no child elements
+            if (element == null || (!element.HasAttribute("value") && !element.HasAttribute("length") && !element.HasChildNodes)) return null;
             string value = element.GetAttribute("value");
             if (parseType == typeof(DateTime))
             {
@@ -376,6 +379,7 @@ namespace OBVITIX.Serializer
                     XmlElement child = (XmlElement)element.ChildNodes[i];
                     string typeName = child.GetAttribute("type");
                     Type subType = typeName != "" ? GetType(typeName) : t.GetElementType();
+                    if (!t.GetElementType().IsAssignableFrom(subType)) subType = t.GetElementType();
                     Object retObj = ParseElementCore(child, subType);
                     retArray.SetValue(retObj, i);
                 }
@@ -400,6 +404,7 @@ namespace OBVITIX.Serializer
                     {
                         subType = GetType(typeName);
                     }
+                    if (subType != null && genericArgs.Length > 0 && !genericArgs[0].IsAssignableFrom(subType)) subType = null;
                     if (subType == null)
                     {
                         if (genericArgs != null)
