@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using Newtonsoft.Json;
 using OBVITIX.Serializer;
@@ -86,6 +87,28 @@ namespace Tests.Core
             DataSet expected = Sample();
             expected.Tables.Remove("users");
             AssertSame(expected, one);
+        }
+
+        [Fact]
+        public void DatesKeepTheirFractionInAnotherCultureAndNamesMayHoldSpaces()
+        {
+            DataSet ds = new DataSet();
+            DataTable t = ds.Tables.Add("t");
+            t.Columns.Add("first name", typeof(string));
+            t.Columns.Add("at", typeof(DateTime));
+            t.Rows.Add("Taro", new DateTime(2001, 2, 3, 4, 5, 6, 789));
+            StringWriter json = new StringWriter(), xml = new StringWriter();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("ja-JP");
+                new DataSetJSON().SerializeDataSet(json, ds);
+                new DataSXSerializer().SerializeDataSet(xml, ds);
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                AssertSame(ds, new DataSetJSON().DeserializeDataSet(new StringReader(json.ToString())));
+                AssertSame(ds, new DataSXSerializer().DeserializeDataSet(new StringReader(xml.ToString())));
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
     }
 }

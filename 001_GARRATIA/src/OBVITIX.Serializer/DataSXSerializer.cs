@@ -129,11 +129,13 @@ namespace OBVITIX.Serializer {
                 if (o == null) return null;
                 if (StringUtil.StringValue(o) == "") return null;
             } 
-            XmlElement colE = doc.CreateElement(column.ColumnName);
+            XmlElement colE = doc.CreateElement(XmlConvert.EncodeLocalName(column.ColumnName));
             if (o == null) { ; }
             else {
                 if (o is string) {
                     o = o.ToString().Replace((char)0x0b, ' ');
+                } else if (o is DateTime) {
+                    o = ((DateTime)o).ToString("yyyy-MM-dd'T'HH:mm:ss.fffffff", System.Globalization.CultureInfo.InvariantCulture);
                 }
                 colE.SetAttribute("value", o.ToString());
             }
@@ -162,7 +164,7 @@ namespace OBVITIX.Serializer {
                 XmlElement rowEle = (XmlElement)rowNodes.Item(i);
                 DataRow row = table.NewRow();
                 foreach (DataColumn c in table.Columns) {
-                    row[c.ColumnName] = fixValue(c, parseRowColumn((XmlElement)rowEle.SelectSingleNode(c.ColumnName)));
+                    row[c.ColumnName] = fixValue(c, parseRowColumn((XmlElement)rowEle.SelectSingleNode(XmlConvert.EncodeLocalName(c.ColumnName))));
                 }
                 table.Rows.Add(row);
             }

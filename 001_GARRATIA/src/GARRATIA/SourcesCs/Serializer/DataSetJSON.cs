@@ -81,7 +81,7 @@ namespace OBVITIX.Serializer
                 object val = row[column];
                 if (val is DateTime)
                 {
-                    val = val.ToString();
+                    val = ((DateTime)val).ToString("yyyy-MM-dd'T'HH:mm:ss.fffffff", System.Globalization.CultureInfo.InvariantCulture);
                 }
                 if (val == DBNull.Value)
                 {
