@@ -63,6 +63,21 @@ namespace Tests.Core
             Assert.Equal(rangeMessage, v.ErrorMessage);
         }
 
+        [Fact]
+        public void NumbersGivenAsTextPassAndDigitsAreCountedByPart()
+        {
+            FieldValidator d = FieldValidator.GetInstance(Prop("decimal"));
+            Assert.True(d.Validate("-12.5"), d.ErrorMessage);
+            Assert.False(d.ValidateFormat(1234.5m));
+            FieldValidator s = FieldValidator.GetInstance(Prop("short"));
+            Assert.True(s.Validate("7"), s.ErrorMessage);
+            Assert.True(s.Validate(7), s.ErrorMessage);
+            Assert.True(TypeChecker.CheckNumeric(123.45m, -999.99m, 999.99m, 5, 2));
+            Assert.True(TypeChecker.CheckNumeric(-123.45m, -999.99m, 999.99m, 5, 2));
+            Assert.True(TypeChecker.CheckNumeric(0.55m, -0.99m, 0.99m, 2, 2));
+            Assert.False(TypeChecker.CheckNumeric(1234.5m, -9999.99m, 9999.99m, 5, 2));
+        }
+
         [Theory]
         [InlineData("string", "  ")]
         [InlineData("date", null)]
@@ -102,6 +117,7 @@ namespace Tests.Core
         public void MailAddressesAreNormalizedAndBadOnesRefused()
         {
             Assert.Equal("\"Taro\" <taro@example.com>", MailAddressUtil.NormalizeMailAddress("Taro <TARO@Example.COM>"));
+            Assert.Equal("\"Taro Yamada\" <taro@example.com>", MailAddressUtil.NormalizeMailAddress("Taro Yamada <taro@example.com>"));
             Assert.Equal("a@x.com,b@x.jp", MailAddressUtil.NormalizeMailAddressList("a@x.com; Ｂ＠ｘ．ｊｐ"));
             var v = new MailAddressValidator();
             Assert.True(v.ValidateMailAddressList("a@x.com, \"Taro\" <taro@example.com>"));

@@ -157,7 +157,7 @@ namespace OBVITIX.Util
                         beforePoint = aValue.ToString();
                         afterPoint = "";
                     }
-                    if(beforePoint.Length + afterPoint.Length > precision - scale) {
+                    if(beforePoint.TrimStart('-', '0').Length > precision - scale) {
                         // 有効桁数をチェック
                         retValue = false;
 

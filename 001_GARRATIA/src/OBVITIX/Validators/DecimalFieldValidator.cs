@@ -28,7 +28,8 @@ namespace OBVITIX.Validators {
 			this.ErrorMessage = "";
 
 			try {
-				if (aValue is decimal) {
+				decimal d;
+				if (aValue is decimal || decimal.TryParse(aValue.ToString(), out d)) {
 					return true;
 				} else {
 					this.ErrorMessage = string.Format(mResource.GetString("ERR_INVALID_FORMAT"), 
@@ -91,7 +92,7 @@ namespace OBVITIX.Validators {
 				sab += "." + new string('0', p.Scale);
 			}
 			decimal d1 = NumberUtil.DecimalValue(d0.ToString(sab));
-			if (d0 != d1) {
+			if (d0 != d1 || decimal.Truncate(System.Math.Abs(d0)).ToString("#").Length > p.Precision - p.Scale) {
 				this.ErrorMessage = string.Format(mResource.GetString("ERR_INVALID_FORMAT"), 
 					this.mProperty.DisplayName);
 				return false;

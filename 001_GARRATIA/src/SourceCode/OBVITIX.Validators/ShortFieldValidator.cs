@@ -24,7 +24,8 @@ namespace OBVITIX.Validators
 
             try
             {
-				if (aValue is short)
+				short s;
+				if (aValue is short || short.TryParse(aValue.ToString(), out s))
 				{
 					return true;
 				}

@@ -231,8 +231,9 @@ namespace OBVITIX.Util
             }
             else if (ret.Count > 1)
             {
-                nameOrAddress[0] = StringUtil.Trim(ret[0]);
-                nameOrAddress[1] = NormalizeMailAddressSpec(ret[1]);
+                // the address is the last part; the words before it make the name
+                nameOrAddress[0] = StringUtil.Trim(string.Join(" ", ret.GetRange(0, ret.Count - 1).ToArray()));
+                nameOrAddress[1] = NormalizeMailAddressSpec(ret[ret.Count - 1]);
             }
             return nameOrAddress;
         }
