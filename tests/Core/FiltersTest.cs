@@ -44,6 +44,8 @@ namespace Tests.Core
             Assert.Equal(12, new NumberFilter<int>().FilterValue(" 012 "));
             Assert.Equal(23.45m, new NumberFilter<decimal?>(4, 2).FilterValue("123.456"));
             Assert.Equal(0, new NumberFilter<int>().FilterValue("0"));
+            Assert.Equal(0d, new NumberFilter<double>(5, 2).FilterValue("0.001"));
+            Assert.Equal(0, new NumberFilter<int>(5, 0).FilterValue("-0.5"));
             Assert.Equal(new DateTime(2020, 1, 2), new DateTimeFilter().FilterValue("２０２０／１／２ 13:45"));
             Assert.Equal(new DateTime(2020, 1, 2), new DateTimeFilter().FilterValue(new DateTime(2020, 1, 2, 13, 45, 0)));
             Assert.Equal(DateTime.Today.AddHours(9).AddMinutes(30), new DateTimeFilter("HH:mm").FilterValue("930"));

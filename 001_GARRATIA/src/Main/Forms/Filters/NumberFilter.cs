@@ -123,7 +123,8 @@ namespace OBVITIX.Forms.Filters
             else {
                 string retstr = retObj.ToString();
                 if(retstr == "0" || retstr == "0.0") {
-                    if(temp == "0" || temp == "0.0") {
+                    // a zero with any decimals or sign, but a lone "-" holds no digit and stays text
+                    if(temp == "0" || temp == "0.0" || (Regex.IsMatch(s, @"\d") && Regex.IsMatch(temp, @"^-?0(\.0+)?$"))) {
                         return retZero;
                     }
                     else {
