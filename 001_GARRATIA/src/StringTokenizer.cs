@@ -67,6 +67,13 @@ namespace OBVITIX.Util
         /// <returns>trueの場合はトークンがある</returns>
         public bool HasMoreTokens()
         {
+            // look past the characters to ignore, so that trailing ones give no empty token
+            if (!started)
+            {
+                started = true;
+                c = reader.Read();
+            }
+            SkipIgnoreChars();
             return (c != EOF);
         }
 

@@ -47,5 +47,19 @@ namespace Tests.Core
             while (s.HasMoreTokens()) tokens.Add(s.NextToken());
             Assert.Equal(new[] { "x", "y", "z" }, tokens);
         }
+
+        [Fact]
+        public void EscapedBackslashAndEmptyFieldsAtTheEnd()
+        {
+            CsvReader r = new CsvReader("path,note,end\nC:\\\\temp\\\\new,a\\tb,\n");
+            Assert.True(r.Next());
+            Assert.Equal(new[] { "C:\\temp\\new", "a\tb", "" }, new[] { r.GetValue(0), r.GetValue(1), r.GetValue("end") });
+
+            List<string> tokens = new List<string>();
+            StringTokenizer s = new StringTokenizer("alpha beta\r\n");
+            while (s.HasMoreTokens()) tokens.Add(s.NextToken());
+            Assert.Equal(new[] { "alpha", "beta" }, tokens);
+            Assert.False(new StringTokenizer("").HasMoreTokens());
+        }
     }
 }

@@ -13,6 +13,8 @@ namespace OBVITIX.Util
 
 		private int quote = '"'; // quote character
 
+		private bool delimited; // the last token ended at a delimiter, so one more (maybe empty) follows
+
 		public CsvTokenizer(TextReader reader) 
 		{
 			this.reader = reader;
@@ -36,7 +38,7 @@ namespace OBVITIX.Util
 
 		public bool HasMoreTokens() 
 		{
-			if (c != EOF)
+			if (c != EOF || delimited)
 				return true;
 			else
 				return false;
@@ -44,11 +46,12 @@ namespace OBVITIX.Util
 
 		public string NextToken() 
 		{
-			if(c == EOF) 
+			if(c == EOF && !delimited) 
 			{
 				this.token = null;
 				return this.token;
 			}
+			delimited = false;
 
 			StringBuilder token = new StringBuilder();
 			bool inQuotation = false; // if in quotation?
@@ -99,6 +102,7 @@ namespace OBVITIX.Util
 						//the leading and trailing whitespace characters will be reduced by StringTokenizer managed.
 						//remove the possibility to occurred this case.
 						c = reader.Read();
+						delimited = true;
 						break;
 					}
 					else if(c == '\\') 

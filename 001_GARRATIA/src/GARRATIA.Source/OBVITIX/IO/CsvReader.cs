@@ -181,6 +181,8 @@ namespace OBVITIX.IO
         /// <returns>結果</returns>
         private String Unescape(String s)
         {
+            // an escaped backslash is split off first, so that "\\t" stays a backslash and a t
+            if (s.IndexOf("\\\\") >= 0) return String.Join("\\", Array.ConvertAll(s.Split(new String[] { "\\\\" }, StringSplitOptions.None), Unescape));
             StringBuilder stringBuffer = new StringBuilder(s);
             stringBuffer.Replace("\\t", "\t");
             stringBuffer.Replace("\\v", "\v");
