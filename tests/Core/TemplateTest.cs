@@ -32,6 +32,21 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void IfReadsEachRowAndEachCallAfresh()
+        {
+            TemplateTextParser p = new TemplateTextParser("[%Repeat:rows][%name]:[%If:qty > 1]many[%Else]one[%EndIf] [%EndRepeat]"
+                + "[%If:a == b]same[%Else]differ[%EndIf] [%If:none != 1]unset[%EndIf]");
+            p.addRepeatKeyword("rows", 0, "name", "a");
+            p.addRepeatKeyword("rows", 0, "qty", 3);
+            p.addRepeatKeyword("rows", -1, "name", "b");
+            p.addKeyword("a", 1);
+            p.addKeyword("b", 1);
+            Assert.Equal("a:many b:one same unset", p.getText());
+            p.addKeyword("b", 2);
+            Assert.Equal("a:many b:one differ unset", p.getText());
+        }
+
+        [Fact]
         public void UnknownTagsRenderEmpty()
         {
             TemplateTextParser p = new TemplateTextParser("a[%Nothing]b[%Foo:bar]c[%If:none == null]d[%EndIf]e");

@@ -1033,15 +1033,19 @@ namespace OBVITIX.TemplateTextParser
         /// <returns>解析したテンプレートの結果</returns>
         public override string getText(Dictionary<string, object> dictionary)
         {
+            cond.Value = null;
             if (dictionary.ContainsKey(cond.VariableName))
             {
                 cond.Value = dictionary[cond.VariableName];
             }
-            if (dictionary.ContainsKey(cond.Operand.ToString()))
+            object operand = cond.Operand;
+            if (dictionary.ContainsKey(operand.ToString()))
             {
-                cond.Operand = dictionary[cond.Operand.ToString()];
+                cond.Operand = dictionary[operand.ToString()];
             }
-            if (cond.evaluate())
+            bool result = cond.evaluate();
+            cond.Operand = operand;
+            if (result)
             {
                 if (elements.Count > 0)
                     return elements[0].getText(dictionary);
@@ -1138,6 +1142,11 @@ namespace OBVITIX.TemplateTextParser
                 if (Value != null && operand_const == null)
                 {
                     if (cOperator != "==") return true;
+                    return false;
+                }
+                if (Value == null)
+                {
+                    if (cOperator == "!=") return true;
                     return false;
                 }
 
