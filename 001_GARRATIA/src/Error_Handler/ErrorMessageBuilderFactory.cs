@@ -37,10 +37,6 @@ namespace OBVITIX.ErrorHandler
 		{
 
             object emb = null;
-            if (typeCache == null)
-            {
-                typeCache = new ConcurrentDictionary<string, string>();
-            }
             string originalName = ex.GetType().FullName;
 
 

@@ -59,10 +59,6 @@ namespace OBVITIX.ErrorHandler
         {
 			object ins = null;
 
-			if (typeCache == null) {
-				typeCache = new ConcurrentDictionary<string, string>();
-			}
-
 			var className = ex.GetType().FullName;
             if (typeCache.ContainsKey(className))
             {

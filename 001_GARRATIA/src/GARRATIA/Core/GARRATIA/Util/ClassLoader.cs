@@ -14,6 +14,7 @@ namespace OBVITIX.Util
 
         public static Object CreateInstance(string className, string path)
         {
+            // log's initializer above loads its writers through here before typeCache is set
             if (typeCache == null) typeCache = new ConcurrentDictionary<string, Type>();
             if (typeCache.ContainsKey(className))
             {
