@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using OBVITIX.Auth;
 using OBVITIX.Database;
@@ -106,10 +105,7 @@ namespace Tests.DbWebService
         [Fact]
         public void OpenSendsTheConnectionsUser()
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-            free.Stop();
+            string url = "http://127.0.0.1:" + WebServer.FreePort() + "/";
             var listener = new HttpListener();
             listener.Prefixes.Add(url);
             listener.Start();

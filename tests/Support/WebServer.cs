@@ -117,7 +117,7 @@ namespace Tests.Support
                 if (Path.GetFileName(sub) != "bin" && Path.GetFileName(sub) != "obj") CopyDir(sub, Path.Combine(to, Path.GetFileName(sub)));
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
