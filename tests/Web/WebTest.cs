@@ -81,8 +81,9 @@ namespace Tests.Web
         [Fact]
         public void W1_MailtoUrlKeepsSpaces()
         {
-            Assert.Equal("mailto:?to=a%40example.org%2c%20b%40example.org&subject=Hello%20world&body=See%20you%2b1",
-                OBVITIX.AspxCommon.UIHelper.BuildMailtoUrl("a@example.org, b@example.org", "Hello world", "See you+1", "", ""));
+            string url = null;
+            ClientConfig.Keep(() => url = OBVITIX.AspxCommon.UIHelper.BuildMailtoUrl("a@example.org, b@example.org", "Hello world", "See you+1", "", ""));
+            Assert.Equal("mailto:?to=a%40example.org%2c%20b%40example.org&subject=Hello%20world&body=See%20you%2b1", url);
         }
 
         [Fact]
