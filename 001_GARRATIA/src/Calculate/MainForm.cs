@@ -28,15 +28,14 @@ namespace GarratiaWinForms
 
         public MainForm()
         {
-            string[] arr;
-            arr = Environment.GetCommandLineArgs();
-            string spk1 = "/h4x0r";
-            string spk2 = "/godmode";
-            string spk3 = "/iddqd";
-            foreach(var u in arr)
+            string[] args = Environment.GetCommandLineArgs();
+            string hackerSwitch = "/h4x0r";
+            string godModeSwitch = "/godmode";
+            string iddqdSwitch = "/iddqd";
+            foreach(var arg in args)
             {
-                string lowerCase = u.ToLower();
-                if (lowerCase == spk1 || lowerCase == spk2 || lowerCase == spk3)
+                string lowerCase = arg.ToLower();
+                if (lowerCase == hackerSwitch || lowerCase == godModeSwitch || lowerCase == iddqdSwitch)
                 {
                     MessageBox.Show("GarraTia thanks you for your ev0hl h4x0r attempt. \n\n\"A strange game. The only winning move is not to play. How about a nice game of chess?\"", "The Aliens Faked The Moonlanding!", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
@@ -68,30 +67,30 @@ namespace GarratiaWinForms
         private void compareButton_Click(object sender, EventArgs e)
         {
             string calculatedHash = SumField.Text.ToLower();
-            string comparedHash = CompareField.Text.ToString().ToLower();
+            string comparedHash = CompareField.Text.ToLower();
             if (calculatedHash.Length == 0)
             {
-                var prBox1_ex = MessageBox.Show("You did not calculate a hash to compare with!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show("You did not calculate a hash to compare with!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
             else if (comparedHash.Length == 0)
             {
-                var prBox2_ex = MessageBox.Show("You did not entered a value to compare with!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show("You did not entered a value to compare with!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
             else
             {
                 if (calculatedHash.Equals(comparedHash))
                 {
-                    var prBox3_equal = MessageBox.Show("The compared hashes are the same", "Same", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show("The compared hashes are the same", "Same", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 else
                 {
-                    var prBox4_diff = MessageBox.Show("The compared hashes are different!", "Different", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show("The compared hashes are different!", "Different", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
             }
         }
 
         private void ChangeStatus() { this.statusLabel.Invoke(new Status(this.PrintText), "Status: Busy!"); }
-        private void PrintText(string foo) { statusLabel.Text = foo; }
+        private void PrintText(string text) { statusLabel.Text = text; }
 
         private void bg_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -221,7 +220,7 @@ namespace GarratiaWinForms
                     Environment.Exit(0);
                 }
             }
-            catch (NullReferenceException onn) { MessageBox.Show(onn.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error); }
+            catch (NullReferenceException nullEx) { MessageBox.Show(nullEx.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error); }
             catch (Exception ex) { MessageBox.Show(ex.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error); }
         }
 
