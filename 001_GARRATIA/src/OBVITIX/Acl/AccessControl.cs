@@ -97,7 +97,7 @@ namespace OBVITIX.Acl
             if (resource == null)
                 return true;
 
-            bool rc = false;
+            bool allowed = false;
             bool found = false;
             foreach (IAclRole clientRole in roles)
             {
@@ -113,7 +113,7 @@ namespace OBVITIX.Acl
                             if (ruleEnumerator.Current.roleName == r.name)
                             {
                                 found = true;
-                                rc = ruleEnumerator.Current.isAllowed(privilege);
+                                allowed = ruleEnumerator.Current.isAllowed(privilege);
                                 break;
                             }
                         }
@@ -121,10 +121,10 @@ namespace OBVITIX.Acl
                     }
                     if (found) break;
                 }
-                if (found && rc == true)
+                if (found && allowed == true)
                     break;
             }
-            return rc;
+            return allowed;
         }
 
         public virtual bool IsDenied(string resourceName, AclPrivilege privilege, List<IAclRole> roles)
