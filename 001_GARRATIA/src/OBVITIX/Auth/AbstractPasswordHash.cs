@@ -96,8 +96,6 @@ namespace OBVITIX.Auth
         /// <returns></returns>
         public byte[] Decode(string s)
         {
-            string enc = config.Encode;
-
             if (encoding=="BASE64")
             {
                 return System.Convert.FromBase64String(s);

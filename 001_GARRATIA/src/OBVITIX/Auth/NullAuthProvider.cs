@@ -4,8 +4,7 @@ namespace OBVITIX.Auth
     {
         protected override Identity LoadIdentity(string loginId)
         {
-            Identity identity = new Identity(new NullUser());
-            return identity;
+            return new Identity(new NullUser());
         }
 
         protected override bool VerifyCredential(string loginId, string credential)

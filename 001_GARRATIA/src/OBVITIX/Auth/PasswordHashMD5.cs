@@ -11,15 +11,13 @@ namespace OBVITIX.Auth
     {
         public override string CreateHash(string input)
         {
-            byte[] hashBytes;
-            hashBytes = Hash.MD5(input);
-            return this.Encode(hashBytes);
+            return this.Encode(Hash.MD5(input));
         }
 
         public override bool ValidateHash(string input, string original)
         {
-            string s = this.Encode(Hash.MD5(input));
-            return s.Equals(original);
+            string encodedInput = this.Encode(Hash.MD5(input));
+            return encodedInput.Equals(original);
         }
     }
 }

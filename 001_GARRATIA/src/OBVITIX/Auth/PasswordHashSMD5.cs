@@ -19,13 +19,13 @@ namespace OBVITIX.Auth {
 
 			byte[] randsalt = Hash.GenerateRandom(saltLength);
 
-			byte[] source1 = ByteArrayUtil.FromString(input);
+			byte[] inputBytes = ByteArrayUtil.FromString(input);
 
 			// パスワード＋salt
-			byte[] Ssource = Util.ConcatByteArray(source1, randsalt);
+			byte[] saltedInput = Util.ConcatByteArray(inputBytes, randsalt);
 
 			// MD5ハッシュを求める
-			byte[] MD5Hash = Hash.MD5(Ssource);
+			byte[] MD5Hash = Hash.MD5(saltedInput);
 
 			// Hashしたパスワードにsaltを連結して、
 			// passに入れるパスワードを求める
@@ -40,15 +40,13 @@ namespace OBVITIX.Auth {
 
 			byte[] salt = ByteArrayUtil.Slice(dectarget, dectarget.Length - saltLength, saltLength);
 
-			byte[] m0 = ByteArrayUtil.FromString(input);
+			byte[] inputBytes = ByteArrayUtil.FromString(input);
 
-			byte[] hash = Hash.MD5(Util.ConcatByteArray(m0, salt));
+			byte[] hash = Hash.MD5(Util.ConcatByteArray(inputBytes, salt));
 
 			byte[] target_trimheader = ByteArrayUtil.Slice(dectarget, 0, dectarget.Length - saltLength);
 
-			bool rt = ByteArrayUtil.Equals(hash, target_trimheader);
-
-			return rt;
+			return ByteArrayUtil.Equals(hash, target_trimheader);
 		}
 
 	}

@@ -20,9 +20,8 @@ namespace OBVITIX.Auth
             byte[] saltBytes  = ByteArrayUtil.Slice(targetBytes, targetBytes.Length - saltLength, saltLength);
             byte[] inputBytes = ByteArrayUtil.FromString(input);
             byte[] retBytes = Hash.SHA1(Util.Util.ConcatByteArray(inputBytes, saltBytes));
-            byte[] t = ByteArrayUtil.Slice(targetBytes, 0, targetBytes.Length - saltLength);
-            bool cmp = ByteArrayUtil.Equals(retBytes, t);
-            return cmp;
+            byte[] storedHash = ByteArrayUtil.Slice(targetBytes, 0, targetBytes.Length - saltLength);
+            return ByteArrayUtil.Equals(retBytes, storedHash);
         }
     }
 
