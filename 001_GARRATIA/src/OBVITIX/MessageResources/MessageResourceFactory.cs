@@ -52,10 +52,10 @@ namespace OBVITIX.MessageResources {
 		private static void LoadMessageResourceAssembly() {
 			ConfigFile cfg = ConfigFactory.GetConfig();
 
-			string mra = cfg.GetAppSettingString("MessageResourceAssemblyName", "");
-			if (mra == "") mra = DEFAULT_ASSEMBLY_NAME;
+			string assemblyName = cfg.GetAppSettingString("MessageResourceAssemblyName", "");
+			if (assemblyName == "") assemblyName = DEFAULT_ASSEMBLY_NAME;
 
-			messageResourceAssembly = Assembly.Load(mra);
+			messageResourceAssembly = Assembly.Load(assemblyName);
 		}
 
 		private static ResourceManager GetResourceManager(string key) {
