@@ -34,9 +34,7 @@ namespace OBVITIX.ErrorHandler
         [Obsolete("ErrorHandlerFactory.GetInstance(Exception)を使用してください")]
         public static ErrorHandler GetInstance(Exception ex)
         {
-            ErrorHandler result = null;
-            result = ErrorHandlerFactory.GetInstance(ex);
-            return result;
+            return ErrorHandlerFactory.GetInstance(ex);
         }
 
         protected internal IUser currentUser = null;

@@ -20,9 +20,9 @@ namespace OBVITIX.ErrorHandler
         {
             String s = "";
             StringBuilder sbuf = new StringBuilder();
-            InvalidCastException sqle = (InvalidCastException)mException;
+            InvalidCastException ice = (InvalidCastException)mException;
             sbuf.Append("INVALID CAST EXCEPTION ");
-            sbuf.Append(" " + sqle.Message + "\r\n");
+            sbuf.Append(" " + ice.Message + "\r\n");
             s = sbuf.ToString();
             return s;
         }

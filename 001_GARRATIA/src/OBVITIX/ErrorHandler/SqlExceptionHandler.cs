@@ -58,7 +58,7 @@ namespace OBVITIX.ErrorHandler
             if (ex.Errors.Count > 1) {
                 sb.Append("Messages following:" + "\r\n");
                 for(int i = 1; i < ex.Errors.Count; i++) {
-                    SqlError err = (SqlError)ex.Errors[i];
+                    SqlError err = ex.Errors[i];
                     sb.Append("SERVER=" + err.Server);
                     sb.Append(" STATE=" + err.State);
                     sb.Append(" CLASS=" + err.Class);

@@ -129,10 +129,10 @@ namespace OBVITIX.ErrorHandler
                 exceptionMessage.AppendChild(c);
                 exception.AppendChild(exceptionMessage);
 
-                XmlElement message = document.CreateElement("stackTrace");
+                XmlElement stackTrace = document.CreateElement("stackTrace");
                 XmlCDataSection c1 = document.CreateCDataSection(mException.StackTrace);
-                message.AppendChild(c1);
-                exception.AppendChild(message);
+                stackTrace.AppendChild(c1);
+                exception.AppendChild(stackTrace);
 
                 XmlElement user = document.CreateElement("currentUser");
                 if (currentUser != null)
