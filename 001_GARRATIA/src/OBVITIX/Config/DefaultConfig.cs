@@ -46,7 +46,7 @@ namespace OBVITIX.Config
             }
             else
             {
-                return (int)NumberUtil.Value<Int32>(s);
+                return NumberUtil.Value<Int32>(s);
             }
         }
 

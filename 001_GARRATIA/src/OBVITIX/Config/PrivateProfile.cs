@@ -31,7 +31,7 @@ namespace OBVITIX.Config
 
         [DllImport("KERNEL32.DLL", EntryPoint = "GetPrivateProfileInt")]
         public static extern uint GetPrivateProfileInt(
-                                        String lpAppNlpszSectioname,
+                                        String lpszSection,
                                         String lpszKey,
                                         Int32 dwDefault,
                                         String lpFileName);
