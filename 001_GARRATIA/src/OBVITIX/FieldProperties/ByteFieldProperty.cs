@@ -7,7 +7,7 @@ namespace OBVITIX.FieldProperties
     public class ByteFieldProperty :FieldProperty
     {
       //--- バリデーション用プロパティ　最大値と最小値 ---------
-      public Byte MaxValue = 255;
+      public Byte MaxValue = Byte.MaxValue;
       public Byte MinValue = 0;
 
       /// <summary>

@@ -20,7 +20,7 @@ namespace OBVITIX.FieldProperties
         {
             this.FieldType = typeof(double);
 
-            this.setup("float", "", "", "", 8, 15, 0, false, (object)0, false);
+            this.setup("float", "", "", "", 8, 15, 0, false, 0, false);
             this.MaxValue = double.MaxValue;
             this.MinValue = double.MinValue;
         }
@@ -29,7 +29,7 @@ namespace OBVITIX.FieldProperties
         {
             this.FieldType = typeof(double);
 
-            this.setup("float", entityName, fieldName, displayName, 8, 15, 0, false, (object)0, false);
+            this.setup("float", entityName, fieldName, displayName, 8, 15, 0, false, 0, false);
             this.MaxValue = double.MaxValue;
             this.MinValue = double.MinValue;
         }

@@ -7,8 +7,8 @@ namespace OBVITIX.FieldProperties
   public class LongFieldProperty :FieldProperty
     {
       //--- バリデーション用プロパティ　最大値と最小値 ---------
-      public Int64 MaxValue = 9223372036854775807;
-      public Int64 MinValue = -9223372036854775808;
+      public Int64 MaxValue = Int64.MaxValue;
+      public Int64 MinValue = Int64.MinValue;
 
       /// <summary>
       /// デフォルトコンストラクタ

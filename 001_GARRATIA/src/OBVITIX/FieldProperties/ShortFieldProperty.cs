@@ -7,8 +7,8 @@ namespace OBVITIX.FieldProperties
     public class ShortFieldProperty :FieldProperty
     {
       //--- バリデーション用プロパティ　最大値と最小値 ---------
-      public Int16 MaxValue = 32767;
-      public Int16 MinValue = -32768;
+      public Int16 MaxValue = Int16.MaxValue;
+      public Int16 MinValue = Int16.MinValue;
 
       /// <summary>
       /// デフォルトコンストラクタ
