@@ -64,8 +64,8 @@ namespace OBVITIX.Validators
 			try
 			{
 				DoubleFieldProperty p = (DoubleFieldProperty)mProperty;
-				double P = double.Parse(aValue.ToString());
-				if (!OBVITIX.Util.TypeChecker.CheckNumeric(P, (double)p.MinValue, (double)p.MaxValue))
+				double val = double.Parse(aValue.ToString());
+				if (!OBVITIX.Util.TypeChecker.CheckNumeric(val, p.MinValue, p.MaxValue))
 				{
 					ErrorMessage = string.Format(mResource.GetString("ERR_INVALID_RANGE"),
 						p.DisplayName, p.MinValue, p.MaxValue);

@@ -65,8 +65,8 @@ namespace OBVITIX.Validators
 			try
 			{
 				IntFieldProperty p = (IntFieldProperty)mProperty;
-				int P = int.Parse(aValue.ToString());
-				if (!TypeChecker.CheckNumeric(P, p.MinValue, p.MaxValue))
+				int val = int.Parse(aValue.ToString());
+				if (!TypeChecker.CheckNumeric(val, p.MinValue, p.MaxValue))
 				{
 					ErrorMessage = string.Format(mResource.GetString("ERR_INVALID_RANGE"),
 						p.DisplayName, p.MinValue, p.MaxValue);

@@ -56,15 +56,15 @@ namespace OBVITIX.Validators
 			try
 			{
 				OBVITIX.FieldProperties.StringFieldProperty p = (OBVITIX.FieldProperties.StringFieldProperty)mProperty;
-				string P = aValue.ToString();
+				string text = aValue.ToString();
 				int length = 0;
 				if (p.UseWideChar)
 				{
-					length = P.Length;
+					length = text.Length;
 				}
 				else
 				{
-                    length = OBVITIX.Util.StringUtil.LengthB(P);
+                    length = OBVITIX.Util.StringUtil.LengthB(text);
 				}
 				if (p.MinLength <= length && length <= p.MaxLength)
 				{
@@ -96,10 +96,10 @@ namespace OBVITIX.Validators
 			try
 			{
 				OBVITIX.FieldProperties.StringFieldProperty p = (OBVITIX.FieldProperties.StringFieldProperty)mProperty;
-				string P = aValue.ToString();
+				string text = aValue.ToString();
 				if (p.Format == "")
 					return true;
-				if (!OBVITIX.Util.TypeChecker.CheckFormatString(P, p.Format))	//Regex
+				if (!OBVITIX.Util.TypeChecker.CheckFormatString(text, p.Format))	//Regex
 				{
 					ErrorMessage = string.Format(mResource.GetString("ERR_INVALID_FORMAT"), mProperty.DisplayName );
 					return false;					
