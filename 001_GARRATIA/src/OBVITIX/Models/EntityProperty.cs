@@ -165,10 +165,10 @@ namespace OBVITIX.Models
       /// <returns></returns>
       public virtual IEnumerable<FieldProperty> UpdateFields()
       {
-         foreach (var pair in Fields())
+         foreach (var field in Fields())
          {
-            if (pair.DoUpdate)
-               yield return pair;
+            if (field.DoUpdate)
+               yield return field;
          }
       }
 
@@ -194,10 +194,10 @@ namespace OBVITIX.Models
 
       public virtual IEnumerator<FieldProperty> GetUpdateFields()
       {
-         foreach (var pair in Fields())
+         foreach (var field in Fields())
          {
-            if (pair.DoUpdate)
-               yield return pair;
+            if (field.DoUpdate)
+               yield return field;
          }
       }
 
@@ -208,9 +208,9 @@ namespace OBVITIX.Models
 
       public  void SetDoUpdate(bool doUpdate)
       {
-         foreach (var pair in Fields())
+         foreach (var field in Fields())
          {
-            pair.DoUpdate = doUpdate;
+            field.DoUpdate = doUpdate;
          }
       }
       public void SetDoUpdate()

@@ -51,9 +51,9 @@ namespace OBVITIX.Models
             if (this._id == null) return false;
             if (targetId == null) return false;
 
-            int num = System.Collections.Comparer.Default.Compare(this._id, targetId);
+            int comparison = System.Collections.Comparer.Default.Compare(this._id, targetId);
 
-            return (num == 0 ? true : false);
+            return (comparison == 0 ? true : false);
         }
 
         public Object Clone()
