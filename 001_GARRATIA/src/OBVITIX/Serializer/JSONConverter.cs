@@ -227,8 +227,8 @@ namespace OBVITIX.Serializer
                         continue;
                     }
 
-                    object data1 = element[iCollect.Current.ToString()];
-                    object retValue = ParseElementCore(data1, fieldInfo.FieldType);
+                    object jsonValue = element[iCollect.Current.ToString()];
+                    object retValue = ParseElementCore(jsonValue, fieldInfo.FieldType);
                     fieldInfo.SetValue(rootObject, retValue);
                 }
                 else
@@ -242,8 +242,8 @@ namespace OBVITIX.Serializer
                             continue;
                         }
 
-                        object data1 = element[iCollect.Current.ToString()];
-                        object retValue = ParseElementCore(data1, propInfo.PropertyType);
+                        object jsonValue = element[iCollect.Current.ToString()];
+                        object retValue = ParseElementCore(jsonValue, propInfo.PropertyType);
                         propInfo.SetValue(rootObject, retValue, null);
                     }
                     else
@@ -257,9 +257,9 @@ namespace OBVITIX.Serializer
         internal object ParseElementCore(object element, Type t)
         {
             Type valueType = t;
-            bool isNUllableType = IsNullable(t);
+            bool isNullableType = IsNullable(t);
 
-            if (isNUllableType) valueType = t.GetGenericArguments()[0];
+            if (isNullableType) valueType = t.GetGenericArguments()[0];
             if (element == null) return null;
 
             if (valueType == typeof(string))

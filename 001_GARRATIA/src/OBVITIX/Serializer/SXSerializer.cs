@@ -106,8 +106,8 @@ namespace OBVITIX.Serializer
             }
             else if (rt.IsEnum)
             {
-                int o1 = (int)Convert.ChangeType(o, rt);
-                return CreatePrimitiveElement(o1, rt, baseName);
+                int enumValue = (int)Convert.ChangeType(o, rt);
+                return CreatePrimitiveElement(enumValue, rt, baseName);
             }
             else if (rt.IsPrimitive || rt.IsValueType)
             {

@@ -33,8 +33,8 @@ namespace OBVITIX.Serializer.Drivers
         internal override Object Deserialize(Type t, TextReader reader)
         {
             JSONSerializer s = new JSONSerializer(t);
-            string sBoby = reader.ReadToEnd();
-            return s.Deserialize(sBoby);
+            string body = reader.ReadToEnd();
+            return s.Deserialize(body);
         }
         #endregion
 
