@@ -191,8 +191,7 @@ namespace OBVITIX.Serializer {
         private object parseRowColumn(XmlElement element) {
             if (element == null) return null;
             if (element.HasAttribute("value")) return element.GetAttribute("value");
-            object o = element.InnerText;
-            return o;
+            return element.InnerText;
         }
 
         private object fixValue(DataColumn c, object val) {

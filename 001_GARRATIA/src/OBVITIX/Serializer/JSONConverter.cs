@@ -70,8 +70,7 @@ namespace OBVITIX.Serializer
             }
             else if (valueType.IsEnum)
             {
-                int value1 = (int)Convert.ChangeType(o, valueType);
-                return value1;
+                return (int)Convert.ChangeType(o, valueType);
 
             }
             else if (valueType.IsPrimitive || valueType.IsValueType)
@@ -181,10 +180,7 @@ namespace OBVITIX.Serializer
 
         public object FromJSON(JavaScriptObject doc)
         {
-            object retValue;
-            retValue = ParseObjectElement(doc, mType);
-
-            return retValue;
+            return ParseObjectElement(doc, mType);
         }
 
         private object ParseObjectElement(JavaScriptObject element, Type t)

@@ -15,8 +15,7 @@ namespace OBVITIX.Serializer.Drivers
 		internal override object Deserialize(System.Type t, System.IO.TextReader reader)
 		{
 			XmlSerializer serializer = new XmlSerializer(t);
-			object obj = serializer.Deserialize(reader);
-			return obj;
+			return serializer.Deserialize(reader);
 		}
 	}
 
