@@ -100,8 +100,8 @@ namespace OBVITIX.TemplateTextParser
             Dictionary<String, object>.Enumerator itr = dict.GetEnumerator();
             while (itr.MoveNext())
             {
-                KeyValuePair<string,object> odr = itr.Current;
-                this.keywordDictionary[odr.Key] = odr.Value;
+                KeyValuePair<string,object> entry = itr.Current;
+                this.keywordDictionary[entry.Key] = entry.Value;
             }
         }
 

@@ -92,14 +92,14 @@ namespace OBVITIX.Util
 
             //アットマークがふたつ、もしくはゼロであることはNG
             //アットマークの左右の制限
-            int p1 = s.IndexOf("@");
-            if (p1 < 0)
+            int atPos = s.IndexOf("@");
+            if (atPos < 0)
             {
                 ret = false;
                 ErrorMessage.Add("メールアドレスには\"@\"(アットマーク)が一つ必要です。");
                 return ret;
             }
-            if (s.IndexOf("@", p1 + 1) >= 0)
+            if (s.IndexOf("@", atPos + 1) >= 0)
             {
                 ret = false;
                 ErrorMessage.Add("メールアドレスには\"@\"(アットマーク)が一つだけ必要です。");

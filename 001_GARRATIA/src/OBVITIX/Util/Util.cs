@@ -149,8 +149,8 @@ namespace OBVITIX.Util {
 		public static List<T> toList<T>(object o) {
 			IEnumerable e = o as IEnumerable;
 			List<T> lst = new List<T>();
-			foreach (object o1 in e) {
-				lst.Add((T) o1);
+			foreach (object item in e) {
+				lst.Add((T) item);
 			}
 			return lst;
 		}
@@ -158,8 +158,8 @@ namespace OBVITIX.Util {
 
 		public static List<T> toList<T>(IEnumerable e) {
 			List<T> lst = new List<T>();
-			foreach (object o1 in e) {
-				lst.Add((T)o1);
+			foreach (object item in e) {
+				lst.Add((T)item);
 			}
 			return lst;
 		}
