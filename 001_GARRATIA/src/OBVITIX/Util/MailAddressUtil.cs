@@ -150,8 +150,7 @@ namespace OBVITIX.Util
                     else if (inStr == true && (next == -1 || next == ' ' || next == '　' || next == '<' || next == '>'))
                     {
                         w.Close();
-                        string s2 = w.ToString();
-                        ret.Add(s2);
+                        ret.Add(w.ToString());
                         w = new StringWriter();
                         count = 0;
                         inStr = false;
@@ -177,8 +176,7 @@ namespace OBVITIX.Util
                         else
                         {
                             w.Close();
-                            string s2 = w.ToString();
-                            ret.Add(s2);
+                            ret.Add(w.ToString());
                             w = new StringWriter();
                             count = 0;
                             inStr = false;
@@ -215,8 +213,7 @@ namespace OBVITIX.Util
 
             if (count > 0)
             {
-                string s2 = w.ToString();
-                ret.Add(s2);
+                ret.Add(w.ToString());
                 w = new StringWriter();
             }
 
