@@ -65,7 +65,7 @@ end
 
 		public IAclRole findByName(string name)
 		{
-			AclRolesEntity entitiy = null;
+			AclRolesEntity role = null;
 			string sql = @"select acl_roles.* from acl_roles
 where name = @name";
 
@@ -80,11 +80,11 @@ where name = @name";
 						AclRolesEntity entity = new AclRolesEntity();
 						entity.Map(row);
 
-						entitiy = (AclRolesEntity) entity;
+						role = entity;
 					}
 				}
 
-				return entitiy;
+				return role;
 			} finally {
 				disconnect();
 			}

@@ -201,7 +201,7 @@ and role_id = @role_id
 							return 0;
 						}
 
-						rule.roleId = ((ITreeNode)role).id;
+						rule.roleId = role.id;
 					}
 
 					int id = this.GetId(rule.resourceId, rule.roleId);
