@@ -50,10 +50,10 @@ namespace OBVITIX.Acl.Models
 			}
 			set
 			{
-				_allowCreate = NumberUtil.BoolToInt(((int)value & 1) == 1);
-				_allowRead = NumberUtil.BoolToInt(((int)value & 2) == 2);
-				_allowUpdate = NumberUtil.BoolToInt(((int)value & 4) == 4);
-				_allowDelete = NumberUtil.BoolToInt(((int)value & 8) == 8);
+				_allowCreate = NumberUtil.BoolToInt((value & AclPrivilege.Create) == AclPrivilege.Create);
+				_allowRead = NumberUtil.BoolToInt((value & AclPrivilege.Read) == AclPrivilege.Read);
+				_allowUpdate = NumberUtil.BoolToInt((value & AclPrivilege.Update) == AclPrivilege.Update);
+				_allowDelete = NumberUtil.BoolToInt((value & AclPrivilege.Delete) == AclPrivilege.Delete);
 			}
 		}
 
