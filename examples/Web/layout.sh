@@ -8,6 +8,6 @@ SITE=$1
 mkdir -p "$SITE/Controls" "$SITE/App_Data"
 cp -r "$ROOT/examples/Web/." "$SITE/"
 rm -f "$SITE/run.sh" "$SITE/layout.sh"
-cp "$ROOT/003_Framework/src/pages/pageBase.js" "$SITE/Scripts/"
-cp "$ROOT/003_Framework/src/Framework/GARRATIA/AspxCommon/mime.types" "$SITE/"
+cp "$ROOT/003_Framework/src/OBVITIX/AspxCommon/pageBase.js" "$SITE/Scripts/"
+cp "$ROOT/003_Framework/src/OBVITIX/AspxCommon/mime.types" "$SITE/"
 cp "$ROOT/007_archive/src/GARRATIA.Web/Controls/OverlayPanel.ascx" "$ROOT/007_archive/src/GARRATIA.Web/Controls/PopupPanel.ascx" "$SITE/Controls/"
