@@ -117,18 +117,18 @@ namespace OBVITIX.AspxCommon
 		public void RegisterClass(Type t)
 		{
 
-			StringBuilder ns = new StringBuilder();
-			object obj = Activator.CreateInstance(t);
+			StringBuilder script = new StringBuilder();
+			object instance = Activator.CreateInstance(t);
 
 			OBVITIX.Serializer.JSONSerializer serializer
 				 = new OBVITIX.Serializer.JSONSerializer(t);
 
-			string json = serializer.Serialize(obj);
+			string json = serializer.Serialize(instance);
 
 			// 初回の書式はこうなるみたい・・・
-			ns.Append(String.Format(ClientClassRegister.template, t.FullName, json));
+			script.Append(String.Format(ClientClassRegister.template, t.FullName, json));
 
-			this.classDictionary[t.FullName] = ns.ToString();
+			this.classDictionary[t.FullName] = script.ToString();
 
 			RegisterNameSpace(t.Namespace);
 
@@ -238,12 +238,12 @@ namespace OBVITIX.AspxCommon
 					lPageEnd = aTotal - aOffset + 1;
 				}
 				//指定ページ内の範囲
-				int lytxEnd = aOffset + lPageEnd - 1;
-				int lytxStart = aTotal == 0 ? 0 : aOffset;
+				int lEndRecord = aOffset + lPageEnd - 1;
+				int lStartRecord = aTotal == 0 ? 0 : aOffset;
 
 
 				return "全体" + aTotal.ToString()
-					+ "件中 " + lytxStart.ToString() + "件 - " + lytxEnd.ToString() + "件を表示しています";
+					+ "件中 " + lStartRecord.ToString() + "件 - " + lEndRecord.ToString() + "件を表示しています";
 
 			}
 			catch
