@@ -57,7 +57,6 @@ namespace OBVITIX.AspxCommon
         /// <returns></returns>
 		public static string RelativePath(string url)
 		{
-            HttpContext context = HttpContext.Current;
 
 
             if (url.StartsWith("/"))
@@ -157,7 +156,7 @@ namespace OBVITIX.AspxCommon
 			string currentUrl = StringUtil.StringValue(Request.Url.AbsoluteUri);
 
 			int splitPoint = currentUrl.IndexOf("//");
-			int pathBeginPoint = currentUrl.IndexOf("/", (int)(splitPoint + 2));
+			int pathBeginPoint = currentUrl.IndexOf("/", splitPoint + 2);
 
 			string protocol = currentUrl.Substring(0, splitPoint);
 			string path = currentUrl.Substring(pathBeginPoint);
