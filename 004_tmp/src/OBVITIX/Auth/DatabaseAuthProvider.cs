@@ -17,8 +17,8 @@ namespace OBVITIX.Auth
 
         public override bool Authenticate(string loginId, string credential)
         {
-            ConnectionConfigElement parser = ConnectionConfigFactory.GetConfig(config.Connection);
-            connection = ConnectionFactory.GetConnection(null, parser);
+            ConnectionConfigElement connectionConfig = ConnectionConfigFactory.GetConfig(config.Connection);
+            connection = ConnectionFactory.GetConnection(null, connectionConfig);
             connection.Open();
             try
             {
@@ -35,8 +35,8 @@ namespace OBVITIX.Auth
             Identity identity = new Identity();
             AuthUsersAccess access = new AuthUsersAccess(connection);
             identity.User = access.Get(loginId);
-            AccessControl nd = AclFactory.GetInstance();
-            identity.Roles = nd.GetRolesByUser(identity.User.Id);
+            AccessControl acl = AclFactory.GetInstance();
+            identity.Roles = acl.GetRolesByUser(identity.User.Id);
             return identity;
         }
 
