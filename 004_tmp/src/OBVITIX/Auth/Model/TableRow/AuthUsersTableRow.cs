@@ -103,10 +103,10 @@ namespace OBVITIX.Auth.Model.TableRow
         /// <param name="source">Source row to be copy</param>
         public virtual void CopyFrom(AuthUsersTableRow source)
         {
-            LoginId = (string)source.LoginId;
-            Name = (string)source.Name;
-            Password = (string)source.Password;
-            Description = (string)source.Description;
+            LoginId = source.LoginId;
+            Name = source.Name;
+            Password = source.Password;
+            Description = source.Description;
 
         }
     }
