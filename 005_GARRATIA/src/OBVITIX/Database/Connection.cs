@@ -732,7 +732,7 @@ namespace OBVITIX.Database
             if (value == null)
                 return DBNull.Value;
 
-            return (Object)value;
+            return value;
         }
 
         public static Object Filter(Object value)
@@ -740,7 +740,7 @@ namespace OBVITIX.Database
             if (value == DBNull.Value)
                 return null;
 
-            return (Object)value;
+            return value;
         }
 
         #endregion utility functions

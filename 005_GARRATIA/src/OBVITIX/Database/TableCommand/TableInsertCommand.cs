@@ -68,7 +68,7 @@ namespace OBVITIX.Database.TableCommand
 			int col_count = 0;
 			for (int i = 0; i < InsertColumns.Count; i++)
 			{
-				TableCommandColumn Col = (TableCommandColumn) this.InsertColumns[i];
+				TableCommandColumn Col = this.InsertColumns[i];
 
 				if (col_count > 0) queryString.Append(",");
 				queryString.Append(" " + Col.ColumnName + Environment.NewLine);
@@ -79,7 +79,7 @@ namespace OBVITIX.Database.TableCommand
 			col_count = 0;
 			for (int i = 0; i < InsertColumns.Count; i++)
 			{
-				TableCommandColumn Col = (TableCommandColumn) this.InsertColumns[i];
+				TableCommandColumn Col = this.InsertColumns[i];
 				if (col_count > 0) queryString.Append(",");
 
 				if (Col.Expression != "")
@@ -105,13 +105,13 @@ namespace OBVITIX.Database.TableCommand
 			int param_count = 0;
 			for (int i = 0; i < InsertColumns.Count; i++)
 			{
-				TableCommandColumn Col = (TableCommandColumn) this.InsertColumns[i];
+				TableCommandColumn Col = this.InsertColumns[i];
 				
 				// set params
 				List<Parameter> parameters = Col.Parameters;
 				for (int j = 0; j < parameters.Count; j++)
 				{
-					Parameter p = (Parameter) parameters[j];
+					Parameter p = parameters[j];
 					
 					Parameter np = new Parameter(p);
 					
@@ -122,13 +122,13 @@ namespace OBVITIX.Database.TableCommand
 
 			for (int i = 0; i < this.Where.Count; i++)
 			{
-				TableCommandCondition condition = (TableCommandCondition) this.Where[i];
+				TableCommandCondition condition = this.Where[i];
 
 				// set params
 				List<Parameter> parameters = condition.GetParameters();
 				for (int j = 0; j < parameters.Count; j++)
 				{
-					Parameter p = (Parameter) parameters[j];
+					Parameter p = parameters[j];
 					Parameter np = new Parameter(p);
 
 					this.Command.SetParameter(np);
