@@ -86,20 +86,17 @@ namespace OBVITIX.Database
                 entity.Map( currentRow, baseTableAlias);
 
                 int seek = 0;
-                Association association;
 
                 // do mapping for association relations
                 if (associationsToOne.Count > 0)
-                    foreach (Association association2One in associationsToOne)
+                    foreach (Association association in associationsToOne)
                     {
-                        association = association2One;
                         seek += mapToOne(baseTableProperty, entity, association);
                     }
 
                 if (associationsToMany.Count > 0)
-                    foreach (Association association2Many in associationsToMany)
+                    foreach (Association association in associationsToMany)
                     {
-                        association = association2Many;
                         seek += mapToMany(baseTableProperty, entity, association);
                     }
 
@@ -283,18 +280,14 @@ namespace OBVITIX.Database
         {
             int total = 0;
 
-            Association association;
-
-            foreach (Association association2One in reference.associationsToOne)
+            foreach (Association association in reference.associationsToOne)
             {
-                association = association2One;
                 total += mapToOne(reference.baseTable, referenceEntity, association);
             }
 
 
-            foreach (Association association2Many in reference.associationsToMany)
+            foreach (Association association in reference.associationsToMany)
             {
-                association = association2Many;
                 total += mapToMany(reference.baseTable, referenceEntity, association);
             }
             return total;
