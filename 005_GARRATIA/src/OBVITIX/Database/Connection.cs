@@ -287,7 +287,6 @@ namespace OBVITIX.Database
             logger.Log(LogLevel.FINE,currentUser,MethodBase.GetCurrentMethod().Name, command);
             try
             {
-                DataSet result;
                 DbCommand dbCommand = CreateDbCommand(command);
                 dbCommand.CommandTimeout = timeout;
                 DbDataAdapter dbDataAdapter = CreateDataAdapter();
@@ -297,8 +296,7 @@ namespace OBVITIX.Database
                 
                 readOutputParameters(dbCommand, ref command);
 
-                result = ds;
-                return result;
+                return ds;
             }
             catch (DbException e)
             {
@@ -330,13 +328,11 @@ namespace OBVITIX.Database
             logger.Log(LogLevel.FINE, currentUser, MethodBase.GetCurrentMethod().Name, command);
             try
             {
-                DbDataReader result;
                 DbCommand dbCommand = CreateDbCommand(command);
                 dbCommand.CommandTimeout = timeout;
-                DbDataReader ds = dbCommand.ExecuteReader();
+                DbDataReader reader = dbCommand.ExecuteReader();
 
-                result = ds;
-                return result;
+                return reader;
             }
             catch (DbException e)
             {

@@ -14,8 +14,6 @@ namespace OBVITIX.Database
 
 		public override string BuildLogMessage()
 		{
-			string m = "";
-
 			StringBuilder builder = new StringBuilder();
 			ConnectionException e = (ConnectionException)mException;
 			builder.AppendLine( BuildMessage() );
@@ -44,9 +42,7 @@ namespace OBVITIX.Database
 				}
 			}
 
-			m = builder.ToString();
-
-			return m;
+			return builder.ToString();
 		}
 
 		public override XmlNode BuildMessageAsXmlNode()

@@ -76,7 +76,7 @@ namespace OBVITIX.Database {
 
 		public DbDscnSerializeReader(string id) {
 			ConnectionConfigElement cfg = ConnectionConfigFactory.GetConfig(new string[] {});
-			mDatabase = mDatabase = ConnectionFactory.GetConnection(cfg);
+			mDatabase = ConnectionFactory.GetConnection(cfg);
 			mId = id;
 			init();
 		}
