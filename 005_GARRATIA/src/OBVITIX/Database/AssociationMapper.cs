@@ -422,11 +422,11 @@ namespace OBVITIX.Database
 
                 if (pi == null) return null;
 
-                Type propr = pi.PropertyType.GetInterface("System.Collections.IList");
+                Type listType = pi.PropertyType.GetInterface("System.Collections.IList");
 
-                referenceFieldListType[key] = propr;
+                referenceFieldListType[key] = listType;
 
-                return propr;
+                return listType;
             }
         }
 
@@ -441,11 +441,11 @@ namespace OBVITIX.Database
             }
             else
             {
-                Type propr = pi.PropertyType.GetInterface("System.Collections.IList");
+                Type listType = pi.PropertyType.GetInterface("System.Collections.IList");
 
-                referenceFieldListType[key] = propr;
+                referenceFieldListType[key] = listType;
 
-                return propr;
+                return listType;
             }
         }
     }

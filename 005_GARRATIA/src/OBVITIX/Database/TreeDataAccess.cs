@@ -108,7 +108,7 @@ namespace OBVITIX.Database
             try
             {
 
-                List<TEntity> lstRscs = new List<TEntity>();
+                List<TEntity> nodes = new List<TEntity>();
 
                 this.connect();
 
@@ -119,11 +119,11 @@ namespace OBVITIX.Database
                     {
                         TEntity node = new TEntity();
                         node.Map(row);
-                        lstRscs.Add(node);
+                        nodes.Add(node);
                     }
 
                 }
-                return lstRscs;
+                return nodes;
             }
             finally
             {

@@ -47,8 +47,8 @@ namespace OBVITIX.Database.TableCommand
 
 		public override void BuildQuery()
 		{
-			int p1 = offset;
-			int p2 = offset + limit - 1;
+			int firstRow = offset;
+			int lastRow = offset + limit - 1;
 
 			StringBuilder builder = new StringBuilder();
 
@@ -61,7 +61,7 @@ namespace OBVITIX.Database.TableCommand
 				builder.Append( Modifier + " " );
 			}
 
-			builder.Append( "TOP " + p2.ToString() );
+			builder.Append( "TOP " + lastRow.ToString() );
 
 			builder.Append( Environment.NewLine );
 
