@@ -260,11 +260,11 @@ namespace OBVITIX.Database.DbWebServiceReference
             return writer.ToString();
         }
 
-        private string CopyCommandArray(Command[] command)
+        private string CopyCommandArray(Command[] commands)
         {
-            XmlSerializer xmlSerializer = new System.Xml.Serialization.XmlSerializer(command.GetType());
+            XmlSerializer xmlSerializer = new System.Xml.Serialization.XmlSerializer(commands.GetType());
             StringWriter writer = new StringWriter();
-            xmlSerializer.Serialize(writer, command);
+            xmlSerializer.Serialize(writer, commands);
             writer.Close();
             return writer.ToString();
         }
