@@ -130,9 +130,8 @@ namespace OBVITIX.Web.Controls
                     tGroupName = this.UniqueID;
                 if (Checked)
                     tChecked = "checked";
-                StringBuilder buf1 = new StringBuilder();
-                StringBuilder buf2 = new StringBuilder();
-                StringBuilder buf3 = new StringBuilder();
+                StringBuilder controlBuf = new StringBuilder();
+                StringBuilder labelBuf = new StringBuilder();
                 string htmlFormatRadio = @"<span><input type=""radio"" id=""{0}"" name=""{1}"" value=""{2}"" {3} class=""RadioButtonEx_Control"" {4}  /></span>";
                 StringBuilder addInnerAttributes = new StringBuilder();
                 if (this.Attributes.Count > 0)
@@ -145,7 +144,7 @@ namespace OBVITIX.Web.Controls
                         addInnerAttributes.Append(" " + tn + "=\"" + tv + "\"");
                     }
                 }
-                buf1.Append(string.Format(htmlFormatRadio, ClientID, tGroupName, Value, tChecked, addInnerAttributes.ToString()));
+                controlBuf.Append(string.Format(htmlFormatRadio, ClientID, tGroupName, Value, tChecked, addInnerAttributes.ToString()));
                 string htmlFormatLabel = @"<span id=""{0}"" class=""{1}""{2}><label for=""{3}"" {4}>{5}</label></span> ";
                 string tLabelCssClasses = "RadioButtonEx_Label";
                 if (mLabelCssClass != string.Empty)
@@ -173,7 +172,7 @@ namespace OBVITIX.Web.Controls
                         addInnerLabelAttributes.Append(" " + tn + "=\"" + tv + "\"");
                     }
                 }
-                buf2.Append(string.Format(htmlFormatLabel, ClientID + "_Label", tLabelCssClasses, tLabelStyleBuf.ToString(), ClientID, addInnerLabelAttributes.ToString(), Text));
+                labelBuf.Append(string.Format(htmlFormatLabel, ClientID + "_Label", tLabelCssClasses, tLabelStyleBuf.ToString(), ClientID, addInnerLabelAttributes.ToString(), Text));
                 StringBuilder styleBuf = new StringBuilder();
                 foreach (object obj in mMainStyle.Keys)
                 {
@@ -186,7 +185,6 @@ namespace OBVITIX.Web.Controls
                 {
                     tMainCssClasses += " " + mMainCssClass;
                 }
-                StringBuilder codesBuf = new StringBuilder();
                 // コントロール全体
                 writer.Write(@"<span class=""RadioButtonEx""  >");
 
@@ -196,13 +194,13 @@ namespace OBVITIX.Web.Controls
                 writer.Write(@">");
                 if (mTextAlign == TextAlign.Right)
                 {
-                    writer.Write(buf1.ToString());
-                    writer.Write(buf2.ToString());
+                    writer.Write(controlBuf.ToString());
+                    writer.Write(labelBuf.ToString());
                 }
                 else if (mTextAlign == TextAlign.Left)
                 {
-                    writer.Write(buf2.ToString());
-                    writer.Write(buf1.ToString());
+                    writer.Write(labelBuf.ToString());
+                    writer.Write(controlBuf.ToString());
                 }
                 writer.Write(@"</span>");
                 writer.Write(@"</span>");
