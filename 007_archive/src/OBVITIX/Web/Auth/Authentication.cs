@@ -85,7 +85,6 @@ namespace OBVITIX.Web.Auth
 
         public void LogOut()
         {
-            HttpContext context = HttpContext.Current;
             AuthProvider provider = AuthProviderFactory.GetInstance();
             provider.Logout();
 

@@ -123,8 +123,7 @@ namespace OBVITIX.Web.Util {
         private byte[] ReadBinary(string path, FileMode mode) {
 
             FileSystem fs = FileSystemFactory.GetInstance();
-            byte[] buff = fs.ReadBinary(path, mode);
-            return buff;
+            return fs.ReadBinary(path, mode);
 
         }
 
