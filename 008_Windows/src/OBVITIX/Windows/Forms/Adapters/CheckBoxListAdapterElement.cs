@@ -16,8 +16,7 @@ namespace OBVITIX.Windows.Forms.Adapters
 		
 		public override void Render()
 		{
-			object[] objs = OBVITIX.Util.Util.toObjectArray(theValue);
-			theControl.setValues(objs);
+			theControl.setValues(OBVITIX.Util.Util.toObjectArray(theValue));
 		}
 		
 		public override void UpdateField()

@@ -86,8 +86,7 @@ namespace OBVITIX.Windows.Forms.Adapters
 			FieldProperty prop = FieldProperty.NewInstance("datetime", "", theControl.Name, "", 8, 26, 0, true, 0, false);
 			prop.DisplayFormat = outputFormat;
 			prop.Format  =inputFormat;
-			FieldValidator validator = FieldValidator.GetInstance(prop);
-			return validator;
+			return FieldValidator.GetInstance(prop);
 		}
 
 		public override void UpdateField()

@@ -133,8 +133,7 @@ namespace OBVITIX.Windows.Forms.Adapters
 		private FieldValidator createDefaultValidator()
 		{
 			FieldProperty prop = FieldProperty.NewInstance("decimal", "", theControl.Name, "", 0, precision, scale, true, 0, false);
-			FieldValidator validator = FieldValidator.GetInstance(prop);
-			return validator;
+			return FieldValidator.GetInstance(prop);
 		}
 
 
