@@ -56,11 +56,11 @@ namespace OBVITIX.Windows.Forms
         private void treeView1_BeforeExpand(object sender, TreeViewCancelEventArgs e)
         {
             TreeNode node = e.Node;
-            Models.ITreeNode tree = node.Tag as Models.ITreeNode;
+            Models.ITreeNode nodeData = node.Tag as Models.ITreeNode;
             
-            if (tree != null)
+            if (nodeData != null)
             {
-                adapter.RenderNode(node, tree);
+                adapter.RenderNode(node, nodeData);
             }
         }
 
@@ -92,11 +92,11 @@ namespace OBVITIX.Windows.Forms
         private void treeView1_AfterSelect(object sender, TreeViewEventArgs e)
         {
             TreeNode node = e.Node;
-            Models.ITreeNode tree = node.Tag as Models.ITreeNode;
+            Models.ITreeNode nodeData = node.Tag as Models.ITreeNode;
 
-            if (tree != null)
+            if (nodeData != null)
             {
-                if (tree.id == 0)
+                if (nodeData.id == 0)
                 {
                     DeleteNodeToolStripMenuItem.Enabled = false;
                     EditNodeToolStripMenuItem3.Enabled = false;

@@ -55,7 +55,7 @@ namespace OBVITIX.Windows.Forms.Adapters
             PropertyInfo pi = null;
             System.Collections.IEnumerator ie = theControl.Items.GetEnumerator();
             int i = 0;
-            int j = -1;
+            int foundIndex = -1;
 
             while (ie.MoveNext())
             {
@@ -68,14 +68,14 @@ namespace OBVITIX.Windows.Forms.Adapters
 
                 if (System.Collections.Comparer.Default.Compare(v, val) == 0)
                 {
-                    j = i;
+                    foundIndex = i;
                     break;
                 }
 
                 i++;
             }
 
-            return j;
+            return foundIndex;
         }
     }
 }

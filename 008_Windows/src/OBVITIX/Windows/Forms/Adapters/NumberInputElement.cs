@@ -152,10 +152,10 @@ namespace OBVITIX.Windows.Forms.Adapters
 		{
 			string intPart = string.Format(@"\-?[\d]{{0,{0}}}", intPartMaxLength);
 			string decimalPart = string.Format(@"\.[\d]{{0,{0}}}", decimalPartMaxLength);
-			string temp = intPart;
+			string pattern = intPart;
 			if(decimalPartMaxLength > 0)
-				temp += "(" + decimalPart + ")?";
-			validPattern = new Regex("^" + temp + "$");
+				pattern += "(" + decimalPart + ")?";
+			validPattern = new Regex("^" + pattern + "$");
 		}
 
 		public override void UpdateField()
