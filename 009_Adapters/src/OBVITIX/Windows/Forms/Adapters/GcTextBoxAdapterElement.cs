@@ -70,8 +70,7 @@ namespace OBVITIX.Windows.Forms.Adapters
 				else
 				{
 					string fmtstr = "{0:" + outputFormat + "}";
-					string val = String.Format(fmtstr, theValue);
-					theControl.Text = val;
+					theControl.Text = String.Format(fmtstr, theValue);
 				}
 			}
 			else
