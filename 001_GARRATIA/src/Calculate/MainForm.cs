@@ -107,10 +107,10 @@ namespace GarratiaWinForms
                         {
                             using (fileStream)
                             {
-                                MD5 mD5 = MD5.Create();
-                                Byte[] thehash1 = mD5.ComputeHash(fileStream);
-                                string string_md5 = BitConverter.ToString(thehash1).Replace("-", string.Empty);
-                                GlobalClass.GlobalHash = string_md5.ToLower();
+                                MD5 md5 = MD5.Create();
+                                Byte[] hash = md5.ComputeHash(fileStream);
+                                string hex = BitConverter.ToString(hash).Replace("-", string.Empty);
+                                GlobalClass.GlobalHash = hex.ToLower();
                             }
                         }
                         catch (FileNotFoundException fNF) { MessageBox.Show(fNF.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error); }
@@ -130,10 +130,10 @@ namespace GarratiaWinForms
                         {
                             using (fileStream)
                             {
-                                SHA1 sHA1 = SHA1.Create();
-                                Byte[] thehash2 = sHA1.ComputeHash(fileStream);
-                                string string_sha1 = BitConverter.ToString(thehash2).Replace("-", string.Empty);
-                                GlobalClass.GlobalHash = string_sha1.ToLower();
+                                SHA1 sha1 = SHA1.Create();
+                                Byte[] hash = sha1.ComputeHash(fileStream);
+                                string hex = BitConverter.ToString(hash).Replace("-", string.Empty);
+                                GlobalClass.GlobalHash = hex.ToLower();
                             }
                         }
                         catch (FileNotFoundException fNF) { MessageBox.Show(fNF.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error); }
@@ -153,10 +153,10 @@ namespace GarratiaWinForms
                         {
                             using (fileStream)
                             {
-                                SHA256 sHA256 = SHA256.Create();
-                                Byte[] thehash3 = sHA256.ComputeHash(fileStream);
-                                string string_sha256 = BitConverter.ToString(thehash3).Replace("-", string.Empty);
-                                GlobalClass.GlobalHash = string_sha256.ToLower();
+                                SHA256 sha256 = SHA256.Create();
+                                Byte[] hash = sha256.ComputeHash(fileStream);
+                                string hex = BitConverter.ToString(hash).Replace("-", string.Empty);
+                                GlobalClass.GlobalHash = hex.ToLower();
                             }
                         }
                         catch (FileNotFoundException fNF) { MessageBox.Show(fNF.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error); }
@@ -176,10 +176,10 @@ namespace GarratiaWinForms
                         {
                             using (fileStream)
                             {
-                                SHA384 sHA384 = SHA384.Create();
-                                Byte[] thehash4 = sHA384.ComputeHash(fileStream);
-                                string string_sha384 = BitConverter.ToString(thehash4).Replace("-", string.Empty);
-                                GlobalClass.GlobalHash = string_sha384.ToLower();
+                                SHA384 sha384 = SHA384.Create();
+                                Byte[] hash = sha384.ComputeHash(fileStream);
+                                string hex = BitConverter.ToString(hash).Replace("-", string.Empty);
+                                GlobalClass.GlobalHash = hex.ToLower();
                             }
                         }
                         catch (FileNotFoundException fNF) { MessageBox.Show(fNF.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error); }
@@ -199,10 +199,10 @@ namespace GarratiaWinForms
                         {
                             using (fileStream)
                             {
-                                SHA512 sHA512 = SHA512.Create();
-                                Byte[] thehash5 = sHA512.ComputeHash(fileStream);
-                                string string_sha512 = BitConverter.ToString(thehash5).Replace("-", string.Empty);
-                                GlobalClass.GlobalHash = string_sha512.ToLower();
+                                SHA512 sha512 = SHA512.Create();
+                                Byte[] hash = sha512.ComputeHash(fileStream);
+                                string hex = BitConverter.ToString(hash).Replace("-", string.Empty);
+                                GlobalClass.GlobalHash = hex.ToLower();
                             }
                         }
                         catch (FileNotFoundException fNF) { MessageBox.Show(fNF.Message, "Error!", MessageBoxButtons.OK, MessageBoxIcon.Error); }
