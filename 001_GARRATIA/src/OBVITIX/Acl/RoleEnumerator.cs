@@ -5,22 +5,22 @@ namespace OBVITIX.Acl {
 
 	public class RoleEnumerator : IEnumerator<IAclRole>{
 		private IList list;
-		private IEnumerator ee;
+		private IEnumerator enumerator;
 
 		public RoleEnumerator() {
-			this.ee = null;
+			this.enumerator = null;
 		}
 
 		public RoleEnumerator(IList initList) {
 			this.list = initList;
-			this.ee = list.GetEnumerator();
+			this.enumerator = list.GetEnumerator();
 		}
 
 		#region IEnumerator メンバ
 
 		public IAclRole Current {
 			get {
-				return this.ee.Current as IAclRole;
+				return this.enumerator.Current as IAclRole;
 			}
 		}
 
@@ -28,16 +28,16 @@ namespace OBVITIX.Acl {
 		}
 
 		object IEnumerator.Current {
-			get { return this.ee.Current; }
+			get { return this.enumerator.Current; }
 		}
 
 		public bool MoveNext() {
-			if (ee == null) return false;
-			return ee.MoveNext();
+			if (enumerator == null) return false;
+			return enumerator.MoveNext();
 		}
 
 		public void Reset() {
-			this.ee.Reset();
+			this.enumerator.Reset();
 		}
 
 		#endregion
