@@ -96,8 +96,8 @@ namespace OBVITIX.Auth
         /// <returns>ハッシュ</returns>
         public String Hash(String s)
         {
-            AbstractPasswordHash ap = AbstractPasswordHash.GetInstance(config.HashMethod, config.Encode, config.SaltLength);
-            return ap.CreateHash(s);
+            AbstractPasswordHash passwordHash = AbstractPasswordHash.GetInstance(config.HashMethod, config.Encode, config.SaltLength);
+            return passwordHash.CreateHash(s);
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace OBVITIX.Auth
 
 		public abstract Identity GetIdentity();
 		public abstract bool IsAuthenticated();
-		public abstract void SaveIdentity(Identity principal);
+		public abstract void SaveIdentity(Identity identity);
 		public abstract void RemoveIdentity();
 		public abstract void Invalidate(String loginId);
 		public abstract void Init();

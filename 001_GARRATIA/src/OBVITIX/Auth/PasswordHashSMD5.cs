@@ -36,17 +36,17 @@ namespace OBVITIX.Auth {
 		// target：  pass上の値
 		public override bool ValidateHash(string input, string target) {
 
-			byte[] dectarget = Decode(target);
+			byte[] targetBytes = Decode(target);
 
-			byte[] salt = ByteArrayUtil.Slice(dectarget, dectarget.Length - saltLength, saltLength);
+			byte[] salt = ByteArrayUtil.Slice(targetBytes, targetBytes.Length - saltLength, saltLength);
 
 			byte[] inputBytes = ByteArrayUtil.FromString(input);
 
 			byte[] hash = Hash.MD5(Util.ConcatByteArray(inputBytes, salt));
 
-			byte[] target_trimheader = ByteArrayUtil.Slice(dectarget, 0, dectarget.Length - saltLength);
+			byte[] storedHash = ByteArrayUtil.Slice(targetBytes, 0, targetBytes.Length - saltLength);
 
-			return ByteArrayUtil.Equals(hash, target_trimheader);
+			return ByteArrayUtil.Equals(hash, storedHash);
 		}
 
 	}

@@ -19,9 +19,9 @@ namespace OBVITIX.Auth
             byte[] targetBytes = this.Decode(target);
             byte[] saltBytes  = ByteArrayUtil.Slice(targetBytes, targetBytes.Length - saltLength, saltLength);
             byte[] inputBytes = ByteArrayUtil.FromString(input);
-            byte[] retBytes = Hash.SHA1(Util.Util.ConcatByteArray(inputBytes, saltBytes));
+            byte[] hash = Hash.SHA1(Util.Util.ConcatByteArray(inputBytes, saltBytes));
             byte[] storedHash = ByteArrayUtil.Slice(targetBytes, 0, targetBytes.Length - saltLength);
-            return ByteArrayUtil.Equals(retBytes, storedHash);
+            return ByteArrayUtil.Equals(hash, storedHash);
         }
     }
 
