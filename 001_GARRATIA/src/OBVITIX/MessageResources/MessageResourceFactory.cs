@@ -63,15 +63,12 @@ namespace OBVITIX.MessageResources {
 		}
 
 		private static string BuildDirectoryKey(string[] keys) {
-			string directoryKey = "";
-
 			StringBuilder sb = new StringBuilder();
 			for (int i = 0; i < keys.Length; i++) {
 				if (i > 0) sb.Append(".");
 				sb.Append(keys[i].ToLower());
 			}
-			directoryKey = sb.ToString();
-			return directoryKey;
+			return sb.ToString();
 		}
 		#endregion
 	}
