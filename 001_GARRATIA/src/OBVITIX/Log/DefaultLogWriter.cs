@@ -22,10 +22,10 @@ namespace OBVITIX.Log
         {
             listenerName = "";
 
-            string[] p = StringUtil.SplitKeyValue(configString, "=");
-            if (p[0] == "name")
+            string[] keyValue = StringUtil.SplitKeyValue(configString, "=");
+            if (keyValue[0] == "name")
             {
-                this.listenerName = p[1];
+                this.listenerName = keyValue[1];
             }
             return;
         }
@@ -64,23 +64,23 @@ namespace OBVITIX.Log
         {
             if (listenerName != "")
             {
-                TraceListener td = Trace.Listeners[listenerName];
+                TraceListener listener = Trace.Listeners[listenerName];
                 foreach (LogCaptureItem item in items)
                 {
-                    td.Write(item.capturedTime.ToString("yyyy/MM/dd HH:mm:ss.ffffff"));
-                    td.Write("\t");
-                    td.Write(item.level.ToString());
-                    td.Write("\t");
-                    td.Write(item.userId);
-                    td.Write("\t");
-                    td.Write(item.moduleName);
-                    td.Write("\t");
-                    td.Write(item.methodName);
-                    td.Write("\t");
-                    td.Write(item.message.ToString());
-                    td.Write(Environment.NewLine);
+                    listener.Write(item.capturedTime.ToString("yyyy/MM/dd HH:mm:ss.ffffff"));
+                    listener.Write("\t");
+                    listener.Write(item.level.ToString());
+                    listener.Write("\t");
+                    listener.Write(item.userId);
+                    listener.Write("\t");
+                    listener.Write(item.moduleName);
+                    listener.Write("\t");
+                    listener.Write(item.methodName);
+                    listener.Write("\t");
+                    listener.Write(item.message.ToString());
+                    listener.Write(Environment.NewLine);
                 }
-                td.WriteLine("");
+                listener.WriteLine("");
             }
             else
             {

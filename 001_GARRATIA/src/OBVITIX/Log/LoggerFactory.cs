@@ -18,18 +18,18 @@ namespace OBVITIX.Log
     /// <param name="moduleName">モジュール名</param>
     /// <returns>生成したLoggerのインスタンス</returns>
     public static Logger GetLogger(String configName, String moduleName) {
-      LogConfigSettingSection s = (LogConfigSettingSection)ConfigurationManager.GetSection("log");
-      LogConfigSettingElement e = s.LogConfigs[configName];
-      if (e == null) {
-        e = s.LogConfigs["default"];
+      LogConfigSettingSection section = (LogConfigSettingSection)ConfigurationManager.GetSection("log");
+      LogConfigSettingElement configElement = section.LogConfigs[configName];
+      if (configElement == null) {
+        configElement = section.LogConfigs["default"];
       }
 
       Logger result = new Logger();
       result.moduleName = moduleName;
       result.applicationName = AppDomain.CurrentDomain.FriendlyName;
-      if (e != null) {
-        result.writer = CreateLogWriter(e);
-        result.logLevel = (LogLevel)Enum.Parse(typeof(LogLevel),e.LogLevel);
+      if (configElement != null) {
+        result.writer = CreateLogWriter(configElement);
+        result.logLevel = (LogLevel)Enum.Parse(typeof(LogLevel),configElement.LogLevel);
       }
       else {
         result.writer = CreateDefaultLogWriter();
@@ -64,9 +64,9 @@ namespace OBVITIX.Log
     /// </summary>
     /// <returns></returns>
     public static LogCapture getCapture(string name) {
-        LogConfigSettingSection s = (LogConfigSettingSection)ConfigurationManager.GetSection("log");
-        LogConfigSettingElement e = s.LogConfigs[name];
-        LogWriter writer = CreateLogWriter(e);
+        LogConfigSettingSection section = (LogConfigSettingSection)ConfigurationManager.GetSection("log");
+        LogConfigSettingElement configElement = section.LogConfigs[name];
+        LogWriter writer = CreateLogWriter(configElement);
         LogCapture capture = new LogCapture(writer);
         return capture;
     }

@@ -50,10 +50,10 @@ namespace OBVITIX.Log
         /// <param name="configString">configの値(セミコロン区切り)</param>
         public override void Init(string configString)
         {
-            string[] slist = configString.Split(';');
-            foreach (string v in slist)
+            string[] settings = configString.Split(';');
+            foreach (string setting in settings)
             {
-                string[] kv = v.Split('=');
+                string[] kv = setting.Split('=');
                 if (kv[0] == "baseDir")
                 {
                     //ディレクトリ
@@ -137,7 +137,7 @@ namespace OBVITIX.Log
                 Thread.Sleep(SLEEP_TIME);                                                        // 書き込み取得できなかったら、待ち時間を入れる
             }
 
-            if (twriter == null) throw new Exception("trace file cannot be created " + dir);;
+            if (twriter == null) throw new Exception("trace file cannot be created " + dir);
             return twriter;
         }
 
