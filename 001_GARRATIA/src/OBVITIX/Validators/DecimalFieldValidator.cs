@@ -83,16 +83,16 @@ namespace OBVITIX.Validators {
 
 			if (aValue == null) return true;
 
-			decimal d0 = NumberUtil.DecimalValue(aValue);
+			decimal number = NumberUtil.DecimalValue(aValue);
 
 			DecimalFieldProperty p = (DecimalFieldProperty)mProperty;
 
-			string sab = new string('0', p.Precision - p.Scale);
+			string format = new string('0', p.Precision - p.Scale);
 			if (p.Scale > 0) {
-				sab += "." + new string('0', p.Scale);
+				format += "." + new string('0', p.Scale);
 			}
-			decimal d1 = NumberUtil.DecimalValue(d0.ToString(sab));
-			if (d0 != d1 || decimal.Truncate(System.Math.Abs(d0)).ToString("#").Length > p.Precision - p.Scale) {
+			decimal rounded = NumberUtil.DecimalValue(number.ToString(format));
+			if (number != rounded || decimal.Truncate(System.Math.Abs(number)).ToString("#").Length > p.Precision - p.Scale) {
 				this.ErrorMessage = string.Format(mResource.GetString("ERR_INVALID_FORMAT"), 
 					this.mProperty.DisplayName);
 				return false;

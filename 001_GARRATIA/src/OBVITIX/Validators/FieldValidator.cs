@@ -72,9 +72,9 @@ namespace OBVITIX.Validators
 		private static string BuildSubclassName(string TargetClassName)
 		{
 			string sname = "";
-			int ret = TargetClassName.IndexOf("Property");
-			if (ret < 0) return "";
-			string namepart1 = TargetClassName.Substring(0, ret);
+			int index = TargetClassName.IndexOf("Property");
+			if (index < 0) return "";
+			string namepart1 = TargetClassName.Substring(0, index);
 			sname = namepart1 + "Validator";
 			return sname;
 		}

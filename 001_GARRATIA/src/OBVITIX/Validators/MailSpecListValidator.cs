@@ -24,36 +24,36 @@ namespace OBVITIX.Validators {
 				if (aValue == null) return true;
 
 				string s = StringUtil.Trim(aValue.ToString());
-				string[] lst = StringUtil.Split(s, ",");
-				int sz = lst.Length;
+				string[] entries = StringUtil.Split(s, ",");
+				int count = entries.Length;
 
-				string lsts;
-				StringBuilder sb2 = new StringBuilder();
+				string entry;
+				StringBuilder invalidMails = new StringBuilder();
 				string name, mail;
 				int index;
 
 
-				StringBuilder retw = new StringBuilder();
+				StringBuilder normalized = new StringBuilder();
 				
-				for (int i = 0; i < sz; i++) {
+				for (int i = 0; i < count; i++) {
 					
-					lsts = StringUtil.Trim(lst[i]);
-					if (lsts == "") continue;
+					entry = StringUtil.Trim(entries[i]);
+					if (entry == "") continue;
 
 
-					index = lsts.LastIndexOf("<");
+					index = entry.LastIndexOf("<");
 					if (index < 0) {
-						index = lsts.LastIndexOf(" ");
+						index = entry.LastIndexOf(" ");
 						if (index < 0) {
 							name = "";
-							mail = lsts;
+							mail = entry;
 						} else {
-							name = lsts.Substring(0, index);
-							mail = lsts.Substring(index +1);
+							name = entry.Substring(0, index);
+							mail = entry.Substring(index +1);
 						}
 					} else {
-						name = lsts.Substring(0, index);
-						mail = lsts.Substring(index);
+						name = entry.Substring(0, index);
+						mail = entry.Substring(index);
 					}
 
 					name = StringUtil.Trim(name);
@@ -65,23 +65,23 @@ namespace OBVITIX.Validators {
 					Regex r = new Regex(@"^[A-Za-z0-9!#$%&'*+\-\/=?^_`{|}]+(\.?[A-Za-z0-9!#$%&'*+\-\/=?^_`{|}]+)*@(([A-Za-z0-9][A-Za-z0-9\-_]*\.)+[a-z]+)$");
 					if (!r.IsMatch(mail)) {
 
-						if (sb2.Length > 0) sb2.Append("、");
-						sb2.Append(mail);
-						if (retw.Length > 0) retw.Append(",");
-						retw.Append(lsts);
+						if (invalidMails.Length > 0) invalidMails.Append("、");
+						invalidMails.Append(mail);
+						if (normalized.Length > 0) normalized.Append(",");
+						normalized.Append(entry);
 
 					} else {
-						if (retw.Length > 0) retw.Append(",");
+						if (normalized.Length > 0) normalized.Append(",");
 						if (name == "") {
-							retw.Append(mail);
+							normalized.Append(mail);
 						} else {
-							retw.Append(name + " <" + mail + ">");
+							normalized.Append(name + " <" + mail + ">");
 						}
 					}
 				}
 
-				if (sb2.Length > 0) {
-					this.ErrorMessage = mProperty.DisplayName + " アドレス " + sb2.ToString() + " が正しくありません。";
+				if (invalidMails.Length > 0) {
+					this.ErrorMessage = mProperty.DisplayName + " アドレス " + invalidMails.ToString() + " が正しくありません。";
 					return false;
 				}
 				return true;
