@@ -256,18 +256,15 @@ namespace OBVITIX.FieldProperties
         {
             if (sqlTypeName.CompareTo("decimal") == 0)
             {
-                DecimalFieldProperty p = new DecimalFieldProperty();
-                return p;
+                return new DecimalFieldProperty();
             }
             else if (sqlTypeName.CompareTo("int") == 0)
             {
-                IntFieldProperty p = new IntFieldProperty();
-                return p;
+                return new IntFieldProperty();
             }
 			else if (sqlTypeName.CompareTo("smallint") == 0)
 			{
-                ShortFieldProperty p = new ShortFieldProperty();
-                return p;
+                return new ShortFieldProperty();
 			}
 			else if (sqlTypeName.CompareTo("varchar") == 0)
 			{
@@ -307,8 +304,7 @@ namespace OBVITIX.FieldProperties
 			}
 			else if (sqlTypeName.CompareTo("datetime") == 0)
 			{
-                DateFieldProperty p = new DateFieldProperty();
-                return p;
+                return new DateFieldProperty();
 			}
 			else if (sqlTypeName.CompareTo("smalldatetime") == 0)
 			{
@@ -320,23 +316,19 @@ namespace OBVITIX.FieldProperties
 			}
 			else if( sqlTypeName == "bigint" )
 			{
-                LongFieldProperty p = new LongFieldProperty();
-                return p;
+                return new LongFieldProperty();
 			}
 			else if( sqlTypeName == "int identity" )
 			{
-                IntFieldProperty p = new IntFieldProperty();
-                return p;
+                return new IntFieldProperty();
 			}
 			else if( sqlTypeName == "bigint identity" )
 			{
-                LongFieldProperty p = new LongFieldProperty();
-                return p;
+                return new LongFieldProperty();
 			}
 			else if( sqlTypeName == "tinyint" )
 			{
-                ByteFieldProperty p = new ByteFieldProperty();
-                return p;
+                return new ByteFieldProperty();
 			}
 			else if( sqlTypeName == "money" )
 			{
@@ -347,8 +339,7 @@ namespace OBVITIX.FieldProperties
 			}
 			else if( sqlTypeName == "float" )
 			{
-                DoubleFieldProperty p = new DoubleFieldProperty();
-                return p;
+                return new DoubleFieldProperty();
 			}
 			else
 			{
@@ -365,48 +356,39 @@ namespace OBVITIX.FieldProperties
         {
             if (type == typeof(int))
             {
-                IntFieldProperty p = new IntFieldProperty();
-                return p;
+                return new IntFieldProperty();
             }
 			else if( type == typeof(long))
 			{
-                LongFieldProperty p = new LongFieldProperty();
-                return p;
+                return new LongFieldProperty();
 			}
 			else if (type == typeof(byte))
 			{
-                ByteFieldProperty p = new ByteFieldProperty();
-                return p;
+                return new ByteFieldProperty();
 			}
 			else if (type == typeof(short))
 			{
-                ShortFieldProperty p = new ShortFieldProperty();
-                return p;
+                return new ShortFieldProperty();
 			}
 			else if (type == typeof(string))
 			{
-                StringFieldProperty p = new StringFieldProperty();
-                return p;
+                return new StringFieldProperty();
 			}
 			else if (type == typeof(decimal))
 			{
-                DecimalFieldProperty p = new DecimalFieldProperty();
-                return p;
+                return new DecimalFieldProperty();
 			}
 			else if (type == typeof(float))
 			{
-                FloatFieldProperty p = new FloatFieldProperty();
-                return p;
+                return new FloatFieldProperty();
 			}
 			else if (type == typeof(double))
 			{
-                DoubleFieldProperty p = new DoubleFieldProperty();
-                return p;
+                return new DoubleFieldProperty();
 			}
 			else if( type == typeof(DateTime))
 			{
-                DateFieldProperty p = new DateFieldProperty();
-				return p;
+                return new DateFieldProperty();
 			}
 			else
 			{
@@ -479,26 +461,25 @@ namespace OBVITIX.FieldProperties
             {
                 return null;
             }
-            string v1 = value;
-            if (v1.StartsWith("(") && v1.EndsWith(")"))
-            {v1 = v1.Substring(1, v1.Length - 2);}
-            if (v1.StartsWith("(") && v1.EndsWith(")"))
-            {v1 = v1.Substring(1, v1.Length - 2);}
-            if (v1 == "null")
+            if (value.StartsWith("(") && value.EndsWith(")"))
+            {value = value.Substring(1, value.Length - 2);}
+            if (value.StartsWith("(") && value.EndsWith(")"))
+            {value = value.Substring(1, value.Length - 2);}
+            if (value == "null")
             {
                 return null;
             }
-            if (DefaultIsValue(v1))
+            if (DefaultIsValue(value))
             {
-                if (v1.StartsWith("(") && v1.EndsWith(")"))
-                {v1 = v1.Substring(1, v1.Length - 2);}
-                if (v1.StartsWith("'") && v1.EndsWith("'"))
-                { v1 = v1.Substring(1, v1.Length - 2); }
-                return v1;
+                if (value.StartsWith("(") && value.EndsWith(")"))
+                {value = value.Substring(1, value.Length - 2);}
+                if (value.StartsWith("'") && value.EndsWith("'"))
+                { value = value.Substring(1, value.Length - 2); }
+                return value;
             }
             else
             {
-                return v1;
+                return value;
             }
         }
 
