@@ -283,8 +283,7 @@ namespace OBVITIX.Models
 
       private FieldProperty find(string name)
       {
-         FieldProperty retP = fieldList.Find(pp => pp.FieldName == name);
-         return retP ;
+         return fieldList.Find(field => field.FieldName == name);
       }
    }
 }

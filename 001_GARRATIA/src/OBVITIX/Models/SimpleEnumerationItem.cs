@@ -58,8 +58,7 @@ namespace OBVITIX.Models
 
         public Object Clone()
         {
-            SimpleEnumerationItem ni = new SimpleEnumerationItem(this.Id, this.Name, this.IsDefault);
-            return ni;
+            return new SimpleEnumerationItem(this.Id, this.Name, this.IsDefault);
         }
 
     }

@@ -252,9 +252,8 @@ namespace OBVITIX.Models
         /// <returns></returns>
         public static string createPathString(ITreeNode tree)
         {
-            List<string> l = createPath(tree);
-            string s = StringUtil.Join(l, "/");
-            return s;
+            List<string> names = createPath(tree);
+            return StringUtil.Join(names, "/");
         }
 
         /// <summary>
