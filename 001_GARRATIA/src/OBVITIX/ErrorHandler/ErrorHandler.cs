@@ -57,7 +57,7 @@ namespace OBVITIX.ErrorHandler
             try
             {
                 StackFrame st = new StackFrame(1, true);
-                Logger l = LoggerFactory.GetLogger("default", st.GetMethod().DeclaringType.Name);
+                Logger logger = LoggerFactory.GetLogger("default", st.GetMethod().DeclaringType.Name);
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
                 sb.AppendLine("Exception:" + mException.GetType().Name);
                 sb.AppendLine(this.BuildLogMessage());
@@ -68,7 +68,7 @@ namespace OBVITIX.ErrorHandler
                     sb.AppendLine("StackTrace:");
                     sb.AppendLine(mException.InnerException.StackTrace);
                 }
-                l.Error(this.currentUser, st.GetMethod().Name, sb.ToString());
+                logger.Error(this.currentUser, st.GetMethod().Name, sb.ToString());
             }
             catch
             {

@@ -25,8 +25,7 @@ namespace OBVITIX.ErrorHandler
         {
 			try
 			{
-				ErrorHandler ins = null;
-				ins = (ErrorHandler)GetHandler(ex);
+				ErrorHandler ins = (ErrorHandler)GetHandler(ex);
 				if (ins == null)
 				{
 					// どこにもインスタンスを見つけられなかったらデフォルト実装

@@ -12,8 +12,7 @@ namespace OBVITIX.ErrorHandler
 		public static ErrorMessageBuilder GetInstance(Exception ex)
 		{
 			try {
-				ErrorMessageBuilder emb = null;
-				emb = (ErrorMessageBuilder)GetBuilder(ex);
+				ErrorMessageBuilder emb = (ErrorMessageBuilder)GetBuilder(ex);
 
 				if (emb == null) emb = new DefaultErrorMessageBuilder();
 				emb.mException = ex;

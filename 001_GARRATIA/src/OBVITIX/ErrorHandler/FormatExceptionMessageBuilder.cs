@@ -16,13 +16,11 @@ namespace OBVITIX.ErrorHandler
         /// <returns>文字列</returns>
         public override String BuildMessage()
         {
-            String s = "";
             StringBuilder sbuf = new StringBuilder();
             FormatException fe = (FormatException)mException;
             sbuf.Append(" FORMAT EXCEPTION ");
             sbuf.Append(" " + fe.Message + "\r\n");
-            s = sbuf.ToString();
-            return s;
+            return sbuf.ToString();
         }
 
         /// <summary>

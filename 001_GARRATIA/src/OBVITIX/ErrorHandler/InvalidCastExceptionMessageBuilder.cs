@@ -18,13 +18,11 @@ namespace OBVITIX.ErrorHandler
         /// <returns>文字列</returns>
         public override String BuildMessage()
         {
-            String s = "";
             StringBuilder sbuf = new StringBuilder();
             InvalidCastException ice = (InvalidCastException)mException;
             sbuf.Append("INVALID CAST EXCEPTION ");
             sbuf.Append(" " + ice.Message + "\r\n");
-            s = sbuf.ToString();
-            return s;
+            return sbuf.ToString();
         }
 
         /// <summary>

@@ -71,7 +71,6 @@ namespace OBVITIX.ErrorHandler
         /// <returns>文字列</returns>
         private String BuildFullMessage()
         {
-            String s = "";
             StringBuilder sbuf = new StringBuilder();
             SqlException sqle = (SqlException)mException;
             sbuf.Append(BuildShortMessage());
@@ -97,8 +96,7 @@ namespace OBVITIX.ErrorHandler
                 }
             }
             sbuf.Append(Environment.NewLine);
-            s = sbuf.ToString();
-            return s;
+            return sbuf.ToString();
         }
 
         /// <summary>
