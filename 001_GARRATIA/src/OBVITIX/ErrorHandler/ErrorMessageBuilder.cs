@@ -104,18 +104,18 @@ namespace OBVITIX.ErrorHandler
             XmlElement exception = document.CreateElement("exception");
 
             XmlElement exceptionType = document.CreateElement("type");
-            XmlText t = document.CreateTextNode(mException.GetType().FullName);
-            exceptionType.AppendChild(t);
+            XmlText typeText = document.CreateTextNode(mException.GetType().FullName);
+            exceptionType.AppendChild(typeText);
             exception.AppendChild(exceptionType);
 
             XmlElement exceptionMessage = document.CreateElement("message");
-            XmlCDataSection c = document.CreateCDataSection(BuildMessage());
-            exceptionMessage.AppendChild(c);
+            XmlCDataSection messageCData = document.CreateCDataSection(BuildMessage());
+            exceptionMessage.AppendChild(messageCData);
             exception.AppendChild(exceptionMessage);
 
             XmlElement stackTrace = document.CreateElement("stackTrace");
-            XmlCDataSection c1 = document.CreateCDataSection(mException.StackTrace);
-            stackTrace.AppendChild(c1);
+            XmlCDataSection stackTraceCData = document.CreateCDataSection(mException.StackTrace);
+            stackTrace.AppendChild(stackTraceCData);
             exception.AppendChild(stackTrace);
 
             return exception;
@@ -131,25 +131,25 @@ namespace OBVITIX.ErrorHandler
             XmlElement exception = doc.CreateElement("exception");
 
             XmlElement exceptionType = doc.CreateElement("type");
-            XmlText t = doc.CreateTextNode(mException.GetType().FullName);
-            exceptionType.AppendChild(t);
+            XmlText typeText = doc.CreateTextNode(mException.GetType().FullName);
+            exceptionType.AppendChild(typeText);
             exception.AppendChild(exceptionType);
 
             XmlElement exceptionMessage = doc.CreateElement("message");
-            XmlCDataSection c = doc.CreateCDataSection(BuildMessage());
-            exceptionMessage.AppendChild(c);
+            XmlCDataSection messageCData = doc.CreateCDataSection(BuildMessage());
+            exceptionMessage.AppendChild(messageCData);
             exception.AppendChild(exceptionMessage);
 
             XmlElement stackTrace = doc.CreateElement("stackTrace");
-            XmlCDataSection c1 = doc.CreateCDataSection(mException.StackTrace);
-            stackTrace.AppendChild(c1);
+            XmlCDataSection stackTraceCData = doc.CreateCDataSection(mException.StackTrace);
+            stackTrace.AppendChild(stackTraceCData);
             exception.AppendChild(stackTrace);
 
             XmlElement user = doc.CreateElement("currentUser");
             if (currentUser != null)
             {
-                XmlText t2 = doc.CreateTextNode(currentUser.Name);
-                user.AppendChild(t2);
+                XmlText userText = doc.CreateTextNode(currentUser.Name);
+                user.AppendChild(userText);
             }
             exception.AppendChild(user);
 

@@ -118,25 +118,25 @@ namespace OBVITIX.ErrorHandler
             XmlElement exception = document.CreateElement("exception");
             {
                 XmlElement exceptionType = document.CreateElement("type");
-                XmlText t = document.CreateTextNode(mException.GetType().FullName);
-                exceptionType.AppendChild(t);
+                XmlText typeText = document.CreateTextNode(mException.GetType().FullName);
+                exceptionType.AppendChild(typeText);
                 exception.AppendChild(exceptionType);
 
                 XmlElement exceptionMessage = document.CreateElement("message");
-                XmlCDataSection c = document.CreateCDataSection(BuildMessage());
-                exceptionMessage.AppendChild(c);
+                XmlCDataSection messageCData = document.CreateCDataSection(BuildMessage());
+                exceptionMessage.AppendChild(messageCData);
                 exception.AppendChild(exceptionMessage);
 
                 XmlElement stackTrace = document.CreateElement("stackTrace");
-                XmlCDataSection c1 = document.CreateCDataSection(mException.StackTrace);
-                stackTrace.AppendChild(c1);
+                XmlCDataSection stackTraceCData = document.CreateCDataSection(mException.StackTrace);
+                stackTrace.AppendChild(stackTraceCData);
                 exception.AppendChild(stackTrace);
 
                 XmlElement user = document.CreateElement("currentUser");
                 if (currentUser != null)
                 {
-                    XmlText t2 = document.CreateTextNode(currentUser.Name);
-                    user.AppendChild(t2);
+                    XmlText userText = document.CreateTextNode(currentUser.Name);
+                    user.AppendChild(userText);
                 }
                 exception.AppendChild(user);
             }
