@@ -36,29 +36,29 @@ namespace OBVITIX.Config
             }
             else if (name == "app.config")
             {
-                DefaultConfig obj = new DefaultConfig();
+                DefaultConfig defaultConfig = new DefaultConfig();
                 
                 // 共通コンフィグが指定されていれば共通コンフィグを設定する
-                if (obj.GetAppSettingString("common.config") != null)
+                if (defaultConfig.GetAppSettingString("common.config") != null)
                 {
-                    obj.commonConfig = OpenConfigFile("", obj.GetAppSettingString("common.config"));
+                    defaultConfig.commonConfig = OpenConfigFile("", defaultConfig.GetAppSettingString("common.config"));
                 }
 
-                return obj;
+                return defaultConfig;
             }
             else
             {
-                ExtConfig obj = new ExtConfig();
-                obj.config = GetBaseConfig(name);
+                ExtConfig extConfig = new ExtConfig();
+                extConfig.config = GetBaseConfig(name);
 
                 // 共通コンフィグが指定されていれば共通コンフィグを設定する
-                if (obj.config.AppSettings.Settings["common.config"] != null)
+                if (extConfig.config.AppSettings.Settings["common.config"] != null)
                 {
-                    obj.commonConfig = OpenConfigFile("", obj.config.AppSettings.Settings["common.config"].Value);
+                    extConfig.commonConfig = OpenConfigFile("", extConfig.config.AppSettings.Settings["common.config"].Value);
                 }
 
-                configs[name] = obj;
-                return obj;
+                configs[name] = extConfig;
+                return extConfig;
             }
         }
 
