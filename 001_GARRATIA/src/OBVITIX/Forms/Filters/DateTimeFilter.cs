@@ -75,8 +75,8 @@ namespace OBVITIX.Forms.Filters
                 }
                 else //parse成功した場合
                 {
-                    string ss = DateUtil.Format(_date, this.inputFormat);
-                    _date = DateUtil.Parse(ss);
+                    string formatted = DateUtil.Format(_date, this.inputFormat);
+                    _date = DateUtil.Parse(formatted);
                     return _date;
                 }
             }
