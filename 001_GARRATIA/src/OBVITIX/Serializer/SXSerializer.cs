@@ -303,13 +303,11 @@ namespace OBVITIX.Serializer
             string value = element.GetAttribute("value");
             if (parseType == typeof(DateTime))
             {
-                Object retObj = Convert.ToDateTime(value);
-                return retObj;
+                return Convert.ToDateTime(value);
             }
             if (parseType == typeof(string))
             {
-                Object retObj = value;
-                return retObj;
+                return value;
             }
             else if (parseType == typeof(Type))
             {
@@ -317,13 +315,11 @@ namespace OBVITIX.Serializer
             }
             if (parseType.IsEnum)
             {
-                object ret = Enum.Parse(parseType, value);
-                return ret;
+                return Enum.Parse(parseType, value);
             }
             else if (parseType.IsPrimitive || parseType.IsValueType)
             {
-                Object retObj = Convert.ChangeType(value, parseType);
-                return retObj;
+                return Convert.ChangeType(value, parseType);
             }
             // check if the typeName is an array or collection
             else
@@ -334,35 +330,29 @@ namespace OBVITIX.Serializer
                     if (parseType.IsArray)
                     {
                         // it is array type
-                        Array retObj = (Array)ParseArrayElement(element, parseType);
-                        return retObj;
+                        return ParseArrayElement(element, parseType);
                     }
                     else if (parseType.IsGenericType)
                     {
-                        IList retObj = (IList)ParseListElement(element, parseType);
-                        return retObj;
+                        return ParseListElement(element, parseType);
                     }
                     else if (parseType.BaseType.IsArray)
                     {
-                        Array retObj = (Array)ParseArrayElement(element, parseType);
-                        return retObj;
+                        return ParseArrayElement(element, parseType);
                     }
                     else if (parseType.BaseType.IsGenericType)
                     {
-                        IList retObj = (IList)ParseListElement(element, parseType);
-                        return retObj;
+                        return ParseListElement(element, parseType);
                     }
                     else
                     {
-                        IList retObj = (IList)parseDefaultListElement(element, parseType);
-                        return retObj;
+                        return parseDefaultListElement(element, parseType);
                     }
                 }
                 else
                 {
                     // otherwise, it is just a regular object
-                    Object retObj = ParseObjectElement(element, parseType);
-                    return retObj;
+                    return ParseObjectElement(element, parseType);
                 }
             }
         }
