@@ -117,8 +117,8 @@ namespace OBVITIX.Serializer
             // check if the type of o is some of ICollection
             else
             {
-                Type isArrayType = o.GetType().GetInterface("System.Collections.ICollection");
-                if (isArrayType != null)
+                Type collectionInterface = o.GetType().GetInterface("System.Collections.ICollection");
+                if (collectionInterface != null)
                 {
                     //it is collection array
                     return CreateArrayElement(o, t, baseName);
@@ -324,8 +324,8 @@ namespace OBVITIX.Serializer
             // check if the typeName is an array or collection
             else
             {
-                Type isArrayType = parseType.GetInterface("System.Collections.IList");
-                if (isArrayType != null)
+                Type listInterface = parseType.GetInterface("System.Collections.IList");
+                if (listInterface != null)
                 {
                     if (parseType.IsArray)
                     {
