@@ -277,8 +277,8 @@ namespace OBVITIX.TemplateTextParser
         }
         protected bool nextCharIs(String s, int pos, String targetToFind)
         {
-            int pos2 = pos + targetToFind.Length;
-            if (s.Length < pos2)
+            int endPos = pos + targetToFind.Length;
+            if (s.Length < endPos)
             {
                 return false;
             }
@@ -367,11 +367,11 @@ namespace OBVITIX.TemplateTextParser
         /// <returns>解析し終えた場所の、次のインデックスを返す</returns>
         public override int parse(string s, int pos)
         {
-            int pos2 = s.IndexOf("]", pos);
-            if (pos2 < 0) return s.Length;
-            pos2++;
-            if (nextCharIs(s, pos2, Environment.NewLine)) pos2 += Environment.NewLine.Length;
-            return pos2;
+            int closePos = s.IndexOf("]", pos);
+            if (closePos < 0) return s.Length;
+            closePos++;
+            if (nextCharIs(s, closePos, Environment.NewLine)) closePos += Environment.NewLine.Length;
+            return closePos;
         }
 
 
@@ -486,9 +486,9 @@ namespace OBVITIX.TemplateTextParser
             {
                 keyword = tagName;
             }
-            int pos2 = s.IndexOf("]", pos);
-            if (pos2 < 0) return s.Length;
-            else return pos2 + 1;
+            int closePos = s.IndexOf("]", pos);
+            if (closePos < 0) return s.Length;
+            else return closePos + 1;
         }
 
         /// <summary>
@@ -536,9 +536,9 @@ namespace OBVITIX.TemplateTextParser
         public override int parse(string s, int pos)
         {
             keyword = attributes[0];
-            int pos2 = s.IndexOf("]", pos);
-            if (pos2 < 0) return s.Length;
-            else return pos2 + 1;
+            int closePos = s.IndexOf("]", pos);
+            if (closePos < 0) return s.Length;
+            else return closePos + 1;
         }
 
         /// <summary>
@@ -611,9 +611,9 @@ namespace OBVITIX.TemplateTextParser
                 keyword = tagName;
                 formatString = attributes[0];
             }
-            int pos2 = s.IndexOf("]", pos);
-            if (pos2 < 0) return s.Length;
-            else return pos2 + 1;
+            int closePos = s.IndexOf("]", pos);
+            if (closePos < 0) return s.Length;
+            else return closePos + 1;
         }
 
         /// <summary>
@@ -729,9 +729,9 @@ namespace OBVITIX.TemplateTextParser
         public override int parse(string s, int pos)
         {
             if (attributes.Count > 1) formatString = attributes[1];
-            int pos2 = s.IndexOf("]", pos);
-            if (pos2 < 0) return s.Length;
-            else return pos2 + 1;
+            int closePos = s.IndexOf("]", pos);
+            if (closePos < 0) return s.Length;
+            else return closePos + 1;
         }
         public override void evaluate()
         {
@@ -881,11 +881,11 @@ namespace OBVITIX.TemplateTextParser
         public override int parse(string s, int pos)
         {
             repeatName = attributes[0];
-            int pos2 = s.IndexOf("]", pos);
-            if (pos2 < 0) return s.Length;
-            pos2++;
+            int closePos = s.IndexOf("]", pos);
+            if (closePos < 0) return s.Length;
+            closePos++;
             elements = new List<Element>();
-            int i = pos2;
+            int i = closePos;
             while (i < s.Length)
             {
                 if (!isTagStart(s, i))
@@ -970,13 +970,13 @@ namespace OBVITIX.TemplateTextParser
             cond.cOperator = attributes[1];
             cond.Operand = attributes[2];
 
-            int pos2 = s.IndexOf("]", pos);
-            if (pos2 < 0) return s.Length;
-            pos2++;
-            if (nextCharIs(s, pos2, Environment.NewLine)) pos2 += Environment.NewLine.Length;
+            int closePos = s.IndexOf("]", pos);
+            if (closePos < 0) return s.Length;
+            closePos++;
+            if (nextCharIs(s, closePos, Environment.NewLine)) closePos += Environment.NewLine.Length;
             elements = new List<Element>();
             IfBlockElement ibe = new IfBlockElement();
-            int i = pos2;
+            int i = closePos;
             while (i < s.Length)
             {
                 if (!isTagStart(s, i))
