@@ -30,7 +30,7 @@ namespace OBVITIX.Util
         {
             try
             {
-                string[] vals = className.Split(",".ToCharArray());
+                string[] nameParts = className.Split(",".ToCharArray());
                 Type t = null;
                 try
                 {
@@ -43,9 +43,9 @@ namespace OBVITIX.Util
                 }
                 try
                 {
-                    if (vals.Length < 2)
+                    if (nameParts.Length < 2)
                     {
-                        t = Assembly.GetExecutingAssembly().GetType(vals[0]);
+                        t = Assembly.GetExecutingAssembly().GetType(nameParts[0]);
                         if (t != null)
                         {
                             return t;
@@ -54,7 +54,7 @@ namespace OBVITIX.Util
                     }
                     else
                     {
-                        t = AppDomain.CurrentDomain.Load(vals[1]).GetType(vals[0]);
+                        t = AppDomain.CurrentDomain.Load(nameParts[1]).GetType(nameParts[0]);
                     }
                 }
                 catch { }
@@ -65,7 +65,7 @@ namespace OBVITIX.Util
                 if (path != "")
                 {
                     Assembly a = Assembly.LoadFrom(path);
-                    t = a.GetType(vals[0]);
+                    t = a.GetType(nameParts[0]);
                     if (t != null)
                     {
                         return t;

@@ -39,17 +39,17 @@ namespace OBVITIX.Util
 			for (int i = 0; i < src_fields.Length; ++i)
 			{
 				// コピーするフィールド
-				FieldInfo srfi = src_fields[i];
+				FieldInfo srcField = src_fields[i];
 
 				// フィールド値取出し
-				object value = srfi.GetValue(src);
+				object value = srcField.GetValue(src);
 
 				// 同名のフィールドを取得する。（コピー先）
-				FieldInfo dsfi = dstType.GetField(srfi.Name);
-				if (dsfi != null)
+				FieldInfo dstField = dstType.GetField(srcField.Name);
+				if (dstField != null)
 				{
 					// 値を設定する。
-					dsfi.SetValue(dst, value);
+					dstField.SetValue(dst, value);
 				}
 			}
 		}
