@@ -169,15 +169,15 @@ namespace OBVITIX.Serializer {
                 return parseObjectElement(spec, type);
             }
             if (type.IsArray) {
-                return (Array)parseArrayElement(spec, type);
+                return parseArrayElement(spec, type);
             } else if (type.IsGenericType) {
-                return (IList)parseListElement(spec, type);
+                return parseListElement(spec, type);
             } else if (type.BaseType.IsArray) {
-                return (Array)parseArrayElement(spec, type);
+                return parseArrayElement(spec, type);
             } else if (type.BaseType.IsGenericType) {
-                return (IList)parseListElement(spec, type);
+                return parseListElement(spec, type);
             } else {
-                return (IList)parseDefaultListElement(spec, type);
+                return parseDefaultListElement(spec, type);
             }
         }
 

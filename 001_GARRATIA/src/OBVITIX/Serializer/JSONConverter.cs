@@ -326,8 +326,7 @@ namespace OBVITIX.Serializer
                     }
                     else
                     {
-                        IList returnList = (IList)parseDefaultListElement((JavaScriptArray)element, valueType);
-                        return returnList;
+                        return parseDefaultListElement((JavaScriptArray)element, valueType);
                     }
                 }
                 else return null;
