@@ -23,23 +23,23 @@ namespace OBVITIX.Serializer {
 
 			object jo = mConverter.CreateElementCore(o, mType);
 
-			Newtonsoft.Json.JsonSerializer gs = new Newtonsoft.Json.JsonSerializer();
+			Newtonsoft.Json.JsonSerializer serializer = new Newtonsoft.Json.JsonSerializer();
 			StringWriter sw = new StringWriter();
 
-			gs.Serialize(new JsonTextWriter(sw), jo);
+			serializer.Serialize(new JsonTextWriter(sw), jo);
 
 			return sw.ToString();
 		}
 
 		public object Deserialize(string s) {
 
-			string repl = StringUtil.Trim(s);
+			string json = StringUtil.Trim(s);
 
-			Newtonsoft.Json.JsonSerializer gs = new Newtonsoft.Json.JsonSerializer();
+			Newtonsoft.Json.JsonSerializer serializer = new Newtonsoft.Json.JsonSerializer();
 
 			Newtonsoft.Json.JavaScriptObject jo = 
-				gs.Deserialize(
-				new Newtonsoft.Json.JsonTextReader(new StringReader(repl)), typeof(JavaScriptObject)) as JavaScriptObject;
+				serializer.Deserialize(
+				new Newtonsoft.Json.JsonTextReader(new StringReader(json)), typeof(JavaScriptObject)) as JavaScriptObject;
 			
 			return mConverter.ParseElementCore(jo, mType);
 		}
