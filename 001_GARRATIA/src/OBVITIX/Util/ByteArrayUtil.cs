@@ -106,8 +106,7 @@ namespace OBVITIX.Util
 		public static byte[] FromString(string s)
 		{
 			UTF8Encoding utf8 = new UTF8Encoding();
-			byte[] l_bytes = utf8.GetBytes(s);
-			return l_bytes;
+			return utf8.GetBytes(s);
 		}
 
 		/// <summary>
@@ -118,8 +117,7 @@ namespace OBVITIX.Util
 		/// <returns>バイト配列</returns>
 		public static byte[] FromString(string s,Encoding enc)
 		{
-			byte[] l_bytes = enc.GetBytes(s);
-			return l_bytes;
+			return enc.GetBytes(s);
 		}
 
 		/// <summary>
@@ -130,8 +128,7 @@ namespace OBVITIX.Util
 		public static string ToString(byte[] bytes)
 		{
 			UTF8Encoding utf8 = new UTF8Encoding();
-			String s = utf8.GetString(bytes, 0, bytes.Length);
-			return s;
+			return utf8.GetString(bytes, 0, bytes.Length);
 		}
 
 		/// <summary>
@@ -142,8 +139,7 @@ namespace OBVITIX.Util
 		/// <returns>文字列</returns>
 		public static string ToString(byte[] bytes, Encoding enc)
 		{
-			String s = enc.GetString(bytes, 0, bytes.Length);
-			return s;
+			return enc.GetString(bytes, 0, bytes.Length);
 		}
 		#endregion
 	}

@@ -46,8 +46,7 @@ namespace OBVITIX.Util
         {
             string[] info = SplitNameAddress(s);
 
-            string ret = FormatNameAddress(info);
-            return ret;
+            return FormatNameAddress(info);
         }
 
         /// <summary>
@@ -57,14 +56,12 @@ namespace OBVITIX.Util
         /// <returns>整形したメールアドレス文字列</returns>
         public static string NormalizeMailAddressSpec(string s)
         {
-            string ret = StringUtil.DeleteAllWhiteSpace(StringUtil.DeleteNewLine(StringUtil.ToNarrow(s)))
+            return StringUtil.DeleteAllWhiteSpace(StringUtil.DeleteNewLine(StringUtil.ToNarrow(s)))
                     .Replace("､", ",")
                     .Replace(',', '.')
                     .Replace("<", "")
                     .Replace(">", "")
                     .ToLower();
-
-            return ret;
         }
 
         /// <summary>
@@ -117,8 +114,7 @@ namespace OBVITIX.Util
         {
             StringBuilder buf = new StringBuilder(s);
             buf.Replace(";", ",");
-            string[] ret = StringUtil.Split(buf.ToString(), ",");
-            return ret;
+            return StringUtil.Split(buf.ToString(), ",");
         }
 
         /// <summary>
