@@ -57,8 +57,6 @@ namespace OBVITIX.AspxCommon
         /// <returns></returns>
 		public static string RelativePath(string url)
 		{
-
-
             if (url.StartsWith("/"))
             {
                 return "~" + url;
@@ -152,7 +150,7 @@ namespace OBVITIX.AspxCommon
         /// <returns></returns>
 		public string RebuildCurrentUrl()
 		{
-			string BASE_URL = Request.ServerVariables["HTTP_HOST"];
+			string host = Request.ServerVariables["HTTP_HOST"];
 			string currentUrl = StringUtil.StringValue(Request.Url.AbsoluteUri);
 
 			int splitPoint = currentUrl.IndexOf("//");
@@ -161,7 +159,7 @@ namespace OBVITIX.AspxCommon
 			string protocol = currentUrl.Substring(0, splitPoint);
 			string path = currentUrl.Substring(pathBeginPoint);
 
-			return protocol + "//" + BASE_URL + path;
+			return protocol + "//" + host + path;
 		}
 
 
