@@ -9,11 +9,11 @@ namespace OBVITIX.Database.Conditions
         {
         }
 
-        public ColumnValueCondition(FieldProperty p, string value, string op) : base(p, (object)value, op)
+        public ColumnValueCondition(FieldProperty p, string value, string op) : base(p, value, op)
         {
         }
 
-        public ColumnValueCondition(FieldProperty p, IEnumerable values, string op) : base(p, (object)values, op)
+        public ColumnValueCondition(FieldProperty p, IEnumerable values, string op) : base(p, values, op)
         {
         }
 
@@ -23,12 +23,12 @@ namespace OBVITIX.Database.Conditions
         }
 
         public ColumnValueCondition(FieldProperty p, string expr, string value, string op)
-            : base(p, (object)value, op, expr)
+            : base(p, value, op, expr)
         {
         }
 
         public ColumnValueCondition(FieldProperty p, string expr, IEnumerable values, string op)
-            : base(p, (object)values, op, expr)
+            : base(p, values, op, expr)
         {
         }
 
@@ -38,12 +38,12 @@ namespace OBVITIX.Database.Conditions
         }
 
         public ColumnValueCondition(string column, string expr, string value, string op)
-            : base(column, (object)value, op, expr)
+            : base(column, value, op, expr)
         {
         }
 
         public ColumnValueCondition(string column, string expr, IEnumerable values, string op)
-            : base(column, (object)values, op, expr)
+            : base(column, values, op, expr)
         {
         }
     }
