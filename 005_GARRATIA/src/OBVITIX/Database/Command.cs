@@ -39,9 +39,9 @@ namespace OBVITIX.Database
             get { return parameters; }
             set { parameters = value; }
         }
-        public void SetConnection(Connection receiver)
+        public void SetConnection(Connection connection)
         {
-            this.connection = receiver;
+            this.connection = connection;
         }
 
         public Command()

@@ -59,9 +59,9 @@ namespace OBVITIX.Database
                 this.connect();
 
                 var cmd = createFindChildNodesCommand(parentNode);
-                using (var objdataset = this.connection.ExecuteQuery(cmd))
+                using (var dataSet = this.connection.ExecuteQuery(cmd))
                 {
-                    foreach (DataRow row in objdataset.Tables[0].Rows)
+                    foreach (DataRow row in dataSet.Tables[0].Rows)
                     {
                         TEntity node = new TEntity();
                         node.Map(row);
@@ -86,9 +86,9 @@ namespace OBVITIX.Database
                 this.connect();
 
                 var cmd = createFindOneCommand(keySpec);
-                using (var objdataset = this.connection.ExecuteQuery(cmd))
+                using (var dataSet = this.connection.ExecuteQuery(cmd))
                 {
-                    foreach (DataRow row in objdataset.Tables[0].Rows)
+                    foreach (DataRow row in dataSet.Tables[0].Rows)
                     {
                         node = new TEntity();
                         node.Map(row);
@@ -113,9 +113,9 @@ namespace OBVITIX.Database
                 this.connect();
 
                 var cmd = createFindAllCommand();
-                using (var objdataset = this.connection.ExecuteQuery(cmd))
+                using (var dataSet = this.connection.ExecuteQuery(cmd))
                 {
-                    foreach (DataRow row in objdataset.Tables[0].Rows)
+                    foreach (DataRow row in dataSet.Tables[0].Rows)
                     {
                         TEntity node = new TEntity();
                         node.Map(row);

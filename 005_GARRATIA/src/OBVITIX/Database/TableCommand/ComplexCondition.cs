@@ -25,13 +25,13 @@ namespace OBVITIX.Database.TableCommand
 
         public override string BuildExpression()
         {
-            StringBuilder list = new StringBuilder();
-            for (int o = 0; o < this.Conditions.Count; o++)
+            StringBuilder builder = new StringBuilder();
+            for (int i = 0; i < this.Conditions.Count; i++)
             {
-                TableCommandCondition cond = this.Conditions[o];
-                list.Append(cond.ConditionOperator + " ( " + cond.BuildCondition() + " ) ");
+                TableCommandCondition cond = this.Conditions[i];
+                builder.Append(cond.ConditionOperator + " ( " + cond.BuildCondition() + " ) ");
             }
-            return list.ToString();
+            return builder.ToString();
         }
 
         public override List<Parameter> GetParameters()
