@@ -100,14 +100,12 @@ namespace OBVITIX.Database
 
         public int FindParameterIndex(string name)
         {
-            int idx = parameters.FindIndex(target => target.ParameterName == name);
-            return idx;
+            return parameters.FindIndex(target => target.ParameterName == name);
         }
 
         public Parameter FindParameter(string name)
         {
-            Parameter param = parameters.Find(target => target.ParameterName == name);
-            return param;
+            return parameters.Find(target => target.ParameterName == name);
         }
 
         public DataSet ExecuteQuery()
