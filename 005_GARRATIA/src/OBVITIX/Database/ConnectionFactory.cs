@@ -8,7 +8,7 @@ namespace OBVITIX.Database
 	{
         public static Connection GetConnection( ConnectionConfigElement config )
         {
-            Connection conn = GetConnection( (OBVITIX.Auth.IUser)null, config );
+            Connection conn = GetConnection( null, config );
             conn.LoadCurrentUser();
             return conn;
         }
@@ -27,7 +27,7 @@ namespace OBVITIX.Database
 
         public static Connection GetConnectionByName(params string[] name)
         {
-            Connection conn = GetConnectionByName( (OBVITIX.Auth.IUser)new NullUser(), name );
+            Connection conn = GetConnectionByName( new NullUser(), name );
             if (conn == null)
                 return null;
             conn.LoadCurrentUser();
