@@ -129,8 +129,7 @@ namespace OBVITIX.Database
 		public DataSet query()
 		{
 			this.buildCommand();
-			DataSet ds = this.command.ExecuteQuery();
-			return ds;
+			return this.command.ExecuteQuery();
 		}
 
 		public List<TEntity> queryAsEntity ()

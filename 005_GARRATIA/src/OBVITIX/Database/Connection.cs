@@ -752,8 +752,7 @@ namespace OBVITIX.Database
             Command command = new Command(strSql, CommandType.StoredProcedure);
             command.SetParameter(new Parameter("@table_name",DbType.String, tableName));
 
-            DataSet ds = ExecuteQuery(command);
-            return ds;
+            return ExecuteQuery(command);
         }
 
         public virtual DataSet GetSpColumnInfo(string procName)
@@ -763,8 +762,7 @@ namespace OBVITIX.Database
             Command command = new Command(strSql, CommandType.StoredProcedure);
             command.SetParameter(new Parameter("@procedure_name", DbType.String, procName));
 
-            DataSet ds = ExecuteQuery(command);
-            return ds;
+            return ExecuteQuery(command);
             
         }
 
@@ -776,8 +774,7 @@ namespace OBVITIX.Database
             command.SetParameter(new Parameter("@table_name",DbType.String, tableName));
             
 
-            DataSet ds = ExecuteQuery(command);
-            return ds;
+            return ExecuteQuery(command);
         }
 
         public virtual DataSet GetColumnComments(string tableName)
@@ -791,8 +788,7 @@ where xp.name = N'MS_Description'
             Command command = new Command(sql,CommandType.Text);
             command.SetParameter(new Parameter("@TableName",DbType.String, tableName));
 
-            DataSet ds = ExecuteQuery(command);
-            return ds;
+            return ExecuteQuery(command);
         }
 
 
