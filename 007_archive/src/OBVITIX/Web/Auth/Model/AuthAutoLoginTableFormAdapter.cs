@@ -66,10 +66,10 @@ namespace OBVITIX.Web.Auth.Model {
 		public override void SetEntity(Entity entity) {
 
 			table = (AuthAutoLoginTableRow)entity ;
-			LoginId.SetValue((object)table.LoginId) ;
-			RandomKey.SetValue((object)table.RandomKey) ;
-			IdentityDataType.SetValue((object)table.IdentityDataType) ;
-			IdentityData.SetValue((object)table.IdentityData) ;
+			LoginId.SetValue(table.LoginId) ;
+			RandomKey.SetValue(table.RandomKey) ;
+			IdentityDataType.SetValue(table.IdentityDataType) ;
+			IdentityData.SetValue(table.IdentityData) ;
 			ExpireDate.SetValue(table.ExpireDate) ;
 		}
 
